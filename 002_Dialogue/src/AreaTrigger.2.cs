@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// IF and IF_NOT presumably test a condition; NONE fires unconditionally.
+/// </summary>
+public enum AREA_TRIGGER_CONDITION {
+	NONE,
+	IF,
+	IF_NOT
+}
+
+public enum AREA_TRIGGER_TYPE {
+	ENTER,
+	EXIT
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Default value is GLOBAL.
+/// </summary>
+public enum CoordinateSystem {
+	GLOBAL,
+	LOCAL,
+	OBJECT
+}

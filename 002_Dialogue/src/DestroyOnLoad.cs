@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class DestroyOnLoad : MonoBehaviour {
+
+	/// <summary>
+	/// Level 0 is kept, so the object survives only a load of the first level.
+	/// </summary>
+	void LevelWasLoaded(int level) {
+		if (level > 0)
+			Destroy(gameObject);
+	}
+}

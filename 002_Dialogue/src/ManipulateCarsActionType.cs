@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Only two values, show or hide.
+/// </summary>
+public enum ManipulateCarsActionType {
+	SHOW, HIDE
+}

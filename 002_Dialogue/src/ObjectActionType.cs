@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum ObjectActionType {
+	CREATE,
+	DESTROY,
+	MOVE,
+	ACTIVATE,
+	DEACTIVATE,
+	SHOW,
+	HIDE
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Default value is BODY.
+/// </summary>
+public enum TextureTag {
+	BODY,
+	HIGH_HEAD,
+	LOW_HEAD
+}
