@@ -1,10 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// IF and IF_NOT presumably test a condition; NONE fires unconditionally.
+/// IF and IF_NOT presumably test a condition; ALWAYS fires unconditionally.
 /// </summary>
 public enum AREA_TRIGGER_CONDITION {
-	NONE,
+	ALWAYS,
 	IF,
 	IF_NOT
 }

@@ -5,7 +5,7 @@ public class DestroyOnLoad : MonoBehaviour {
 	/// <summary>
 	/// Level 0 is kept, so the object survives only a load of the first level.
 	/// </summary>
-	void LevelWasLoaded(int level) {
+	void OnLevelWasLoaded(int level) {
 		if (level > 0)
 			Destroy(gameObject);
 	}

@@ -27,7 +27,7 @@ public static class Flipper {
 			Debug.LogError("There is a Flipper.EndContainer() without a matching Flipper.BeginContainer() somewhere");
 	}
 
-	public static Rect Rect(Rect r) {
+	public static Rect Rect(this Rect r) {
 		// Flips y to measure from the bottom. Example: height 600, y 10, h 50 gives y 540.
 		r.y = heights.Peek() - r.y - r.height;
 		return r;

@@ -38,14 +38,7 @@ public class GameMenu : MonoBehaviourExt
 		get = this; 
 		
 		if (missionSource != null) {
-			// Copies the TextAsset text into a stream so the XmlTextReader can parse it.
-			Stream s = new MemoryStream();
-			StreamWriter writer = new StreamWriter(s);
-			writer.Write(missionSource.text);
-			writer.Flush();
-            // Rewind after writing, or the reader would start at the end and see no content.
-            s.Seek(0, SeekOrigin.Begin);
-			ParseStream(s);
+			ParseStream(XMLHelper.GetStream(missionSource));
 		} else
 			Debug.LogError("You have to attach a text file to the missionSource parameter", this);
 
@@ -136,7 +129,7 @@ public class GameMenu : MonoBehaviourExt
 				}
 				else if (reader.Name == "title") {
 					// Consumes the element; the following Read then skips one more node.
-					string	innerHTML = XmlNodeToInnerHTML(reader);
+					string	innerHTML = XMLHelper.XmlNodeToInnerHTML(reader);
 					if (missionInfo == null) {
 						Debug.LogError(string.Format("Title is only allowed inside a <Mission> structure. {0}:({1},{2})",
                                                      missionSource.name, 
@@ -150,10 +143,10 @@ public class GameMenu : MonoBehaviourExt
 				else if (reader.Name == "playMissionButton") {
 					// Global button text, not per mission; no Read follows, since the element is
 					// already consumed.
-					playMissionButtonText = XmlNodeToInnerHTML(reader);
+					playMissionButtonText = XMLHelper.XmlNodeToInnerHTML(reader);
 				}
 				else if (reader.Name == "p") {
-					string	innerHTML = XmlNodeToInnerHTML(reader);
+					string	innerHTML = XMLHelper.XmlNodeToInnerHTML(reader);
 					if (missionInfo == null) {
 						Debug.LogError(string.Format("Title is only allowed inside a <Mission> structure. {0}:({1},{2})",
                                                      missionSource.name, 
@@ -204,39 +197,6 @@ public class GameMenu : MonoBehaviourExt
 			}
 
 		}
-	}
-
-	// This is a clumsy workaround for C#'s lack of a native "give me the HTML exactly" operator for
-	// an XmlTextReader, which C# *really* should have. Rather than have to bother writing my own
-	// extension to XmlTextReader, I just read back in the tag and return it.
-	static Regex reInnerHTML = new Regex(@"^\s*<([^>]+)>(?<innerHTML>.*)</([^>]+)>\s*$", RegexOptions.Singleline|RegexOptions.IgnoreCase|RegexOptions.Compiled );
-
-	/// <summary>
-	/// Returns an empty string and logs when the serialized node does not match the pattern.
-	/// </summary>
-	static string XmlNodeToInnerHTML(XmlTextReader reader)
-	{
-		Match  match = reInnerHTML.Match(XmlNodeToString (reader));
-		if (match.Success) {
-			return match.Groups["innerHTML"].Value;
-		}
-
-		Debug.LogError ("Internal error: Could not extract inner contents of node");
-		return "";
-	}
-
-	static string XmlNodeToString(XmlTextReader reader)
-	{
-		Stream strm = new MemoryStream();
-		XmlTextWriter writer = new XmlTextWriter (strm,  new UTF8Encoding());
-		// WriteNode with defattr true copies the current node and all children, advancing the
-		// reader past it.
-		writer.WriteNode(reader, true);
-		writer.Flush ();
-		// Rewind so the serialized text can be read back from the start.
-		strm.Seek(0, SeekOrigin.Begin);
-		StreamReader r = new StreamReader(strm);
-		return r.ReadToEnd();
 	}
 
 	/// <summary>

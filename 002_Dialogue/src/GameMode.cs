@@ -13,5 +13,6 @@ public enum GameMode {
 	BACKGROUND,
 	EXTRO,
 	MENU,
-	GAMEOVER
+	GAMEOVER,
+	EMPTY
 }

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Runtime.CompilerServices;
 
-public enum GameMode { TALKING, PLAYING, CUTSCENE, NOTEBOOK, ARTICLE, MINIMAP, INTRO, EXTRO, BACKGROUND, GAMEOVER };
 
 public class MissionManager : MonoBehaviour
 {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Runs the intro as one timed sequence: logo fade, music start, movie, title, fade out, next
-/// scene. DoIntro is not started anywhere in this class.
+/// scene. DoIntro starts when the script starts.
 /// </summary>
 public class PlayIntro : MonoBehaviourExt {
 
@@ -28,6 +28,10 @@ public class PlayIntro : MonoBehaviourExt {
 
     float logoShowTime=2.0f;
     float fadeTime=0.75f;
+
+    void Start() {
+        StartCoroutine(DoIntro());
+    }
 
     void Update() {
         if(Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Space)

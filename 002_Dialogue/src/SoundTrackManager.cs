@@ -1,14 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-public enum SoundTrack {
-	NONE,
-	INTRO,
-	MAINMENU,
-	DEBRIEF,
-	EXTRO,
-	CREDITS
-}
 
 /// <summary>
 /// This script must be a component in an object that does not

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-public class SoundZoneRune : MonoBehaviour
+public class SoundZoneRune : SoundZone
 {
     private AudioSource currentSound;
     private AudioSource mainSound;

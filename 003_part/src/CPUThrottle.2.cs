@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class CPUThrottle {
+	public int timeLeft;
+	public float capFps;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class MoveGUIonDrag {
+	public Vector3 clickPos;
+	public Vector3 tPos;
+}
