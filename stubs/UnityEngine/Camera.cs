@@ -9,8 +9,7 @@ namespace UnityEngine
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		// The viewport as parts of the screen (0..1), origin bottom left.
 		public Rect rect = new Rect(0, 0, 1, 1);
-		internal float nearClipPlane = 0.3f;
-		internal float farClipPlane = 1000f;
+		const float nearClip = 0.3f, farClip = 1000f;
 		bool customProjection;
 		Matrix4x4 projection;
 
@@ -54,7 +53,7 @@ namespace UnityEngine
 			{
 				if (customProjection)
 					return projection;
-				return Matrix4x4.Perspective(fieldOfView, pixelWidth / pixelHeight, nearClipPlane, farClipPlane);
+				return Matrix4x4.Perspective(fieldOfView, pixelWidth / pixelHeight, nearClip, farClip);
 			}
 			set
 			{

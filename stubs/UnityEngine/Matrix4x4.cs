@@ -89,11 +89,6 @@ namespace UnityEngine
 			return new Vector3(v.x / v.w, v.y / v.w, v.z / v.w);
 		}
 
-		internal Vector3 MultiplyVector(Vector3 v)
-		{
-			return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
-		}
-
 		internal Vector4 Multiply(Vector4 v)
 		{
 			return new Vector4(

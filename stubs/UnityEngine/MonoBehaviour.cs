@@ -31,6 +31,10 @@ namespace UnityEngine
 		internal bool fixedWait;
 		internal Coroutine waitOn;	// a nested coroutine
 		internal Coroutine waiter;	// who waits on this one
+
+		internal Coroutine()
+		{
+		}
 	}
 
 	public class MonoBehaviour : Behaviour
