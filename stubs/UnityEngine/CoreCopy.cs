@@ -81,6 +81,36 @@ namespace UnityEngine
 			}
 		}
 
+		// As the engine's serializer hands a script its fields: no null strings, arrays or saved
+		// classes (GUIStyle, [Serializable] ones) among the fields it saves.
+		internal static void FillDefaults(object o, int depth = 0)
+		{
+			for (Type t = o.GetType(); t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType;
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !Saved(ft) || typeof(Object).IsAssignableFrom(ft))
+						continue;
+					object v = f.GetValue(o);
+					if (ft == typeof(string) && v == null)
+						f.SetValue(o, "");
+					else if (ft.IsArray && v == null)
+						f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft == typeof(string[]))
+					{
+						string[] a = (string[])v;
+						for (int i = 0; i < a.Length; i++)
+							if (a[i] == null) a[i] = "";
+					}
+					else if (ft.IsClass && !ft.IsArray && !ft.IsGenericType && depth < 4)
+					{
+						if (v == null)
+							f.SetValue(o, v = New(ft));
+						FillDefaults(v, depth + 1);
+					}
+				}
+		}
+
 		static bool Saved(Type t)
 		{
 			if (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t))

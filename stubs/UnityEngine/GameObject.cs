@@ -64,6 +64,8 @@ namespace UnityEngine
 					AddComponent(req.type);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_GameObject = this;
+			if (Engine.IsScript(c))
+				Engine.FillDefaults(c);
 			components.Add(c);
 			Engine.Added(c);
 			return c;

@@ -115,13 +115,8 @@ namespace UnityEngine
 			throw new ArgumentException("Input Key named: " + name + " is unknown");
 		}
 
-		// A click is down and up within its frame.
+		// A click is down and up within its frame, so the button is held in that frame only.
 		internal static bool MouseHeld(int button)
-		{
-			return clicked.Contains(button);
-		}
-
-		internal static bool MouseUp(int button)
 		{
 			return clicked.Contains(button);
 		}

@@ -51,8 +51,8 @@ namespace UnityEngine
 		// Degrees, each in [0, 360); applied z, then x, then y.
 		public Vector3 eulerAngles
 		{
-			get { return ToEuler(rotation); }
-			set { rotation = FromEuler(value); }
+			get { return rotation.ToEuler(); }
+			set { rotation = Quaternion.FromEuler(value); }
 		}
 
 		public Matrix4x4 localToWorldMatrix
@@ -128,7 +128,7 @@ namespace UnityEngine
 		// Euler degrees in local space.
 		public void Rotate(Vector3 eulerAngles)
 		{
-			m_LocalRotation = m_LocalRotation * FromEuler(eulerAngles);
+			m_LocalRotation = m_LocalRotation * Quaternion.FromEuler(eulerAngles);
 		}
 
 		// Moves along the object's own axes.
@@ -153,44 +153,6 @@ namespace UnityEngine
 			Vector3 p = m_Parent == null ? position : m_Parent.InverseTransformPoint(position);
 			p = Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition);
 			return new Vector3(p.x / m_LocalScale.x, p.y / m_LocalScale.y, p.z / m_LocalScale.z);
-		}
-
-		// Rotation about z, then x, then y, built from its forward and up axes.
-		static Quaternion FromEuler(Vector3 e)
-		{
-			float d = (float)(Math.PI / 180.0);
-			float sx = (float)Math.Sin(e.x * d), cx = (float)Math.Cos(e.x * d);
-			float sy = (float)Math.Sin(e.y * d), cy = (float)Math.Cos(e.y * d);
-			float sz = (float)Math.Sin(e.z * d), cz = (float)Math.Cos(e.z * d);
-			Vector3 forward = new Vector3(sy * cx, -sx, cy * cx);
-			Vector3 up = new Vector3(-cy * sz + sy * sx * cz, cx * cz, sy * sz + cy * sx * cz);
-			return Quaternion.LookRotation(forward, up);
-		}
-
-		static Vector3 ToEuler(Quaternion q)
-		{
-			Vector3 right = q * new Vector3(1, 0, 0);
-			Vector3 up = q * Vector3.up;
-			Vector3 forward = q * Vector3.forward;
-			double x = Math.Asin(Math.Max(-1.0, Math.Min(1.0, -forward.y)));
-			double y, z;
-			if (Math.Abs(forward.y) < 0.9999)
-			{
-				y = Math.Atan2(forward.x, forward.z);
-				z = Math.Atan2(right.y, up.y);
-			}
-			else
-			{
-				y = Math.Atan2(-right.z, right.x);
-				z = 0;
-			}
-			return new Vector3(Degrees(x), Degrees(y), Degrees(z));
-		}
-
-		static float Degrees(double radians)
-		{
-			double d = radians * 180.0 / Math.PI % 360.0;
-			return (float)(d < 0 ? d + 360.0 : d);
 		}
 	}
 }

@@ -1,0 +1,68 @@
+// Shared test helpers: a fresh stand-in world for each test, built with the stand-in's host side.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class World : IDisposable
+{
+	protected World()
+	{
+		Host.Reset();
+		Host.quiet = true;
+		Host.prefsPath = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Guid.NewGuid() + ".txt");
+		Host.dataPath = DataPath;
+	}
+
+	public virtual void Dispose()
+	{
+		Host.Reset();
+		if (File.Exists(Host.prefsPath)) File.Delete(Host.prefsPath);
+	}
+
+	// The game's data folder (002_Dialogue), found upwards from the test binaries.
+	public static string DataPath
+	{
+		get
+		{
+			for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+				if (Directory.Exists(Path.Combine(d.FullName, "002_Dialogue")))
+					return Path.Combine(d.FullName, "002_Dialogue");
+			throw new DirectoryNotFoundException("002_Dialogue");
+		}
+	}
+
+	// A scene object with the given components, scripts woken as the engine wakes them.
+	protected static GameObject Make(string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		foreach (Type t in components) go.AddComponent(t);
+		return go;
+	}
+
+	protected static T Get<T>(GameObject go) where T : Component
+	{
+		return (T)go.GetComponent(typeof(T));
+	}
+
+	protected static void Step(int frames = 1) { Host.Step(frames); }
+
+	protected static string[] Errors()
+	{
+		return Host.log.Where(l => l.StartsWith("ERROR")).ToArray();
+	}
+
+	protected static bool Logged(string part)
+	{
+		return Host.log.Any(l => l.Contains(part));
+	}
+
+	// True when a control with this text or texture name was drawn in the last frame.
+	protected static bool Shown(string text)
+	{
+		return Host.controls.Any(c => c.text == text || c.textureName == text);
+	}
+}
