@@ -133,16 +133,6 @@ public static class Store
 			pos++;
 			return sb.ToString();
 		}
-		if (c == 'i')
-		{
-			pos++;
-			return int.Parse(ReadToken(text, ref pos), CultureInfo.InvariantCulture);
-		}
-		if (c == 'f')
-		{
-			pos++;
-			return float.Parse(ReadToken(text, ref pos), CultureInfo.InvariantCulture);
-		}
 		if (c == '[')
 		{
 			ArrayList list = new ArrayList();
@@ -193,6 +183,14 @@ public static class Store
 		if (word == "false")
 		{
 			return false;
+		}
+		if (word.Length > 1 && word[0] == 'i')
+		{
+			return int.Parse(word.Substring(1), CultureInfo.InvariantCulture);
+		}
+		if (word.Length > 1 && word[0] == 'f')
+		{
+			return float.Parse(word.Substring(1), CultureInfo.InvariantCulture);
 		}
 		throw new FormatException("Store: unexpected '" + word + "' before " + pos);
 	}

@@ -1,0 +1,287 @@
+// Issue 9, scripts whose output is engine state: read back from what the stand-in keeps.
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class Jobs9B_EngineState : World
+{
+	// A private field of a game script (its state, where no engine state shows it).
+	protected static object Field(object o, string name)
+	{
+		return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
+	}
+
+	// Makes the objects of a "/"-separated path under root (or finds them) and gives the last one.
+	protected static Transform Path(Transform root, string path)
+	{
+		foreach (string n in path.Split('/'))
+		{
+			Transform t = root.Find(n);
+			if (t == null)
+			{
+				t = new GameObject(n).transform;
+				t.parent = root;
+			}
+			root = t;
+		}
+		return root;
+	}
+
+	static Camera MainCamera()
+	{
+		GameObject go = Make("Cam", typeof(Camera));
+		go.tag = "MainCamera";
+		return Get<Camera>(go);
+	}
+
+	static CubeLightManager.LightSettings Preset(CubeLightManager.LightSettings s, string n, Color fog)
+	{
+		s.specularCubemap = s.specularHDRCubemap = new Cubemap(n + "Spec", 8, fog);
+		s.diffuseCubemap = s.diffuseHDRCubemap = new Cubemap(n + "Diff", 8, fog);
+		s.fogColor = fog;
+		s.skybox = new Material("");
+		s.lightMap0 = new Texture2D(n + "0", 4, 4);
+		s.lightMap1 = new Texture2D(n + "1", 4, 4);
+		s.lightMap2 = new Texture2D(n + "2", 4, 4);
+		s.flareDirection = new Vector3(1, 0, 0);
+		s.flareStrength = fog.r;
+		return s;
+	}
+
+	[Fact]
+	public void CubeLightManager_AppliesThePresetAndSwapsLightmaps()
+	{
+		MainCamera();
+		CubeLightManager m = Get<CubeLightManager>(Make("Lights", typeof(CubeLightManager), typeof(LensFlare)));
+		m.flare = Get<LensFlare>(m.gameObject);
+		Preset(m.debug, "debug", Color.grey);
+		Preset(m.sunshine, "sun", Color.white);
+		Preset(m.cloudy, "cloud", Color.grey);
+		Preset(m.dawn, "dawn", Color.red);
+		Preset(m.night, "night", Color.blue);
+		GameObject wall = Make("Wall", typeof(MeshRenderer));
+		m.rootLightmapObject = wall.transform;
+		Material lit = new Material("") { mainTexture = m.sunshine.lightMap1 };
+		Material brick = new Material("") { mainTexture = new Texture2D("brick", 4, 4) };
+		Material debug = new Material("") { mainTexture = m.debug.lightMap0 };
+		Get<MeshRenderer>(wall).sharedMaterials = new Material[] { lit, brick, debug };
+		m.lighting = CubeLightManager.Lighting.sunshine;
+		Step(2);
+		Assert.Equal(Color.white, RenderSettings.fogColor);
+		Assert.Same(m.sunshine.skybox, RenderSettings.skybox);
+		Assert.Same(m.sunshine.lightMap1, lit.mainTexture);
+
+		m.lighting = CubeLightManager.Lighting.night;
+		m.hdr = true;
+		Step();
+		Assert.Equal(Color.blue * .5f, RenderSettings.fogColor);
+		Assert.Same(m.night.skybox, RenderSettings.skybox);
+		Assert.Same(m.night.lightMap1, lit.mainTexture);
+		Assert.Equal("brick", brick.mainTexture.name);
+		Assert.Same(m.debug.lightMap0, debug.mainTexture);
+		Assert.Equal(Color.blue, m.flare.color);
+		Assert.Equal(0f, m.flare.brightness);
+		Assert.Equal(Quaternion.LookRotation(new Vector3(1, 0, 0)), m.flare.transform.rotation);
+	}
+
+	[Fact]
+	public void CubeLightManager_LogsMissingCubemapsAndRoot()
+	{
+		MainCamera();
+		CubeLightManager m = Get<CubeLightManager>(Make("Lights", typeof(CubeLightManager)));
+		Step(2);
+		Assert.True(Logged("Specular cubemap not found"));
+		Assert.True(Logged("Diffuse cubemap not found"));
+		Assert.True(Logged("root lightmap object must be set"));
+	}
+
+	[Fact]
+	public void ShadowRenderer_PlacesTheShadowCameraAndKeysScaleTheShadow()
+	{
+		Camera dest = MainCamera();
+		Camera shadow = Get<Camera>(Make("Shadow", typeof(Camera)));
+		ShadowRenderer.SetupMatrix(new Rect(0, 0, 20, 10), shadow, dest, 0, 0);
+		Assert.Equal(new Vector3(10, 50, 5), shadow.transform.position);
+		Assert.Equal(Matrix4x4.Ortho(-10, 10, -5, 5, 0, 50), shadow.projectionMatrix);
+		// An x offset of 0.1 shifts the frustum by -5 (0.1 of the height 50): from -15 to 5.
+		ShadowRenderer.SetupMatrix(new Rect(0, 0, 20, 10), shadow, dest, 0.1f, 0);
+		Assert.Equal(0.5f, shadow.projectionMatrix.m03, 4);
+
+		ShadowRenderer r = Get<ShadowRenderer>(Make("Shadows", typeof(ShadowRenderer)));
+		Host.PressKey(KeyCode.I);
+		Step();
+		Host.PressKey(KeyCode.I);
+		Step();
+		Host.PressKey(KeyCode.O);
+		Step();
+		Assert.Equal(1.1f, (float)Field(r, "scaleFac"), 4);
+	}
+
+	// Sees the texture each image effect before it on the camera left active.
+	class ActiveProbe : MonoBehaviour
+	{
+		public RenderTexture source, active;
+
+		void OnRenderImage(RenderTexture source, RenderTexture destination)
+		{
+			this.source = source;
+			active = RenderTexture.active;
+		}
+	}
+
+	[Fact]
+	public void BlurEffect_EndsWithItsBlitIntoTheDestination()
+	{
+		Camera cam = MainCamera();
+		BlurEffect blur = (BlurEffect)cam.gameObject.AddComponent(typeof(BlurEffect));
+		ActiveProbe probe = (ActiveProbe)cam.gameObject.AddComponent(typeof(ActiveProbe));
+		foreach (int levels in new int[] { 0, 1, 2 })
+		{
+			blur.levels = levels;
+			Step();
+			Assert.NotNull(probe.source);
+			Assert.Same(probe.source, probe.active);
+		}
+		Assert.Empty(Errors());
+		Assert.Equal(1, BlurEffect.material.passCount);
+	}
+
+	[Theory]
+	[InlineData(1280, 1024, 0f, 0.1484f, 1f, 0.7031f)]
+	[InlineData(2560, 1080, 0.125f, 0f, 0.75f, 1f)]
+	[InlineData(1920, 1080, 0f, 0f, 1f, 1f)]
+	public void Letterboxer_BarsTheScreenTo16By9(int w, int h, float x, float y, float rw, float rh)
+	{
+		Camera cam = MainCamera();
+		cam.rect = new Rect(0, 0, 1, 1);
+		Host.screen(1024, 576);
+		Letterboxer box = (Letterboxer)cam.gameObject.AddComponent(typeof(Letterboxer));
+		Host.screen(w, h);
+		Step();
+		Rect r = cam.rect;
+		Assert.Equal(new[] { x, y, rw, rh }, new[] { r.x, r.y, r.width, r.height }, new FloatNear());
+		box.enabled = false;
+		Assert.Equal(new Rect(0, 0, 1, 1), cam.rect);
+	}
+
+	class FloatNear : System.Collections.Generic.IEqualityComparer<float>
+	{
+		public bool Equals(float a, float b) { return Mathf.Abs(a - b) < 0.001f; }
+		public int GetHashCode(float f) { return 0; }
+	}
+
+	[Fact]
+	public void PlaceRadarCamera_KeepsTheRadarInPixelsAcrossResizes()
+	{
+		Camera cam = MainCamera();
+		cam.gameObject.AddComponent(typeof(PlaceRadarCamera));
+		Host.screen(1000, 800);
+		Step();
+		Rect r = cam.rect;
+		Assert.Equal(new[] { 0.813f, 0.7025f, 0.158f, 0.19375f }, new[] { r.x, r.y, r.width, r.height }, new FloatNear());
+		Host.screen(2000, 800);
+		Step();
+		Assert.Equal(1813f, cam.rect.x * 2000, 2);
+	}
+
+	[Fact]
+	public void HUDScreenWidth_ScalesXByTheCameraAspect()
+	{
+		Host.screen(1280, 720);
+		GameObject hud = Make("Hud", typeof(Camera));
+		GameObject item = new GameObject("Item");
+		item.transform.parent = hud.transform;
+		item.transform.localPosition = new Vector3(1.33f, 2, 3);
+		item.AddComponent(typeof(HUDScreenWidth));
+		Assert.Equal(new Vector3(16f / 9, 2, 3), item.transform.localPosition);
+	}
+
+	[Fact]
+	public void PlayMovie_StartsItsMovie()
+	{
+		PlayMovie p = Get<PlayMovie>(Make("Movie", typeof(PlayMovie)));
+		p.tex = new MovieTexture("intro", 64, 32);
+		Step();
+		Assert.True(p.tex.isPlaying);
+	}
+
+	[Fact]
+	public void HeadToBody_GluesTheFaceRigAndHelmetToTheAnimatedHead()
+	{
+		Transform npc = new GameObject("Npc").transform;
+		Transform rig = Path(npc, "Rig");
+		Transform mouth = Path(rig, "Face_Neck/Face_Head/Face_MouthGroup");
+		Path(rig, "Face_Neck/Face_Head/Face_FaceGroup");
+		Path(rig, "Face_Neck/Face_Head/Face_L_EyeGroup");
+		Path(rig, "Face_Neck/Face_Head/Face_R_EyeGroup");
+		Transform neck = Path(rig, "Root/Root_ncl1_1/Spine_1/Spine_2/Spine_3/Neck");
+		Transform head = Path(neck, "Head");
+		head.localPosition = new Vector3(0, 1, 0);
+		Transform helmet = Path(npc, "Helmet");
+		helmet.gameObject.tag = "HIGH_HEAD";
+		helmet.position = new Vector3(0, 1.5f, 0);
+		mouth.localPosition = new Vector3(0, 0, 0.1f);
+		rig.gameObject.AddComponent(typeof(HeadToBody));
+
+		neck.position = new Vector3(3, 0, 0);
+		neck.rotation = Quaternion.LookRotation(new Vector3(1, 0, 0));
+		mouth.localPosition = Vector3.zero;
+		Step();
+		Assert.Equal(neck.position, rig.Find("Face_Neck").position);
+		Assert.Equal(head.position, rig.Find("Face_Neck/Face_Head").position);
+		Assert.Equal(head.rotation, rig.Find("Face_Neck/Face_Head").rotation);
+		Assert.Equal(new Vector3(0, 0, 0.1f), mouth.localPosition);
+		Assert.True((helmet.position - new Vector3(3, 1.5f, 0)).magnitude < 1e-4f);
+		Assert.Empty(Errors());
+	}
+
+	// An NPC whose skeleton (its AnimationController) has a hand locator.
+	static GameObject Skeleton(out Transform hand)
+	{
+		GameObject npc = new GameObject("Npc");
+		GameObject skel = Make("Skel", typeof(Animation), typeof(AnimationController));
+		skel.transform.parent = npc.transform;
+		hand = Path(skel.transform, "Arm/R_Hand_Loc");
+		hand.position = new Vector3(1, 2, 3);
+		hand.rotation = Quaternion.LookRotation(new Vector3(1, 0, 1));
+		return npc;
+	}
+
+	[Fact]
+	public void CharacterProp_FollowsItsLocatorHiddenOrNot()
+	{
+		Transform hand;
+		GameObject npc = Skeleton(out hand);
+		CharacterProp prop = Get<CharacterProp>(Make("Cup", typeof(CharacterProp), typeof(MeshRenderer)));
+		prop.startActive = false;
+		prop.Setup(npc.transform);
+		Step();
+		Assert.Equal(hand.position, prop.transform.position);
+		Assert.Equal(hand.rotation, prop.transform.rotation);
+		Assert.False(Get<MeshRenderer>(prop.gameObject).enabled);
+
+		prop.ChangeLocator("L_Hand_Loc", npc.transform);
+		Assert.False(prop.enabled);
+		Assert.True(Logged("Npc: Unable to find locatorL_Hand_Loc"));
+	}
+
+	[Fact]
+	public void GrabLocator_MovesThePropToTheFoundLocator()
+	{
+		Transform hand;
+		GameObject npc = Skeleton(out hand);
+		GameObject grab = new GameObject("Grab");
+		Component g = grab.AddComponent("GrabLocator");
+		Transform prop = new GameObject("Prop").transform;
+		g.GetType().GetField("attachmentPointProp").SetValue(g, prop);
+		g.SendMessage("Attach", npc.transform.Find("Skel"), SendMessageOptions.RequireReceiver);
+		Step();
+		Assert.Equal(hand.position, prop.position);
+		Assert.Equal(hand.rotation, prop.rotation);
+
+		g.GetType().GetField("npcLocName").SetValue(g, "Nope");
+		g.SendMessage("Attach", npc.transform.Find("Skel"), SendMessageOptions.RequireReceiver);
+		Assert.False(((Behaviour)g).enabled);
+		Assert.True(Logged("Npc: Unable to find locatorNope"));
+	}
+}
