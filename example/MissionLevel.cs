@@ -109,8 +109,9 @@ public static partial class MissionLevel
 		map.playerIcon = Tex("PlayerIcon", 16, 16);
 		map.npcIcon = Tex("NpcIcon", 16, 16);
 		map.customIcon = Tex("PlaceIcon", 16, 16);
-		map.bottomLeft = Make("MapBottomLeft", go.transform, new Vector3(-50, 0, -50)).transform;
-		map.topRight = Make("MapTopRight", go.transform, new Vector3(50, 0, 50)).transform;
+		// Wider than deep, so the map and its close button fit a 4:3 screen.
+		map.bottomLeft = Make("MapBottomLeft", go.transform, new Vector3(-60, 0, -40)).transform;
+		map.topRight = Make("MapTopRight", go.transform, new Vector3(60, 0, 40)).transform;
 		map.customMapEntries = new MiniMap.CustomMapEntry[] { Place("MAP_Market", new Vector3(-15, 0, -15)), Place("MAP_School", new Vector3(-10, 0, 15)), Place("MAP_BusStop", new Vector3(20, 0, -22), "mission2") };
 		Art(map);
 	}
@@ -168,7 +169,8 @@ public static partial class MissionLevel
 		return element;
 	}
 
-	// A 5 x 5 grid of nodes 10 apart that covers the walkable square -25..25; the row z = -20 is road.
+	// A 5 x 5 grid of nodes 10 apart, linked across and diagonally, that covers the walkable square
+	// -25..25; the row z = -20 is road.
 	static void Nodes()
 	{
 		GameObject go = Make("PathFinder", null, Vector3.zero);
@@ -190,6 +192,10 @@ public static partial class MissionLevel
 					links.Add(grid[x + 1, z]);
 				if (z < 4)
 					links.Add(grid[x, z + 1]);
+				if (x < 4 && z < 4)
+					links.Add(grid[x + 1, z + 1]);
+				if (x > 0 && z < 4)
+					links.Add(grid[x - 1, z + 1]);
 				grid[x, z].neighbours = links.ToArray();
 			}
 	}

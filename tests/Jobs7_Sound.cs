@@ -27,7 +27,7 @@ public abstract class Jobs7_World : World
 		foreach (string n in new[] { "PalestinianCityAmbience", "DesertAmbience", "IsraeliCityAmbience" }.Concat(names))
 		{
 			Host.CallContextMenu(sm, "Add Sound");
-			AUXAudioSource a = (AUXAudioSource)go.GetComponents(typeof(AUXAudioSource)).Last();
+			AUXAudioSource a = (AUXAudioSource)sm.GetComponents(typeof(AUXAudioSource)).Last();
 			a.soundName = n;
 			a.clip = new AudioClip(n, length);
 			a.volume = 0.8f;
@@ -90,10 +90,19 @@ public class Jobs7_Sound : Jobs7_World
 	{
 		SoundManager sm = null;
 		GameObject door = null;
-		Scene(() => { sm = Sounds(1f, "Bang"); door = new GameObject("Door"); });
+		Scene(() =>
+		{
+			sm = Sounds(1f, "Bang", "Knock");
+			// A sound without its own clip plays the manager's default clip.
+			((AUXAudioSource)sm.GetComponents(typeof(AUXAudioSource)).Last()).clip = null;
+			sm.defaultClip = new AudioClip("beep", 2f);
+			door = new GameObject("Door");
+		});
 		Step();
 		sm.PlaySound("Bang", door);
-		AudioSource bang = Src("Bang");
+		sm.PlaySound("Knock", door);
+		AudioSource bang = Src("Bang"), knock = Src("beep");
+		Assert.Equal("Default sound", knock.name);
 		Assert.True(bang.isPlaying);
 		Assert.False(bang.loop);
 		Assert.Same(door.transform, bang.transform.parent);
@@ -101,6 +110,9 @@ public class Jobs7_Sound : Jobs7_World
 		Assert.True(bang);
 		Step(10);
 		Assert.False(bang);
+		Assert.True(knock);
+		Step(50);
+		Assert.False(knock);
 		Assert.True(door);
 	}
 

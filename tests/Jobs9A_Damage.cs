@@ -89,7 +89,7 @@ public class Jobs9A_Damage : World
 		Assert.Equal(new Vector3(1, 0, 0), wreck.rigidbody.velocity);
 		Assert.Equal(90, near.m_HitPoints);
 		Assert.Equal(100, far.m_HitPoints);
-		// The wreck is left out of the splash (see the report).
+		// The wreck is left out of the splash: waits for a mend of Detonator (exclude is read off the prefab).
 		Assert.Equal(100, Get<DamageReceiver>(wreck).m_HitPoints);
 	}
 

@@ -3,7 +3,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class Jobs9B_EngineState : World
+// Helpers shared by the Jobs9B_ classes.
+public abstract class Jobs9B_Base : World
 {
 	// A private field of a game script (its state, where no engine state shows it).
 	protected static object Field(object o, string name)
@@ -27,13 +28,16 @@ public class Jobs9B_EngineState : World
 		return root;
 	}
 
-	static Camera MainCamera()
+	protected static Camera MainCamera()
 	{
 		GameObject go = Make("Cam", typeof(Camera));
 		go.tag = "MainCamera";
 		return Get<Camera>(go);
 	}
+}
 
+public class Jobs9B_EngineState : Jobs9B_Base
+{
 	static CubeLightManager.LightSettings Preset(CubeLightManager.LightSettings s, string n, Color fog)
 	{
 		s.specularCubemap = s.specularHDRCubemap = new Cubemap(n + "Spec", 8, fog);
@@ -44,6 +48,7 @@ public class Jobs9B_EngineState : World
 		s.lightMap1 = new Texture2D(n + "1", 4, 4);
 		s.lightMap2 = new Texture2D(n + "2", 4, 4);
 		s.flareDirection = new Vector3(1, 0, 0);
+		s.flareColor = fog;
 		s.flareStrength = fog.r;
 		return s;
 	}
@@ -70,6 +75,10 @@ public class Jobs9B_EngineState : World
 		Assert.Equal(Color.white, RenderSettings.fogColor);
 		Assert.Same(m.sunshine.skybox, RenderSettings.skybox);
 		Assert.Same(m.sunshine.lightMap1, lit.mainTexture);
+		// Nothing changed: nothing is applied again.
+		RenderSettings.fogColor = Color.green;
+		Step();
+		Assert.Equal(Color.green, RenderSettings.fogColor);
 
 		m.lighting = CubeLightManager.Lighting.night;
 		m.hdr = true;
@@ -216,7 +225,7 @@ public class Jobs9B_EngineState : World
 		Path(rig, "Face_Neck/Face_Head/Face_R_EyeGroup");
 		Transform neck = Path(rig, "Root/Root_ncl1_1/Spine_1/Spine_2/Spine_3/Neck");
 		Transform head = Path(neck, "Head");
-		head.localPosition = new Vector3(0, 1, 0);
+		head.localPosition = rig.Find("Face_Neck/Face_Head").localPosition = new Vector3(0, 1, 0);
 		Transform helmet = Path(npc, "Helmet");
 		helmet.gameObject.tag = "HIGH_HEAD";
 		helmet.position = new Vector3(0, 1.5f, 0);

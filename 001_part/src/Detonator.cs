@@ -25,8 +25,9 @@ public class Detonator : DamageReceiver
     {
         if (explosion != null)
             InstantiateWithMovement(explosion);
+        GameObject wreckCopy = null;
         if (wreck != null)
-            InstantiateWithMovement(wreck);
+            wreckCopy = InstantiateWithMovement(wreck);
     
         // Destruction is deferred to the frame's end, so this object's position is still valid for
         // the splash below.
@@ -34,12 +35,12 @@ public class Detonator : DamageReceiver
 
         DamageReceiver exclude = null;
         if (wreck != null)
-            exclude = wreck.GetComponent(typeof(DamageReceiver)) as DamageReceiver;
+            exclude = wreckCopy.GetComponent(typeof(DamageReceiver)) as DamageReceiver;
 
         ApplyDetonationDamage(exclude);
     }
 
-    void InstantiateWithMovement(GameObject go)
+    GameObject InstantiateWithMovement(GameObject go)
     {
         go = (GameObject)GameObject.Instantiate(go, transform.position, transform.rotation);
         if (go.rigidbody != null && rigidbody != null)
@@ -47,6 +48,7 @@ public class Detonator : DamageReceiver
             go.rigidbody.velocity = rigidbody.velocity;
             go.rigidbody.angularVelocity = rigidbody.angularVelocity;
         }
+        return go;
     }
 
     // Could use inheritance and repositioning for this

@@ -9,7 +9,7 @@ using System.Text.RegularExpressions;
 /// alternative matches.
 /// </summary>
 public class TemplateParser{
-	static Regex megaRegex = new Regex("\\G(\\${\\s*(?<param>[^}]*)\\s*}|\\$\\s*(?<param2>\\w+)|(?<value>[^\\$]+|\\$(?!\\s*[{\\w]))|(?<escape>\\\\\\$))", RegexOptions.Compiled | RegexOptions.ExplicitCapture | RegexOptions.IgnoreCase);
+	static Regex megaRegex = new Regex("\\G(\\${\\s*(?<param>[^}]*?)\\s*}|\\$\\s*(?<param2>\\w+)|(?<value>[^\\$\\\\]+|\\\\(?!\\$)|\\$(?!\\s*[{\\w]))|(?<escape>\\\\\\$))", RegexOptions.Compiled | RegexOptions.ExplicitCapture | RegexOptions.IgnoreCase);
 	ArrayList template;
 	static Hashtable internalKeys;
 	
