@@ -112,7 +112,7 @@ public static partial class MissionLevel
 		// Wider than deep, so the map and its close button fit a 4:3 screen.
 		map.bottomLeft = Make("MapBottomLeft", go.transform, new Vector3(-60, 0, -40)).transform;
 		map.topRight = Make("MapTopRight", go.transform, new Vector3(60, 0, 40)).transform;
-		map.customMapEntries = new MiniMap.CustomMapEntry[] { Place("MAP_Market", new Vector3(-15, 0, -15)), Place("MAP_School", new Vector3(-10, 0, 15)), Place("MAP_BusStop", new Vector3(20, 0, -22), "mission2") };
+		map.customMapEntries = new MiniMap.CustomMapEntry[] { Place("MAP_Market", new Vector3(-15, 0, -15)), Place("MAP_School", new Vector3(-10, 0, 15)), Place("MAP_BusStop", new Vector3(20, 0, -22), "Checkpoint") };
 		Art(map);
 	}
 
@@ -257,15 +257,17 @@ public static partial class MissionLevel
 		return new Texture2D(name, width, height);
 	}
 
-	// Placeholder art for the public fields still empty: a style, a blank texture or the level's skin, named by the field.
+	// Placeholder art for the public fields still empty: a style (also for an unnamed one), a blank texture or
+	// the level's skin, named by the field.
 	static T Art<T>(T target)
 	{
 		foreach (FieldInfo field in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
-			if (field.GetValue(target) != null)
-				continue;
-			if (field.FieldType == typeof(GUIStyle))
+			object value = field.GetValue(target);
+			if (field.FieldType == typeof(GUIStyle) && (value == null || ((GUIStyle)value).name == ""))
 				field.SetValue(target, new GUIStyle { name = field.Name });
+			else if (value != null)
+				continue;
 			else if (field.FieldType == typeof(GUISkin))
 				field.SetValue(target, skin);
 			else if (field.FieldType == typeof(Texture) || field.FieldType == typeof(Texture2D))

@@ -22,7 +22,6 @@ public static partial class MissionLevel
 		PhotoList list = Add<PhotoList>(photos);
 		list.mis1Photos = Photos("Mission1");
 		list.mis2Photos = Photos("Mission2");
-		list.mis3Photos = list.mis4Photos = list.mis5Photos = list.mis6Photos = list.slideshow = new Texture[0];
 		Art(list);
 		Host.RegisterResource("Settings/PhotoList", photos);
 

@@ -7,13 +7,13 @@ public static partial class MissionLevel
 	static GameObject[] missions;
 	static Dictionary<string, GameObject> cars = new Dictionary<string, GameObject>();
 
-	// "mission1" (Leah and Muhammed, who waits for s_I_Leah) and "mission2" (Shopkeeper and Teacher), made once.
+	// "Embedded" (Leah and Muhammed, who waits for s_I_Leah) and "Checkpoint" (Shopkeeper and Teacher), made once.
 	public static GameObject[] MissionPrefabs()
 	{
 		if (missions != null && missions[0] != null && missions[1] != null)
 			return missions;
 
-		GameObject one = Mission("mission1", Car("Taxi", Color.yellow));
+		GameObject one = Mission("Embedded", Car("Taxi", Color.yellow));
 		Agent(one, "Leah", SpriteName.leah, Alignment.ISRAELI, new Vector3(8, 0, 6), 180);
 		Agent(one, "Muhammed", SpriteName.muhammed, Alignment.PALESTINIAN, new Vector3(-10, 0, 8), 90).isAvailableForConversation = false;
 		Score(one, "s_I_Leah", 1);
@@ -31,7 +31,7 @@ public static partial class MissionLevel
 		Add<BoxCollider>(Make("Roadworks", one.transform, new Vector3(38, 0, -28))).size = new Vector3(6, 6, 6);
 		Add<RoadNodeDeactivator>(one.transform.Find("Roadworks").gameObject);
 
-		GameObject two = Mission("mission2", Car("Van", Color.green));
+		GameObject two = Mission("Checkpoint", Car("Van", Color.green));
 		ConversationAgent shopkeeper = Agent(two, "Shopkeeper", SpriteName.oldMan, Alignment.PALESTINIAN, new Vector3(12, 0, -6), 270);
 		Agent(two, "Teacher", SpriteName.womanBlue, Alignment.ISRAELI, new Vector3(-8, 0, 12), 180);
 		Score(two, "e_article", 2);
@@ -74,25 +74,8 @@ public static partial class MissionLevel
 		agent.spriteName = sprite;
 		agent.alignment = alignment;
 		agent.npcName = "NPC_" + name;
-		agent.conversationPartI = Part((TextAsset)Resources.Load("English/Dialogue/" + name, typeof(TextAsset)));
-		agent.conversationPartII = Part(null);
-		agent.conversationPartIII = Part(null);
-		agent.conversationPartIV = Part(null);
-		agent.conversationPartV = Part(null);
-		agent.conversationPartVI = Part(null);
-		agent.conversationPartVII = Part(null);
-		agent.conversationPartVIII = Part(null);
-		agent.conversationPartIX = Part(null);
-		agent.conversationPartX = Part(null);
+		agent.conversationPartI.conversationScript = (TextAsset)Resources.Load("English/Dialogue/" + name, typeof(TextAsset));
 		return agent;
-	}
-
-	static AUXConversationPart Part(TextAsset script)
-	{
-		AUXConversationPart part = new AUXConversationPart();
-		part.conversationScript = script;
-		part.onlyActiveWhen = "";
-		return part;
 	}
 
 	static void Score(GameObject mission, string eventName, int score)

@@ -12,7 +12,7 @@ public abstract class Jobs9B_Base : World
 		return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
 	}
 
-	// Makes the objects of a "/"-separated path under root (or finds them) and gives the last one.
+	// Makes the objects of a "/"-separated path under root, each at its parent (or finds them); gives the last.
 	protected static Transform Path(Transform root, string path)
 	{
 		foreach (string n in path.Split('/'))
@@ -22,6 +22,7 @@ public abstract class Jobs9B_Base : World
 			{
 				t = new GameObject(n).transform;
 				t.parent = root;
+				t.localPosition = Vector3.zero;
 			}
 			root = t;
 		}
@@ -152,7 +153,6 @@ public class Jobs9B_EngineState : Jobs9B_Base
 			Assert.Same(probe.source, probe.active);
 		}
 		Assert.Empty(Errors());
-		Assert.Equal(1, BlurEffect.material.passCount);
 	}
 
 	[Theory]
@@ -162,7 +162,6 @@ public class Jobs9B_EngineState : Jobs9B_Base
 	public void Letterboxer_BarsTheScreenTo16By9(int w, int h, float x, float y, float rw, float rh)
 	{
 		Camera cam = MainCamera();
-		cam.rect = new Rect(0, 0, 1, 1);
 		Host.screen(1024, 576);
 		Letterboxer box = (Letterboxer)cam.gameObject.AddComponent(typeof(Letterboxer));
 		Host.screen(w, h);

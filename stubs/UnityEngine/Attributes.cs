@@ -1,6 +1,9 @@
 // Plain stand-in for the Unity engine (not the engine): the attributes the scripts carry.
 using System;
 
+// The host's tests read the state the stand-in keeps (shader globals, GL counts, line positions).
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 namespace UnityEngine
 {
 	[AttributeUsage(AttributeTargets.Class)]
@@ -43,3 +46,4 @@ namespace UnityEngine
 		public RangeAttribute(float min, float max) { }
 	}
 }
+

@@ -45,6 +45,7 @@ namespace UnityEngine
 			map[src] = go;
 			map[src.transform] = go.transform;
 			go.transform.m_LocalPosition = src.transform.m_LocalPosition;
+			go.transform.m_LocalScale = src.transform.m_LocalScale;
 			go.transform.m_LocalRotation = src.transform.m_LocalRotation;
 			if (parent != null)
 				go.transform.SetParent(parent);
