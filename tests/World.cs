@@ -35,6 +35,33 @@ public abstract class World : IDisposable
 		}
 	}
 
+	// The example's scenes from the loader (which opens the menu) to mission idx (0 Embedded,
+	// 1 Checkpoint) played alone, through the menu as a player starts it.
+	protected static void StartMission(int idx)
+	{
+		Scenes.RegisterAll();
+		Host.LoadLevel(3);
+		Step(3);
+		Click("Single Mission");
+		Host.Type("Maya");
+		Click("Create Game");
+		Click(idx == 0 ? "The Closed Road" : "The New School");
+		Click("Start Mission");
+		Step(3);
+	}
+
+	// Clicks a control by its text or texture name and runs the frames the click takes.
+	protected static void Click(string text, int nth = 0)
+	{
+		Host.ClickControl(text, nth);
+		Step(2);
+	}
+
+	protected static GameObject Find(string name)
+	{
+		return GameObject.Find(name);
+	}
+
 	// A scene object with the given components, scripts woken as the engine wakes them.
 	protected static GameObject Make(string name, params Type[] components)
 	{
