@@ -43,7 +43,7 @@ public static class Program
 		throw new DirectoryNotFoundException("002_Dialogue/Resources not found");
 	}
 
-	static void Run(string line)
+	public static void Run(string line)
 	{
 		int space = line.IndexOf(' ');
 		string command = space < 0 ? line : line.Substring(0, space);

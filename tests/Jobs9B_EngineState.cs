@@ -106,25 +106,62 @@ public class Jobs9B_EngineState : Jobs9B_Base
 	}
 
 	[Fact]
-	public void ShadowRenderer_PlacesTheShadowCameraAndKeysScaleTheShadow()
+	public void ShadowRenderer_ProjectsTheRectOnItsTextureAndKeysScaleTheShadow()
 	{
 		Camera dest = MainCamera();
+		dest.transform.position = new Vector3(3, 7, -2);
+		dest.transform.rotation = Quaternion.LookRotation(new Vector3(1, -1, 1));
 		Camera shadow = Get<Camera>(Make("Shadow", typeof(Camera)));
+		shadow.transform.rotation = Quaternion.LookRotation(Vector3.down, Vector3.forward);
 		ShadowRenderer.SetupMatrix(new Rect(0, 0, 20, 10), shadow, dest, 0, 0);
 		Assert.Equal(new Vector3(10, 50, 5), shadow.transform.position);
 		Assert.Equal(Matrix4x4.Ortho(-10, 10, -5, 5, 0, 50), shadow.projectionMatrix);
+		// _ShadowProj takes a point in dest's view to the shadow texture: the rect's far corner to (1, 1).
+		Vector3 t = ((Matrix4x4)Shader.globals["_ShadowProj"]).MultiplyPoint(dest.worldToCameraMatrix.MultiplyPoint(new Vector3(20, 0, 10)));
+		Assert.Equal(new[] { 1f, 1f }, new[] { t.x, t.y }, new FloatNear());
 		// An x offset of 0.1 shifts the frustum by -5 (0.1 of the height 50): from -15 to 5.
 		ShadowRenderer.SetupMatrix(new Rect(0, 0, 20, 10), shadow, dest, 0.1f, 0);
 		Assert.Equal(0.5f, shadow.projectionMatrix.m03, 4);
 
-		ShadowRenderer r = Get<ShadowRenderer>(Make("Shadows", typeof(ShadowRenderer)));
+		ShadowRenderer r = (ShadowRenderer)dest.gameObject.AddComponent(typeof(ShadowRenderer));
+		r.shadowColor = Color.white;
 		Host.PressKey(KeyCode.I);
 		Step();
 		Host.PressKey(KeyCode.I);
 		Step();
 		Host.PressKey(KeyCode.O);
 		Step();
-		Assert.Equal(1.1f, (float)Field(r, "scaleFac"), 4);
+		Assert.Equal(1.1f, ((Color)Shader.globals["_ShadowColor"]).a, 4);
+	}
+
+	[Fact]
+	public void CameraCubeLightManager_GivesShadersTheCameraRotationOnly()
+	{
+		Camera cam = MainCamera();
+		cam.gameObject.AddComponent(typeof(CameraCubeLightManager));
+		cam.transform.position = new Vector3(1, 2, 3);
+		cam.transform.rotation = Quaternion.LookRotation(new Vector3(1, 0, 1));
+		Step();
+		Matrix4x4 m = (Matrix4x4)Shader.globals["_ViewToWorld"];
+		Assert.Equal(Vector3.zero, m.MultiplyPoint(Vector3.zero));
+		Assert.True((m.MultiplyPoint(new Vector3(0, 0, -1)) - cam.transform.rotation * Vector3.forward).magnitude < 1e-5f);
+	}
+
+	[Fact]
+	public void LightWires_SagsTheWireToItsLastChild()
+	{
+		GameObject wire = Make("Wire", typeof(LineRenderer));
+		Path(wire.transform, "Mid").localPosition = Vector3.one;
+		Path(wire.transform, "End").localPosition = new Vector3(9, 0, 0);
+		wire.AddComponent(typeof(LightWires));
+		Step();
+		Vector3[] p = Get<LineRenderer>(wire).Positions;
+		Assert.Equal(new[] { 10f, 0, 9 }, new[] { p.Length, p[0].magnitude, p[9].x }, new FloatNear());
+		for (int i = 1; i < 9; i++)
+			Assert.Equal(new[] { i, p[9 - i].y }, new[] { p[i].x, p[i].y }, new FloatNear());
+		// Parabolic: 1 - (1 - 2i/9)^2 of a depth 0.05 to 0.1 of the length.
+		Assert.Equal(2.5f, p[4].y / p[1].y, 3);
+		Assert.InRange(-p[4].y / (80f / 81), 0.45f, 0.9f);
 	}
 
 	// Sees the texture each image effect before it on the camera left active.
@@ -140,18 +177,26 @@ public class Jobs9B_EngineState : Jobs9B_Base
 	}
 
 	[Fact]
-	public void BlurEffect_EndsWithItsBlitIntoTheDestination()
+	public void BlurEffect_PingPongsItsPassesAndBlitsTheLast()
 	{
 		Camera cam = MainCamera();
 		BlurEffect blur = (BlurEffect)cam.gameObject.AddComponent(typeof(BlurEffect));
 		ActiveProbe probe = (ActiveProbe)cam.gameObject.AddComponent(typeof(ActiveProbe));
-		foreach (int levels in new int[] { 0, 1, 2 })
+		Texture[] read = new Texture[3];
+		for (int levels = 0; levels < 3; levels++)
 		{
 			blur.levels = levels;
+			GL.primitives = GL.vertices = 0;
 			Step();
-			Assert.NotNull(probe.source);
+			// One quad each: the 4x downsample, each level, the blit.
+			Assert.Equal(new[] { levels + 2, 4 * (levels + 2), 0 }, new[] { GL.primitives, GL.vertices, GL.matrixDepth });
 			Assert.Same(probe.source, probe.active);
+			read[levels] = (Texture)Shader.globals["__RenderTex"];
+			Assert.Equal(1024 / 4, read[levels].width);
 		}
+		// The same two buffers come each frame: the blit reads the one the last pass wrote.
+		Assert.NotSame(read[0], read[1]);
+		Assert.Same(read[0], read[2]);
 		Assert.Empty(Errors());
 	}
 

@@ -33,14 +33,14 @@ public class Jobs9B_Texts : Jobs9B_Base
 		Assert.Equal("T2", ((MissionInfo)MissionInfo.missions[1]).title);
 	}
 
-	// Each error names the source, and the line and column where the offending node starts.
+	// Each error names the source and the reader's line and column: after the element for one read whole.
 	[Fact]
 	public void MissionInfo_LogsMisplacedTagsWithTheirPlace()
 	{
 		MissionInfo.SetSourceScript(Host.NewTextAsset("Bad", "<missionlist>\n<title>T</title>\n<mission>\n<foo/>\nloose\n</mission>\n</missionlist>"));
 		Assert.Equal(new[]
 		{
-			"ERROR: Title is only allowed inside a <Mission> structure. Bad:(2,2)",
+			"ERROR: Title is only allowed inside a <Mission> structure. Bad:(2,17)",
 			"ERROR: Mission does not have an ID tag. Bad:(3,2)",
 			"ERROR: Unexpected tag type foo. Bad:(4,2)",
 			"ERROR: Bare text is only valid inside <p> tags. Bad:(4,7)",
@@ -68,7 +68,7 @@ public class Jobs9B_Texts : Jobs9B_Base
 		ArticleHeadline.SetSourceScript(Host.NewTextAsset("Bad", "<headlinelist>\n<headline>H</headline>\n<mission>\n<what/>\n</mission>\n</headlinelist>"));
 		Assert.Equal(new[]
 		{
-			"ERROR: <headline> is only allowed inside a <Mission> structure. Bad:(2,2)",
+			"ERROR: <headline> is only allowed inside a <Mission> structure. Bad:(2,23)",
 			"ERROR: Mission does not have an ID tag. Bad:(3,2)",
 		}, Errors());
 		Assert.True(Logged("LOG: Unknown element: what:(4,2)"));
