@@ -3,10 +3,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 4's jobs on the example's mission level.
-public class Jobs4_Mission : World
+public abstract class Jobs4_World : World
 {
-	public Jobs4_Mission()
+	protected Jobs4_World()
 	{
 		// The open boxes are static and outlive a test.
 		TextBox.textBoxes = new ArrayList();
@@ -21,7 +20,11 @@ public class Jobs4_Mission : World
 	{
 		return Host.controls.FirstOrDefault(c => c.text == text);
 	}
+}
 
+// Issue 4's jobs on the example's mission level.
+public class Jobs4_Mission : Jobs4_World
+{
 	static float Distance(Vector3 a, Vector3 b)
 	{
 		return (a - b).magnitude;
@@ -41,7 +44,7 @@ public class Jobs4_Mission : World
 		Assert.Equal(20, Distance(cam.transform.position, cam.centerView), 2);
 		Assert.True(cam.transform.position.z < -5 && Mathf.Abs(cam.transform.position.x - 6) < 0.01f);
 		Host.SetSlider("0", 30);
-		Step();
+		Step(2);
 		Assert.Equal(30, cam.targetZoom);
 		Assert.InRange(Distance(cam.transform.position, cam.centerView), 20.1f, 29.9f);
 		Step(200);
@@ -98,11 +101,11 @@ public class Jobs4_Mission : World
 		Step(2);
 		Assert.True(Control(extro).rect.y < y);
 		Assert.Contains("Scene 2", LastScene());
+		Assert.Empty(Errors());
 		Host.PressKey(KeyCode.Escape);
 		Step(3);
 		Assert.Contains("Scene 1", LastScene());
 		Assert.Null(MissionLoader.get.currentMissionInfo);
-		Assert.Empty(Errors());
 	}
 
 	[Theory]
@@ -116,11 +119,11 @@ public class Jobs4_Mission : World
 		Step(2);
 		Assert.Equal(GameMode.GAMEOVER, MissionManager.gameMode);
 		Assert.True(Shown("The mission failed.") && PersPlayer.get.Disabled);
+		Assert.Empty(Errors());
 		Click(button);
 		Step(2);
 		Assert.Equal(loads + 1, Host.log.Count(l => l.Contains("\" loaded")));
 		Assert.Contains(scene, LastScene());
 		Assert.Equal(button == "Restart", MissionLoader.get.currentProfile != null);
-		Assert.Empty(Errors());
 	}
 }

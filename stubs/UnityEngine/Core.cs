@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -485,7 +486,10 @@ namespace UnityEngine
 				Call(c, "OnDisable", null);
 			}
 			if (c.awoken)
+			{
+				c.awoken = false;
 				Call(c, "OnDestroy", null);
+			}
 		}
 
 		static void Mark(GameObject go)
@@ -518,9 +522,12 @@ namespace UnityEngine
 				Debug.LogError("Level " + index + " couldn't be loaded: no such scene");
 				return;
 			}
-			foreach (GameObject go in LiveObjects())
-				if (go.transform.m_Parent == null && !go.keep)
-					DestroyNow(go);
+			// Every object that goes is told before any of them is gone.
+			List<GameObject> going = LiveObjects().Where(go => go.transform.m_Parent == null && !go.keep).ToList();
+			foreach (GameObject go in going)
+				Notify(go);
+			foreach (GameObject go in going)
+				DestroyNow(go);
 			objects.RemoveAll(go => go.destroyed);
 			loadedLevel = index;
 			building++;
