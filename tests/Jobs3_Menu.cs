@@ -19,6 +19,14 @@ public class Jobs3_Menu : World
 		return Host.controls.First(c => c.text == text).style;
 	}
 
+	// A mouse click in the middle of the control drawn with this text, as a player clicks it.
+	static void ClickAt(string text)
+	{
+		Rect r = Host.controls.First(c => c.text == text).rect;
+		Host.ClickMouse(r.x + r.width / 2, r.y + r.height / 2);
+		Step(2);
+	}
+
 	static void OpenMenu()
 	{
 		Scenes.RegisterAll();
@@ -26,7 +34,7 @@ public class Jobs3_Menu : World
 		Step(3);
 	}
 
-	// A saved profile with both example missions available, reached on the load screen as the
+	// Two saved profiles (Noa has both missions); Noa picked on the load screen, reached as the
 	// game reaches any menu place: MissionLoader.LoadMenu, read by MainMenu.Start.
 	static void LoadSavedProfile()
 	{
@@ -64,9 +72,7 @@ public class Jobs3_Menu : World
 		Assert.Equal(MenuPlace.newProfile, Menu.menuPlace);
 		Assert.Contains(Host.controls, c => c.text.StartsWith("Sara") && c.style == "editField");
 
-		Rect male = Host.controls.Where(c => c.style == "characterSelectionBox").ElementAt(1).rect;
-		Host.ClickMouse(male.x + 10, male.y + 10);
-		Step(2);
+		ClickAt("Male reporter");
 		Assert.Contains(Host.controls, c => c.text.StartsWith("Adam") && c.style == "editField");
 
 		Host.Type("\b\b\b\b  ");
@@ -78,7 +84,8 @@ public class Jobs3_Menu : World
 		Assert.Equal("mmButtonDis", StyleOf("Type a name"));
 
 		Host.Type("\b\bMaya");
-		Click("Create Game");
+		Step();
+		ClickAt("Create Game");
 		Assert.Equal(MenuPlace.chooseMission, Menu.menuPlace);
 		Assert.Equal("Maya", MissionLoader.get.currentProfile.profileName);
 		Assert.True(MissionLoader.get.currentProfile.male);
@@ -100,8 +107,7 @@ public class Jobs3_Menu : World
 		Click("The New School");
 		Assert.Equal("loadButtonSelected", StyleOf("The New School"));
 
-		Host.ClickControl("Start Mission");
-		Step();
+		Click("Start Mission");
 		Assert.True(Shown("Loading..."));
 		Step(2);
 		Assert.True(Logged("Scene 2 \"mission\" loaded"));
@@ -141,5 +147,51 @@ public class Jobs3_Menu : World
 		Assert.Equal(1.5f, globals["g_player_level"]);
 		Assert.Equal(2f, globals["g_leah_attitude"]);
 		Assert.Equal("Week 2", GameProfile.GetLastSave("Noa"));
+	}
+
+	[Fact]
+	public void GameProfile_SaveLoadKeepsMissionsArticleAndPaper()
+	{
+		ConversationManager cm = Get<ConversationManager>(Make("ConversationManager", typeof(ConversationManager)));
+		Make("QuoteManager", typeof(QuoteManager));
+		cm.globalVariables["g_m1_newspaper_israeli"] = 1f;
+		Article article = new Article();
+		article.quotes = new[] { "We were scared.", "It is \"closed\", again.", "" };
+		article.selectedHeadline = 2;
+		article.newsValue = 7;
+		article.palAlign = -1;
+		GameProfile p = new GameProfile("Noa", true);
+		p.SetMissionAvailability("Embedded", true);
+		p.SetMissionAvailability("Checkpoint", false);
+		p.SetMissionDone("Embedded");
+		p.SetMissionArticle("Embedded", article);
+		p.SaveProfile("Week 1");
+
+		GameProfile back = GameProfile.LoadProfile("Noa", "Week 1");
+		Assert.Equal("Noa", back.profileName);
+		Assert.True(back.male);
+		Assert.True(back.IsAvailable("Embedded"));
+		Assert.False(back.IsAvailable("Checkpoint"));
+		Assert.False(back.IsAvailable("Other"));
+		Assert.Equal(article.GetArrayList().ToArray(), back.GetMissionArticle("Embedded").GetArrayList().ToArray());
+		Assert.Equal(2, back.GetMissionArticleType("Embedded"));
+		Assert.Null(back.GetMissionArticle("Checkpoint"));
+		Assert.Null(GameProfile.LoadProfile("Noa", "Week 9"));
+		Assert.Empty(Errors());
+	}
+
+	[Fact]
+	public void ProfileList_KeepsEachNameOnceInOrder_LastSaveIsTheLatest()
+	{
+		Assert.Empty(GameProfile.GetProfileList());
+		GameProfile.AddProfile("Noa");
+		GameProfile.AddProfile("Omar");
+		GameProfile.AddProfile("Noa");
+		Assert.Equal(new object[] { "Noa", "Omar" }, GameProfile.GetProfileList().ToArray());
+		GameProfile p = new GameProfile("Noa", false);
+		p.SaveProfile("Week 1");
+		p.SaveProfile("Week 2");
+		Assert.Equal("Week 2", GameProfile.GetLastSave("Noa"));
+		Assert.NotNull(GameProfile.LoadProfile("Noa", "Week 1"));
 	}
 }

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -84,10 +83,27 @@ public class Jobs5_Walking : World
 		Assert.True((PersPlayer.get.transform.position - leah.chatSpot).magnitude < 0.01f);
 	}
 
+	// World.StartMission(1) reaches mission 0: the last mission ("The New School") is the bonus one,
+	// locked until its word is typed on the mission list.
+	static void StartCheckpoint()
+	{
+		Scenes.RegisterAll();
+		Host.LoadLevel(3);
+		Step(3);
+		Click("Single Mission");
+		Host.Type("Maya");
+		Click("Create Game");
+		Host.Type("bonus1984");
+		Step();
+		Click("The New School");
+		Click("Start Mission");
+		Step(3);
+	}
+
 	[Fact]
 	public void EnteringAreaTrigger_NpcStartsItsTalkThroughTheQueue()
 	{
-		StartMission(1);
+		StartCheckpoint();
 		ClickGround(new Vector3(13, 0, -13));
 		for (int i = 0; i < 400 && !ConversationManager.get.isRunning; i++)
 			Step();

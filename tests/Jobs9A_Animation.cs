@@ -31,7 +31,7 @@ public class Jobs9A_Animation : World
 		rig.AddComponent(typeof(AnimationController));
 		SpriteManagerMesh m = Get<SpriteManagerMesh>(Make("Sprites", typeof(SpriteManagerMesh)));
 		m.model = rig;
-		return (AnimationController)m.Spawn(new GameObject("npc").transform).GetComponentInChildren(typeof(AnimationController));
+		return (AnimationController)m.Spawn(new GameObject("npc").transform).transform.GetComponentInChildren(typeof(AnimationController));
 	}
 
 	[Fact]

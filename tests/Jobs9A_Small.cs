@@ -208,6 +208,7 @@ public class Jobs9A_Small : World
 		Host.MoveMouse(0, 0);
 		Step();
 		Assert.Equal(Color.grey, Get<GUITexture>(lever).color);
+		Object.DestroyImmediate(lever);
 		GameObject knob = Box("knob", new Vector3(0, 0, 3), typeof(ForwardMouseToParent));
 		knob.transform.parent = target.transform;
 		Host.ClickMouse(512, 384);

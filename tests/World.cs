@@ -43,8 +43,14 @@ public abstract class World : IDisposable
 		Host.LoadLevel(3);
 		Step(3);
 		Click("Single Mission");
-		Host.Type("Maya");
+		Host.Type("\b\b\b\bMaya");
 		Click("Create Game");
+		if (idx == 1)
+		{
+			// The last mission opens only for the bonus word.
+			Host.Type("bonus1984");
+			Step();
+		}
 		Click(idx == 0 ? "The Closed Road" : "The New School");
 		Click("Start Mission");
 		Step(3);

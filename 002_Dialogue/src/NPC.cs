@@ -71,7 +71,7 @@ public class NPC : MonoBehaviour
 		{
 			model = sprite.Spawn(transform);
 			renderers = model.GetComponentsInChildren(typeof(Renderer));
-			animationController = (AnimationController)model.GetComponentInChildren(typeof(AnimationController));
+			animationController = (AnimationController)model.transform.GetComponentInChildren(typeof(AnimationController));
 			animationController.Play(idleAnimation, true);
 		}
 

@@ -40,7 +40,7 @@ public class SpriteManagerMesh : MonoBehaviour
 		GameObject copy = (GameObject)Instantiate(model, parent.position, parent.rotation);
 		copy.transform.parent = parent;
 
-		AnimationController controller = (AnimationController)copy.GetComponentInChildren(typeof(AnimationController));
+		AnimationController controller = (AnimationController)copy.transform.GetComponentInChildren(typeof(AnimationController));
 		foreach (AnimationState state in controller.animation)
 		{
 			int layer = GetLayer(state.clip.name);

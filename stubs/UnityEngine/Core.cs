@@ -130,7 +130,12 @@ namespace UnityEngine
 			GameObject hit = null;
 			Camera cam = Camera.main;
 			RaycastHit info;
-			if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out info, float.PositiveInfinity, -1))
+			// A GUI element under the mouse (the camera's GUILayer) comes before the colliders.
+			GUILayer layer = cam != null ? (GUILayer)cam.GetComponent(typeof(GUILayer)) : null;
+			GUIElement element = layer != null ? layer.HitTest(Input.mousePosition) : null;
+			if (element != null)
+				hit = element.gameObject;
+			else if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out info, float.PositiveInfinity, -1))
 				hit = info.transform.gameObject;
 			if (hit != mouseOver)
 			{

@@ -119,7 +119,7 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public Component GetComponentInChildren(Type type)
+		internal Component GetComponentInChildren(Type type)
 		{
 			List<Component> found = new List<Component>();
 			CollectInChildren(type, found);
@@ -131,7 +131,7 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 
 		// Calls the method on every script of an active object.
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		internal void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = false;
 			if (m_Active)
