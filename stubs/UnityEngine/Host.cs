@@ -42,8 +42,8 @@ namespace UnityEngine
 			Screen.m_Height = height;
 		}
 
-		// Forgets every object, scene, resource, log line, time and input; PlayerPrefs are read again
-		// from their file.
+		// Forgets every object, scene, resource, log line, time and input, and starts Random over;
+		// PlayerPrefs are read again from their file.
 		public static void Reset()
 		{
 			Engine.Reset();
@@ -51,6 +51,7 @@ namespace UnityEngine
 			Input.Reset();
 			Physics.Reset();
 			Systems.Reset();
+			Random.Seed(0);
 			PlayerPrefs.Forget();
 			log.Clear();
 			quitRequested = false;
