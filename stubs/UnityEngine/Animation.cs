@@ -35,7 +35,7 @@ namespace UnityEngine
 
 		public bool enabled;
 		public float weight;
-		public float time;
+		internal float time;
 		public float speed = 1;
 		public int layer;
 		public WrapMode wrapMode;
@@ -50,7 +50,7 @@ namespace UnityEngine
 
 		public string name { get { return m_Name; } }
 		public AnimationClip clip { get { return m_Clip; } }
-		public float length { get { return m_Clip.length; } }
+		internal float length { get { return m_Clip.length; } }
 
 		public float normalizedTime
 		{

@@ -1,8 +1,10 @@
 // Plain stand-in for the Unity engine (not the engine): the attributes the scripts carry.
 using System;
 
-// The host's tests read the state the stand-in keeps (shader globals, GL counts, line positions).
+// The host (the example and its tests) reads and sets the state the stand-in keeps beside the
+// engine's API (scale, style names, shader globals, GL counts, line positions, particle counts).
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Example")]
 
 namespace UnityEngine
 {

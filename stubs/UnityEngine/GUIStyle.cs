@@ -31,10 +31,10 @@ namespace UnityEngine
 
 	public class RectOffset
 	{
-		public int left;
-		public int right;
-		public int top;
-		public int bottom;
+		internal int left;
+		internal int right;
+		internal int top;
+		internal int bottom;
 
 		// The rect shrunk by the offsets on each side.
 		public Rect Remove(Rect rect)
@@ -51,7 +51,7 @@ namespace UnityEngine
 
 	public class GUIStyle
 	{
-		public string name = "";
+		internal string name = "";
 		public GUIStyleState normal = new GUIStyleState();
 		public GUIStyleState hover = new GUIStyleState();
 		public GUIStyleState active = new GUIStyleState();

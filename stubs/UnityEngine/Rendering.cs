@@ -21,7 +21,7 @@ namespace UnityEngine
 		public Material[] sharedMaterials { get; set; } = new Material[0];
 
 		// Set each frame from Camera.main (see Systems.Frame).
-		public bool isVisible { get { return visible; } }
+		internal bool isVisible { get { return visible; } }
 
 		// The first read gives this renderer its own copy of its first material, which is then used in its place.
 		// A renderer with no material gets an empty one.
@@ -329,7 +329,7 @@ namespace UnityEngine
 			m_Height = height;
 		}
 
-		public bool isPlaying { get { return playing; } }
+		internal bool isPlaying { get { return playing; } }
 
 		public void Play()
 		{
@@ -428,7 +428,7 @@ namespace UnityEngine
 		public Vector3 localVelocity { get; set; }
 
 		// Host side: the particles alive.
-		public int particleCount { get { return energies.Count; } }
+		internal int particleCount { get { return energies.Count; } }
 
 		// The list is replaced, never changed in place, so a copy made by Instantiate has its own.
 		void Add(int count, float energy)

@@ -30,7 +30,7 @@ namespace UnityEngine
 		}
 
 		// GUITexture takes its size from it.
-		public Vector3 localScale
+		internal Vector3 localScale
 		{
 			get { return m_LocalScale; }
 			set { m_LocalScale = value; }
