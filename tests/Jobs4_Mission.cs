@@ -5,12 +5,6 @@ using Xunit;
 
 public abstract class Jobs4_World : World
 {
-	protected Jobs4_World()
-	{
-		// The open boxes are static and outlive a test.
-		TextBox.textBoxes = new ArrayList();
-	}
-
 	protected static string LastScene()
 	{
 		return Host.log.Last(l => l.Contains("\" loaded"));

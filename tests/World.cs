@@ -15,6 +15,8 @@ public abstract class World : IDisposable
 		Host.quiet = true;
 		Host.prefsPath = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Guid.NewGuid() + ".txt");
 		Host.dataPath = DataPath;
+		// The open text boxes are static and would outlive a test.
+		TextBox.textBoxes.Clear();
 	}
 
 	public virtual void Dispose()
