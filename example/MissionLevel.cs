@@ -30,7 +30,6 @@ public static partial class MissionLevel
 		GameObject conversations = Make("ConversationManager", null, Vector3.zero);
 		ConversationManager cm = Add<ConversationManager>(conversations);
 		cm.template = Host.NewTextAsset("LogTemplate", "${name}: ${question}\n${reply}\n");
-		cm.missionLogTemplate = Host.NewTextAsset("MissionLogTemplate", "${log}\n");
 
 		GameObject quotes = Make("QuoteManager", null, Vector3.zero);
 		Art(Add<QuoteManager>(quotes));
@@ -252,14 +251,14 @@ public static partial class MissionLevel
 		return go;
 	}
 
-	static Texture2D Tex(string name, int width, int height)
+	internal static Texture2D Tex(string name, int width, int height)
 	{
 		return new Texture2D(name, width, height);
 	}
 
 	// Placeholder art for the public fields still empty: a style (also for an unnamed one), a blank texture or
 	// the level's skin, named by the field.
-	static T Art<T>(T target)
+	internal static T Art<T>(T target)
 	{
 		foreach (FieldInfo field in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{

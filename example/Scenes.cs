@@ -1,5 +1,7 @@
 // The example start, doing the engine's part: the scenes and resources the scripts load, built in code with placeholder art.
 using UnityEngine;
+// Tex and Art, the placeholder-art helpers, are MissionLevel's.
+using static MissionLevel;
 
 public static class Scenes
 {
@@ -26,16 +28,6 @@ public static class Scenes
 		});
 	}
 
-	static Texture2D Tex(string name, int width, int height)
-	{
-		return new Texture2D(name, width, height);
-	}
-
-	static GUIStyle Style(string name)
-	{
-		return new GUIStyle { name = name };
-	}
-
 	static GameObject MainCamera()
 	{
 		GameObject go = new GameObject("Main Camera");
@@ -54,14 +46,8 @@ public static class Scenes
 		GameObject go = new GameObject("SeriousGUI");
 		SeriousGUI sg = (SeriousGUI)go.AddComponent(typeof(SeriousGUI));
 		sg.alignment1Icon = Tex("alignment1Icon", 24, 16);
-		sg.alignment1Bar = Style("alignment1Bar");
 		sg.alignment2Icon = Tex("alignment2Icon", 24, 16);
-		sg.alignment2Bar = Style("alignment2Bar");
-		sg.alignmentThumb = Style("alignmentThumb");
-		sg.levelBar = Style("levelBar");
-		sg.levelThumb = Style("levelThumb");
-		sg.levelText = Style("levelText");
-		sg.boxText = Style("boxText");
+		Art(sg);
 		return go;
 	}
 
@@ -94,47 +80,20 @@ public static class Scenes
 		MainMenu menu = (MainMenu)new GameObject("MainMenu").AddComponent(typeof(MainMenu));
 		menu.background = Tex("MenuBackground", 1024, 768);
 		menu.skin = new GUISkin();
-		menu.mainmenuBackground = Style("mainmenuBackground");
-		menu.missionBackground = Style("missionBackground");
-		menu.seperatorLine = Style("seperatorLine");
-		menu.darkBox = Style("darkBox");
-		menu.mmButton = Style("mmButton");
-		menu.mmButtonDis = Style("mmButtonDis");
-		menu.mmButtonDis2 = Style("mmButtonDis2");
-		menu.loadButton = Style("loadButton");
-		menu.loadButtonDis = Style("loadButtonDis");
-		menu.loadButtonSelected = Style("loadButtonSelected");
-		menu.loadGameList = Style("loadGameList");
-		menu.missionDesc = Style("missionDesc");
-		menu.smallText = Style("smallText");
-		menu.medText = Style("medText");
-		menu.largeText = Style("largeText");
-		menu.editField = Style("editField");
-		menu.characterSelectionBox = Style("characterSelectionBox");
-		menu.backButton = Style("backButton");
-		menu.playerStatsBox = Style("playerStatsBox");
 		menu.malePhoto = Tex("MalePhoto", 100, 130);
 		menu.femalePhoto = Tex("FemalePhoto", 100, 130);
-		menu.mainMenuRect = new Rect(350, 286, 322, 354);
-		menu.rightWindow = new Rect(512, 100, 412, 568);
-		menu.midNarrowWindow = new Rect(312, 100, 400, 568);
-		menu.rightNarrowWindow = new Rect(624, 100, 300, 568);
-		menu.articlePos = new Vector2(310, 63);
 		// [0] selected and hover, [1] pressed, [2] not selected.
 		menu.danishFlag = Flag("Danish");
 		menu.englishFlag = Flag("English");
 		menu.germanFlag = Flag("German");
 		menu.swedishFlag = Flag("Swedish");
-		menu.languageButton = Style("languageButton");
+		Art(menu);
 		menu.languageButton.normal.background = menu.englishFlag[2];
 
 		// The loading screen draws with the TextScroller's styles.
-		TextScroller scroller = (TextScroller)new GameObject("TextScroller").AddComponent(typeof(TextScroller));
-		scroller.backgroundBox = Style("backgroundBox");
-		scroller.seperatorLine = Style("seperatorLine");
-		scroller.innerBox = Style("innerBox");
-		scroller.textStyle = Style("textStyle");
+		Art((TextScroller)new GameObject("TextScroller").AddComponent(typeof(TextScroller)));
 
+		// The objects GameMenu hooks up (it hides ClickToBegin at once) and fades with.
 		new GameObject("MissionInfo").AddComponent(typeof(GUITexture));
 		new GameObject("MissionList").AddComponent(typeof(GUITexture));
 		GameObject description = new GameObject("MissionDescription");
@@ -172,7 +131,6 @@ public static class Scenes
 		GameMenu gameMenu = (GameMenu)new GameObject("GameMenu").AddComponent(typeof(GameMenu));
 		gameMenu.missionSource = Text("English/MissionMenu");
 		gameMenu.missionListTemplate = Host.NewTextAsset("MissionListTemplate", "<html><body>$text</body></html>");
-		gameMenu.missionInfoTemplate = Host.NewTextAsset("MissionInfoTemplate", "<html><body>$text<p><a href='$beginMissionURL'>$beginMission</a></p></body></html>");
 		gameMenu.missionPrefabs = loader.missionPrefabs;
 	}
 

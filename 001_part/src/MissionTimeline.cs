@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// A timeline driven by mission events: an event that names one of its states applies that state's setup.
 /// </summary>

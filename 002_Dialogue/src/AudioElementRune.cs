@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// One sound of a SoundZoneRune. Zero radii and times are replaced by the zone's defaults.
 /// </summary>

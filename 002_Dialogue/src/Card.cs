@@ -1,6 +1,5 @@
 using System.Collections;
 using Dialogue;
-using UnityEngine;
 
 /// <summary>
 /// One card of a dialogue script: the NPC's line, an optional emotion and quote, and the replies.

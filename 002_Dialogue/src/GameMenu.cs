@@ -3,8 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Xml;
 using System.IO;
-using System.Text;
-using System.Text.RegularExpressions;
 
 /// <summary>
 /// Persistent menu controller; survives level loads and is reachable through the static get.

@@ -14,12 +14,6 @@ public class NPC : MonoBehaviour
 	/// </summary>
 	public bool isAvailableForConversation = true;
 
-	/// <summary>
-	/// Looped on the model once it is spawned.
-	/// </summary>
-	[HideInInspector]
-	public string idleAnimation = "Idle2";
-
 	private GameObject model;
 	private Component[] renderers;
 	private AnimationController animationController;
@@ -72,7 +66,7 @@ public class NPC : MonoBehaviour
 			model = sprite.Spawn(transform);
 			renderers = model.GetComponentsInChildren(typeof(Renderer));
 			animationController = (AnimationController)model.transform.GetComponentInChildren(typeof(AnimationController));
-			animationController.Play(idleAnimation, true);
+			animationController.Play("Idle2", true);
 		}
 
 		NPCManager.get.NPCCreated(this);

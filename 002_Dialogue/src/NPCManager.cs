@@ -40,10 +40,7 @@ public class NPCManager : MonoBehaviour
 
 	public void NPCCreated(NPC npc)
 	{
-		if (!npcs.Contains(npc))
-		{
-			npcs.Add(npc);
-		}
+		npcs.Add(npc);
 	}
 
 	public void NPCDestroyed(NPC npc)
@@ -54,10 +51,7 @@ public class NPCManager : MonoBehaviour
 	public void CACreated(ConversationAgent agent)
 	{
 		npcs.Remove(agent);
-		if (!conversationAgents.Contains(agent))
-		{
-			conversationAgents.Add(agent);
-		}
+		conversationAgents.Add(agent);
 	}
 
 	public void CADestroyed(ConversationAgent agent)

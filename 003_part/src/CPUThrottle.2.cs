@@ -1,5 +1,3 @@
-using UnityEngine;
-
 public partial class CPUThrottle {
 	public int timeLeft;
 	public float capFps;

@@ -4,18 +4,18 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default, Once, Loop, PingPong, ClampForever }
+	public enum WrapMode { Default, Once, Loop, ClampForever }
 
 	public enum PlayMode { StopSameLayer, StopAll }
 
-	public enum AnimationBlendMode { Blend, Additive }
+	public enum AnimationBlendMode { Blend }
 
 	public class AnimationClip : Object
 	{
 		float m_Length;
 
 		// Host side: a clip with a name and a length in seconds.
-		public AnimationClip(string name, float length)
+		internal AnimationClip(string name, float length)
 		{
 			this.name = name;
 			m_Length = length;

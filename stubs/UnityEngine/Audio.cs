@@ -6,7 +6,7 @@ namespace UnityEngine
 		float m_Length;
 
 		// Host side: a clip with a name and a length in seconds.
-		public AudioClip(string name, float length)
+		internal AudioClip(string name, float length)
 		{
 			this.name = name;
 			m_Length = length;

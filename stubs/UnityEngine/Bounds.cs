@@ -23,13 +23,11 @@ namespace UnityEngine
 		public Vector3 extents
 		{
 			get { return e; }
-			set { e = value; }
 		}
 
 		public Vector3 size
 		{
 			get { return e * 2f; }
-			set { e = value * 0.5f; }
 		}
 
 		internal Vector3 min { get { return c - e; } }

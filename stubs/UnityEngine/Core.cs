@@ -27,7 +27,6 @@ namespace UnityEngine
 		internal static Dictionary<string, Object> resources = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		internal static int frameCount;
 		internal static int pendingLevel = -1;
-		internal static int loadedLevel = -1;
 		static int building;
 		static List<Object> pendingDestroy = new List<Object>();
 		static List<Coroutine> routines = new List<Coroutine>();
@@ -147,7 +146,7 @@ namespace UnityEngine
 			}
 			if (mouseDown)
 			{
-				if (Input.MouseHeld(0))
+				if (Input.GetMouseButtonDown(0))
 					mouseDown.SendMessage("OnMouseDrag", null, SendMessageOptions.DontRequireReceiver);
 				else
 				{
@@ -534,7 +533,6 @@ namespace UnityEngine
 			foreach (GameObject go in going)
 				DestroyNow(go);
 			objects.RemoveAll(go => go.destroyed);
-			loadedLevel = index;
 			building++;
 			try
 			{
@@ -569,7 +567,6 @@ namespace UnityEngine
 			invokes.Clear();
 			frameCount = 0;
 			pendingLevel = -1;
-			loadedLevel = -1;
 			building = 0;
 			mouseOver = mouseDown = null;
 		}

@@ -9,21 +9,13 @@ namespace UnityEngine
 {
 	internal static partial class Engine
 	{
-		// Copies a GameObject hierarchy (a component's whole object; that copy's component is returned)
-		// or an asset. References inside the copied hierarchy point at the copies.
+		// Copies a GameObject hierarchy (a component's whole object; that copy's component is returned).
+		// References inside the copied hierarchy point at the copies.
 		internal static Object Instantiate(Object original, bool place, Vector3 position, Quaternion rotation)
 		{
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			Component comp = original as Component;
 			GameObject src = comp != null ? comp.m_GameObject : original as GameObject;
-			if (src == null)
-			{
-				Object asset = (Object)New(original.GetType());
-				map[original] = asset;
-				CopyFields(original, asset, map);
-				asset.m_Name = original.m_Name + "(Clone)";
-				return asset;
-			}
 			GameObject copy = CloneTree(src, null, map);
 			foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
 				if (pair.Key is Component && !(pair.Key is Transform))
@@ -118,8 +110,6 @@ namespace UnityEngine
 				return true;
 			if (t.IsArray)
 				return t.GetArrayRank() == 1 && Saved(t.GetElementType());
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-				return Saved(t.GetGenericArguments()[0]);
 			return !t.IsAbstract && (t.Assembly == engineAssembly || UserSerializable(t));
 		}
 
@@ -143,8 +133,6 @@ namespace UnityEngine
 			Array a = v as Array;
 			if (a != null)
 			{
-				if (a.Rank != 1)
-					return a.Clone();
 				Array n = Array.CreateInstance(t.GetElementType(), a.Length);
 				map[v] = n;
 				for (int i = 0; i < a.Length; i++)
@@ -152,15 +140,6 @@ namespace UnityEngine
 				return n;
 			}
 			bool canMake = t.GetConstructor(Type.EmptyTypes) != null;
-			IDictionary dict = v as IDictionary;
-			if (dict != null && canMake)
-			{
-				IDictionary n = (IDictionary)Activator.CreateInstance(t);
-				map[v] = n;
-				foreach (DictionaryEntry e in dict)
-					n[Copy(e.Key, map)] = Copy(e.Value, map);
-				return n;
-			}
 			MethodInfo add = Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public), m => m.Name == "Add" && m.GetParameters().Length == 1);
 			if (v is IEnumerable && canMake && add != null)
 			{

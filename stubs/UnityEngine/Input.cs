@@ -28,7 +28,7 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		// Key names for GetKeyDown(string): letters and digits as themselves, the rest from this table.
+		// Key names for GetKeyDown(string): letters as themselves, the rest from this table.
 		static readonly string[] names = { "backspace", "tab", "return", "escape", "space", "delete", "up", "down", "right", "left", "page up", "page down", "enter", "left shift", "right shift" };
 		static readonly KeyCode[] namedKeys = { KeyCode.Backspace, KeyCode.Tab, KeyCode.Return, KeyCode.Escape, KeyCode.Space, KeyCode.Delete, KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.LeftArrow, KeyCode.PageUp, KeyCode.PageDown, KeyCode.KeypadEnter, KeyCode.LeftShift, KeyCode.RightShift };
 
@@ -108,17 +108,7 @@ namespace UnityEngine
 			{
 				return (KeyCode)Enum.Parse(typeof(KeyCode), name.ToUpperInvariant());
 			}
-			if (name.Length == 1 && char.IsDigit(name[0]))
-			{
-				return (KeyCode)Enum.Parse(typeof(KeyCode), "Alpha" + name);
-			}
 			throw new ArgumentException("Input Key named: " + name + " is unknown");
-		}
-
-		// A click is down and up within its frame, so the button is held in that frame only.
-		internal static bool MouseHeld(int button)
-		{
-			return clicked.Contains(button);
 		}
 
 		// Applies the input the host queued for this frame.

@@ -110,9 +110,5 @@ namespace UnityEngine
 		public static bool operator ==(TrackedReference a, TrackedReference b) { return ReferenceEquals(a, b); }
 
 		public static bool operator !=(TrackedReference a, TrackedReference b) { return !ReferenceEquals(a, b); }
-
-		public override bool Equals(object o) { return ReferenceEquals(this, o); }
-
-		public override int GetHashCode() { return base.GetHashCode(); }
 	}
 }

@@ -22,7 +22,5 @@ namespace UnityEngine
 		public Vector3 point { get { return hitPoint; } }
 
 		public Transform transform { get { return hitCollider != null ? hitCollider.transform : null; } }
-
-		internal Collider collider { get { return hitCollider; } }
 	}
 }

@@ -20,9 +20,6 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public Material[] sharedMaterials { get; set; } = new Material[0];
 
-		// Set each frame from Camera.main (see Systems.Frame).
-		internal bool isVisible { get { return visible; } }
-
 		// The first read gives this renderer its own copy of its first material, which is then used in its place.
 		// A renderer with no material gets an empty one.
 		public Material material
@@ -136,6 +133,7 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		internal static Dictionary<string, object> globals = new Dictionary<string, object>();
+
 		internal static Dictionary<string, TexGenMode> texGenModes = new Dictionary<string, TexGenMode>();
 		internal static Dictionary<string, string> textureMatrixNames = new Dictionary<string, string>();
 
@@ -178,7 +176,6 @@ namespace UnityEngine
 		Shader m_Shader;
 		int m_PassCount;
 		Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		internal int lastPass = -1;
 
 		public Texture mainTexture { get; set; }
 
@@ -225,7 +222,6 @@ namespace UnityEngine
 		{
 			if (pass < 0 || pass >= m_PassCount)
 				return false;
-			lastPass = pass;
 			return true;
 		}
 	}
@@ -241,14 +237,14 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height)
+		internal Texture2D(int width, int height)
 		{
 			m_Width = width;
 			m_Height = height;
 		}
 
 		// Host side: a named texture.
-		public Texture2D(string name, int width, int height) : this(width, height)
+		internal Texture2D(string name, int width, int height) : this(width, height)
 		{
 			this.name = name;
 		}
@@ -304,7 +300,7 @@ namespace UnityEngine
 		Color m_Color;
 
 		// Host side: a cubemap whose every pixel has the given colour.
-		public Cubemap(string name, int size, Color color)
+		internal Cubemap(string name, int size, Color color)
 		{
 			this.name = name;
 			m_Width = m_Height = size;
@@ -322,7 +318,7 @@ namespace UnityEngine
 		bool playing;
 
 		// Host side: a named movie of the given frame size.
-		public MovieTexture(string name, int width, int height)
+		internal MovieTexture(string name, int width, int height)
 		{
 			this.name = name;
 			m_Width = width;
@@ -517,7 +513,6 @@ namespace UnityEngine
 					m_Material = new Material("");
 				return m_Material;
 			}
-			set { m_Material = value; }
 		}
 
 		// The text hangs below and right of its position: 8 pixels a character, 16 a line.

@@ -17,12 +17,7 @@ namespace UnityEngine
 			{
 				string file = FindFile(path);
 				if (file != null)
-				{
-					TextAsset text = new TextAsset();
-					text.m_Name = Path.GetFileNameWithoutExtension(file);
-					text.m_Text = File.ReadAllText(file);
-					Engine.resources[path] = asset = text;
-				}
+					Engine.resources[path] = asset = Host.NewTextAsset(Path.GetFileNameWithoutExtension(file), File.ReadAllText(file));
 			}
 			if (asset == null || systemTypeInstance.IsInstanceOfType(asset))
 				return asset;

@@ -71,14 +71,8 @@ namespace UnityEngine
 		// Camera.current stays the last camera rendered, for the GUI drawn after.
 		internal static void RenderCameras()
 		{
-			List<Camera> cameras = new List<Camera>();
-			foreach (GameObject go in Engine.LiveObjects())
-				if (go.active)
-					foreach (Camera c in go.transform.GetComponents(typeof(Camera)))
-						if (c.enabled)
-							cameras.Add(c);
 			Camera last = null;
-			foreach (Camera cam in cameras.OrderBy(c => c.depth))
+			foreach (Camera cam in Camera.allCameras.OrderBy(c => c.depth))
 			{
 				if (!cam || !cam.gameObject.active || !cam.enabled)
 					continue;

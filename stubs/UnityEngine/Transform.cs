@@ -1,5 +1,4 @@
 // Plain stand-in for the Unity engine (not the engine): Transform (parent/child hierarchy).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 

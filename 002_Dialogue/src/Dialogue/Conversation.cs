@@ -32,8 +32,8 @@ namespace Dialogue {
 		private string trustName;
 
 		/// <summary>
-		/// Parses the script. A malformed script is logged with its line and leaves no cards, so
-		/// Run ends at once.
+		/// Parses the script. A malformed script is logged with its line and leaves no first card,
+		/// so Run ends at once.
 		/// </summary>
 		public Conversation(string script, ConversationAgent npc) {
 			this.npc = npc;
@@ -44,7 +44,6 @@ namespace Dialogue {
 			} catch (XmlException e) {
 				// The message names the line and position.
 				Debug.LogError("Error in the dialogue script of " + npc.name + ": " + e.Message, npc);
-				this.cards.Clear();
 				this.firstCard = null;
 			}
 		}
