@@ -74,7 +74,7 @@ public class Jobs6_Talks : World
 		Reply("Yes. Which paper should I write for?");
 		Reply("The neutral paper.");
 		Assert.False(Shown("Yes. Which paper should I write for?"));
-		// The notice board was read (fails until Leah.xml reads the variable the board sets).
+		// The notice board was read.
 		Assert.True(Shown("I read the notice on the board."));
 	}
 
@@ -208,8 +208,7 @@ public class Jobs6_Talks : World
 		Assert.Equal(0.1f * (Road.Length + 1), face.GetSpeakLength(), 3);
 		Reply("Hurry up, I have a deadline.");
 		Assert.True(face.IsPlaying("Anger"));
-		// The face moves in cutscenes only: "Then I will keep it short. ..." letter by letter.
-		MissionManager.gameMode = GameMode.CUTSCENE;
+		// The mouth shapes "Then I will keep it short. ..." letter by letter during the talk.
 		string[] mouth = { "BlankFace", "BlankMouth", "A", "E_I", "O", "F", "M_P" };
 		List<string> shapes = new List<string>();
 		for (int i = 0; i < 60; i++)
@@ -218,6 +217,6 @@ public class Jobs6_Talks : World
 			if (shapes.Count == 0 || shapes.Last() != now) shapes.Add(now);
 			Step();
 		}
-		Assert.Equal(new[] { "BlankFace", "E_I", "BlankMouth", "E_I", "BlankMouth", "E_I", "BlankMouth", "E_I", "M_P" }, shapes.Take(9));
+		Assert.Equal(new[] { "E_I", "BlankMouth", "E_I", "BlankMouth", "E_I", "BlankMouth", "E_I", "M_P" }, shapes.Take(8));
 	}
 }

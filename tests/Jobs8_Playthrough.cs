@@ -87,6 +87,8 @@ public class Jobs8_Playthrough : World
 		Run("click How did the closed road affect your shop?", "step 50", "click Quote (2/15)", "step 50");
 		Run("click I am sorry to hear that.", "click I have enough for my article.", "step 200");
 		Assert.Equal(GameMode.ARTICLE, MissionManager.gameMode);
+		// The move to the article faded out and removed every sound.
+		Assert.Empty(GameObject.FindGameObjectsWithTag("Sound"));
 
 		// The article: headline, photo, the three quotes in the three places, Submit.
 		Run("click HEADLINE", "click Headline 1", "click PHOTOS", "click Mission1Photo2", "click Back", "click QUOTES");

@@ -78,6 +78,7 @@ public class Jobs9A_Animation : World
 	public void Blinks_OnlyWhenTheFaceMoves()
 	{
 		AnimationController c = Spawn();
+		Mode(GameMode.PLAYING);
 		Step(10);
 		Assert.False(c.IsPlaying("Blink"));
 		Mode(GameMode.EMPTY);

@@ -82,12 +82,19 @@ public class Jobs9A_Small : World
 	[Fact]
 	public void MoveGUIonDrag_KeepsTheGrabOffset()
 	{
-		GameObject go = Make("panel", typeof(MoveGUIonDrag));
+		Cam();
+		GameObject go = Make("panel", typeof(GUITexture), typeof(MoveGUIonDrag));
 		go.transform.position = new Vector3(0.4f, 0.5f, 0);
 		Host.MoveMouse(512, 384);
-		go.SendMessage("OnMouseDown");
+		Host.HoldMouse(true);
+		Step();
 		Host.MoveMouse(768, 192);
-		go.SendMessage("OnMouseDrag");
+		Step();
+		Near(new Vector3(0.65f, 0.75f, 0), go.transform.position);
+		Host.HoldMouse(false);
+		Step();
+		Host.MoveMouse(600, 300);
+		Step();
 		Near(new Vector3(0.65f, 0.75f, 0), go.transform.position);
 	}
 
@@ -203,8 +210,11 @@ public class Jobs9A_Small : World
 		Host.MoveMouse(512, 384);
 		Step();
 		Assert.Equal(new Color(0.6f, 0.6f, 0.6f, 0.5f), Get<GUITexture>(lever).color);
-		lever.SendMessage("OnMouseDrag");
-		Assert.Equal(1, Get<Jobs9A_Receiver>(target).fired);
+		Host.HoldMouse(true);
+		Step(3);
+		Host.HoldMouse(false);
+		Step();
+		Assert.Equal(2, Get<Jobs9A_Receiver>(target).fired);
 		Host.MoveMouse(0, 0);
 		Step();
 		Assert.Equal(Color.grey, Get<GUITexture>(lever).color);

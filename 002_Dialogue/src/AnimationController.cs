@@ -173,7 +173,7 @@ public class AnimationController : MonoBehaviour
             
             Play("BlankEmotion");
             // The emotion variation code reads currentEmotion every frame, so it must be set
-            // before Update runs in cutscene or empty mode.
+            // before Update runs in a talk, cutscene or empty mode.
             currentEmotion = animation["BlankEmotion"];
         }
     }
@@ -182,9 +182,9 @@ public class AnimationController : MonoBehaviour
     /// Propigate the updated animations that control all of our custom face animations
     /// </summary>
     private void Update() {
-        // Facial processing runs only in cutscene and empty modes; in other modes blinking, speech
+        // Facial processing runs in talks, cutscenes and empty mode; in other modes blinking, speech
         // and mood changes stay frozen.
-        if (MissionManager.gameMode == GameMode.CUTSCENE || MissionManager.gameMode == GameMode.EMPTY) {
+        if (MissionManager.gameMode == GameMode.TALKING || MissionManager.gameMode == GameMode.CUTSCENE || MissionManager.gameMode == GameMode.EMPTY) {
             if (hasFacialAnimations) {
                 foreach (AnimationState state in animation) {
                      // Facial clips are pinned to their last frame each frame, so every face pose

@@ -146,7 +146,7 @@ namespace UnityEngine
 			}
 			if (mouseDown)
 			{
-				if (Input.GetMouseButtonDown(0))
+				if (Input.GetMouseButtonDown(0) || Input.mouseHeld.Contains(0))
 					mouseDown.SendMessage("OnMouseDrag", null, SendMessageOptions.DontRequireReceiver);
 				else
 				{

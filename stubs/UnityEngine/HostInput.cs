@@ -235,6 +235,17 @@ namespace UnityEngine
 			Input.pendingEvents.Add(new Event { type = EventType.MouseUp, mousePosition = Input.mouse, button = button, clickCount = 1 });
 		}
 
+		// Presses (true) or releases (false) a mouse button at the mouse point in the next frame; while
+		// it is held, the collider it went down on gets OnMouseDrag each frame.
+		public static void HoldMouse(bool down, int button = 0)
+		{
+			if (down)
+				Input.mouseHeld.Add(button);
+			else
+				Input.mouseHeld.Remove(button);
+			Input.pendingEvents.Add(new Event { type = down ? EventType.MouseDown : EventType.MouseUp, mousePosition = Input.mouse, button = button, clickCount = 1 });
+		}
+
 		// In the next frame the nth control (from 0) whose text or texture name is this one is clicked.
 		public static void ClickControl(string textOrTextureName, int nth = 0)
 		{

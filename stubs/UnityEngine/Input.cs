@@ -36,6 +36,8 @@ namespace UnityEngine
 		static HashSet<KeyCode> down = new HashSet<KeyCode>();
 		static HashSet<KeyCode> pressed = new HashSet<KeyCode>();
 		static HashSet<int> clicked = new HashSet<int>();
+		// Mouse buttons the host holds down across frames (a drag).
+		internal static HashSet<int> mouseHeld = new HashSet<int>();
 		static string typed = "";
 
 		// Mouse point in GUI coordinates (origin top left); axes and buttons as the host set them.
@@ -156,6 +158,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			held.Clear();
+			mouseHeld.Clear();
 			down.Clear();
 			pressed.Clear();
 			clicked.Clear();
