@@ -25,13 +25,6 @@ public class Jobs5_Walking : World
 	}
 
 	// A mouse click on the lowest pixels of the name tag, just above the NPC's head.
-	static void ClickTag(string name)
-	{
-		Rect r = Host.controls.Last(c => c.kind == "Label" && c.text == name).rect;
-		Host.ClickMouse(r.x + r.width / 2, r.y + r.height - 2);
-		Step(2);
-	}
-
 	static ConversationAgent Agent(string name)
 	{
 		return Get<ConversationAgent>(Find(name));

@@ -14,17 +14,6 @@ public class Jobs6_Talks : World
 
 	static Hashtable Globals { get { return ConversationManager.get.globalVariables; } }
 
-	// Clicks Leah's name tag (its lower edge lies on her head) and steps until the player has
-	// walked over and a talk was entered.
-	protected static void Talk()
-	{
-		Dialogue.Conversation before = ConversationManager.get.parser;
-		GUIControlInfo tag = Host.controls.Last(c => c.style == "clickableLabels" && c.text == "Leah");
-		Host.ClickMouse(tag.rect.x + tag.rect.width / 2, tag.rect.yMax - 1);
-		for (int n = 0; n < 600 && ConversationManager.get.parser == before; n++) Step();
-		Step(2);
-	}
-
 	static void Reply(string text)
 	{
 		Assert.True(Shown(text), text);
@@ -48,7 +37,7 @@ public class Jobs6_Talks : World
 	public void Talk_RepliesLeadThroughCards()
 	{
 		StartMission(0);
-		Talk();
+		TalkTo("Leah");
 		Assert.Equal(GameMode.TALKING, MissionManager.gameMode);
 		Assert.True(Shown("Hello. I run the cafe on this street. Are you the new reporter?"));
 		Reply("What happened here this morning?");
@@ -69,7 +58,7 @@ public class Jobs6_Talks : World
 	{
 		StartMission(0);
 		ClickAt(Find("Noticeboard").transform.position);
-		Talk();
+		TalkTo("Leah");
 		Assert.False(Shown("Who else should I talk to?"));
 		Reply("Yes. Which paper should I write for?");
 		Reply("The neutral paper.");
@@ -82,7 +71,7 @@ public class Jobs6_Talks : World
 	public void VariablesAndTrust_ReachGlobals_TrustBarShowsThem()
 	{
 		StartMission(0);
-		Talk();
+		TalkTo("Leah");
 		Assert.Equal(15 + 94, Knob());
 		Reply("What happened here this morning?");
 		Reply("That must have been hard for the cafe.");
@@ -96,7 +85,7 @@ public class Jobs6_Talks : World
 		Assert.Equal(1f, Globals["g_m1_paper_chosen"]);
 		Assert.False(Globals.Contains("trust"));
 		Assert.Equal(1f, MissionScoreKeeper.get.trustSummed);
-		Talk();
+		TalkTo("Leah");
 		Assert.Equal(15 + 113, Knob());
 		Assert.True(Shown("Who else should I talk to?"));
 	}
@@ -105,7 +94,7 @@ public class Jobs6_Talks : World
 	public void Quote_TakenOnce_ListedAndDeletedInNotebook()
 	{
 		StartMission(0);
-		Talk();
+		TalkTo("Leah");
 		Reply("What happened here this morning?");
 		Click("Quote (0/15)");
 		Click("Quote (1/15)");
@@ -131,12 +120,12 @@ public class Jobs6_Talks : World
 	public void OnceOnlyReply_StaysHiddenForTheMission()
 	{
 		StartMission(0);
-		Talk();
+		TalkTo("Leah");
 		Reply("Can I buy you a coffee?");
 		Reply("Thank you.");
 		Assert.False(Shown("Can I buy you a coffee?"));
 		Reply("Goodbye.");
-		Talk();
+		TalkTo("Leah");
 		Assert.True(Shown("Goodbye."));
 		Assert.False(Shown("Can I buy you a coffee?"));
 		Assert.Contains(Globals.Keys.Cast<string>(), k => k.StartsWith("g_leah") && k.Contains("%once"));
@@ -146,7 +135,7 @@ public class Jobs6_Talks : World
 	public void MissionEvent_FromTalk_ScoredAndFreesMuhammed()
 	{
 		StartMission(0);
-		Talk();
+		TalkTo("Leah");
 		Reply("Can I buy you a coffee?");
 		Reply("Thank you.");
 		Assert.Equal(0, MissionScoreKeeper.get.currentScore);
@@ -189,7 +178,7 @@ public class Jobs6_Talks : World
 		TextAsset broken = Host.NewTextAsset("Broken", "<script>\n<card name=\"a\">\n<reply text=\"x\"><goto card=\"b\"/></reply></card></script>");
 		Leah.AddConversation(new ConversationPart(broken, "g_broken"));
 		Globals["g_broken"] = 1f;
-		Talk();
+		TalkTo("Leah");
 		Assert.Contains(Errors(), e => e.Contains("Leah: There is no card named 'b'. Line 3"));
 		Assert.False(ConversationManager.get.isRunning);
 		Assert.Equal(GameMode.PLAYING, MissionManager.gameMode);
@@ -200,7 +189,7 @@ public class Jobs6_Talks : World
 	public void NpcFace_FollowsTheLine()
 	{
 		StartMission(0);
-		Talk();
+		TalkTo("Leah");
 		AnimationController face = Leah.AnimationController;
 		Assert.True(face.IsPlaying("BlankEmotion"));
 		Reply("What happened here this morning?");

@@ -28,15 +28,6 @@ public abstract class Jobs9D_Base : World
 	}
 
 	// A click on the NPC's name tag; the player walks over and the talk starts.
-	protected static void TalkTo(string npc)
-	{
-		Rect r = Control(npc).rect;
-		Host.ClickMouse(r.x + r.width / 2, r.y + r.height - 2);
-		for (int i = 0; i < 1000 && !ConversationManager.get.isRunning; i++)
-			Step();
-		Step(3);
-	}
-
 	protected static void Press(KeyCode key)
 	{
 		Host.PressKey(key);

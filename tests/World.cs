@@ -65,6 +65,22 @@ public abstract class World : IDisposable
 		Step(2);
 	}
 
+	// Clicks an NPC's name tag at its lower edge, which lies on the NPC's head, as a player does.
+	protected static void ClickTag(string npc)
+	{
+		Rect r = Host.controls.Last(c => c.kind == "Label" && c.text == npc).rect;
+		Host.ClickMouse(r.x + r.width / 2, r.yMax - 2);
+		Step(2);
+	}
+
+	// Clicks the NPC's name tag and steps until the player has walked over and the talk runs.
+	protected static void TalkTo(string npc)
+	{
+		ClickTag(npc);
+		for (int i = 0; i < 1000 && !ConversationManager.get.isRunning; i++) Step();
+		Step(3);
+	}
+
 	protected static GameObject Find(string name)
 	{
 		return GameObject.Find(name);
