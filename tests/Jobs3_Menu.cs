@@ -8,11 +8,6 @@ public class Jobs3_Menu : World
 {
 	static MainMenu Menu { get { return Get<MainMenu>(Find("MainMenu")); } }
 
-	static object Field(object o, string name)
-	{
-		return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-	}
-
 	// The style of the first control drawn with this text (the mission buttons come before the title).
 	static string StyleOf(string text)
 	{

@@ -76,27 +76,10 @@ public class Jobs5_Walking : World
 		Assert.True((PersPlayer.get.transform.position - leah.chatSpot).magnitude < 0.01f);
 	}
 
-	// World.StartMission(1) reaches mission 0: the last mission ("The New School") is the bonus one,
-	// locked until its word is typed on the mission list.
-	static void StartCheckpoint()
-	{
-		Scenes.RegisterAll();
-		Host.LoadLevel(3);
-		Step(3);
-		Click("Single Mission");
-		Host.Type("Maya");
-		Click("Create Game");
-		Host.Type("bonus1984");
-		Step();
-		Click("The New School");
-		Click("Start Mission");
-		Step(3);
-	}
-
 	[Fact]
 	public void EnteringAreaTrigger_NpcStartsItsTalkThroughTheQueue()
 	{
-		StartCheckpoint();
+		StartMission(1);
 		ClickGround(new Vector3(13, 0, -13));
 		for (int i = 0; i < 400 && !ConversationManager.get.isRunning; i++)
 			Step();

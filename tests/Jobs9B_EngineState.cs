@@ -7,11 +7,6 @@ using Xunit;
 public abstract class Jobs9B_Base : World
 {
 	// A private field of a game script (its state, where no engine state shows it).
-	protected static object Field(object o, string name)
-	{
-		return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
-	}
-
 	// Makes the objects of a "/"-separated path under root, each at its parent (or finds them); gives the last.
 	protected static Transform Path(Transform root, string path)
 	{

@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -79,6 +80,12 @@ public abstract class World : IDisposable
 		ClickTag(npc);
 		for (int i = 0; i < 1000 && !ConversationManager.get.isRunning; i++) Step();
 		Step(3);
+	}
+
+	// A field of a script, public or private.
+	protected static object Field(object o, string name)
+	{
+		return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
 	}
 
 	protected static GameObject Find(string name)
