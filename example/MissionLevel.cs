@@ -22,7 +22,7 @@ public static partial class MissionLevel
 
 		GameObject cameraObject = Make("Main Camera", null, new Vector3(0, 14, -14));
 		cameraObject.tag = "MainCamera";
-		Add<Camera>(cameraObject);
+		Add<Camera>(cameraObject).fieldOfView = 40;
 		Add<AudioListener>(cameraObject);
 		Add<PersCamera>(cameraObject).fadeTexture = Tex("White", 8, 8);
 		Shots(Add<DialogueCamera>(cameraObject));
@@ -212,7 +212,7 @@ public static partial class MissionLevel
 	}
 
 	// A root made a prefab at once, so the scripts added to it do not wake.
-	static GameObject Prefab(string name)
+	internal static GameObject Prefab(string name)
 	{
 		GameObject go = new GameObject(name);
 		Host.MakePrefab(go);

@@ -43,7 +43,7 @@ public static class Scenes
 
 	static GameObject SeriousGUIPrefab()
 	{
-		GameObject go = new GameObject("SeriousGUI");
+		GameObject go = Prefab("SeriousGUI");
 		SeriousGUI sg = (SeriousGUI)go.AddComponent(typeof(SeriousGUI));
 		sg.alignment1Icon = Tex("alignment1Icon", 24, 16);
 		sg.alignment2Icon = Tex("alignment2Icon", 24, 16);
@@ -53,7 +53,7 @@ public static class Scenes
 
 	static GameObject SoundTrackPrefab()
 	{
-		GameObject go = new GameObject("SoundTrackManager");
+		GameObject go = Prefab("SoundTrackManager");
 		SoundTrackManager stm = (SoundTrackManager)go.AddComponent(typeof(SoundTrackManager));
 		stm.introSound = new AudioClip("IntroTrack", 40);
 		stm.mainmenuSound = new AudioClip("MainMenuTrack", 60);

@@ -43,6 +43,8 @@ public class Jobs3_Menu : World
 		}
 		OpenMenu();
 		MissionLoader.get.LoadMenu(MenuPlace.loadProfile);
+		// Left on by a single mission played before (Quit to Menu keeps it).
+		MissionLoader.get.singleMission = true;
 		Step(2);
 		Click("Noa");
 	}

@@ -37,6 +37,7 @@ public class Jobs6_Talks : World
 	public void Talk_RepliesLeadThroughCards()
 	{
 		StartMission(0);
+		float fov = Camera.main.fieldOfView;
 		TalkTo("Leah");
 		Assert.Equal(GameMode.TALKING, MissionManager.gameMode);
 		Assert.True(Shown("Hello. I run the cafe on this street. Are you the new reporter?"));
@@ -50,6 +51,8 @@ public class Jobs6_Talks : World
 		Assert.False(ConversationManager.get.isRunning);
 		Assert.Equal(GameMode.PLAYING, MissionManager.gameMode);
 		Assert.False(Shown("Goodbye."));
+		// The shots are framed at the play camera's angle, so the view stays the same after the talk.
+		Assert.Equal(fov, Camera.main.fieldOfView);
 		Assert.Empty(Errors());
 	}
 
@@ -114,6 +117,8 @@ public class Jobs6_Talks : World
 		Click("Delete");
 		Assert.False(Shown(Road));
 		Assert.Equal(14, QuoteManager.get.currentQuoteNumber);
+		// The next talk reads the notebook's best three from the globals: 1 + 1 + 1.
+		Assert.Equal(3f, Globals["g_quote_max_newsvalue"]);
 	}
 
 	[Fact]

@@ -47,6 +47,7 @@ public class Jobs8_Playthrough : World
 		Assert.Equal(0, Loaded(3));
 		Run("key Space", "step 100");
 		Assert.True(Loaded(3) == 1 && Loaded(1) == 1);
+		Assert.Single(SoundTrackManager.get.GetComponents(typeof(AudioSource)));
 
 		// Menu: the flags switch the language and back.
 		Run("click FlagDanish");

@@ -31,6 +31,7 @@ public partial class MainMenu
 				selectedSave = GameProfile.GetLastSave(name);
 				MissionLoader.get.currentProfile = GameProfile.LoadProfile(name, selectedSave);
 				MissionLoader.get.currentSave = selectedSave;
+				MissionLoader.get.singleMission = false;
 				menuPlace = MenuPlace.chooseMission;
 			}
 			GUILayout.Space(7);

@@ -192,6 +192,7 @@ public class QuoteManager : MonoBehaviourExt {
 		foreach(int n in newsValues) {
 			total += n;
 		}
+		ConversationManager.get.globalVariables["g_quote_max_newsvalue"] = total;
 		ConversationManager.get.parser.variables["g_quote_max_newsvalue"] = total;
 	}
 	
