@@ -43,7 +43,7 @@ public class Jobs9A_Damage : World
 	}
 
 	[Fact]
-	public void DamageReceiver_PushesUpAndDetonatesUntilDestroyed()
+	public void DamageReceiver_PushesUpAndDetonatesOnceHitPointsRunOut()
 	{
 		GameObject go = Box("crate", new Vector3(0, 0, 4), typeof(Rigidbody), typeof(DamageReceiver), typeof(Jobs9A_Hits));
 		DamageReceiver r = Get<DamageReceiver>(go);
@@ -58,10 +58,11 @@ public class Jobs9A_Damage : World
 		Assert.Equal(16 * 0.4472f, v.z, 3);
 		Assert.Equal(2 * v.z, v.y, 3);
 		Assert.NotEqual(Vector3.zero, go.rigidbody.angularVelocity);
+		Assert.Equal(0, Get<Jobs9A_Hits>(go).detonations);
 		r.ApplyDamage(hit);
 		r.ApplyDamage(hit);
 		Assert.Equal(-20, r.m_HitPoints);
-		Assert.Equal(3, Get<Jobs9A_Hits>(go).detonations);
+		Assert.Equal(1, Get<Jobs9A_Hits>(go).detonations);
 		Assert.Empty(Errors());
 	}
 
@@ -89,7 +90,7 @@ public class Jobs9A_Damage : World
 		Assert.Equal(new Vector3(1, 0, 0), wreck.rigidbody.velocity);
 		Assert.Equal(90, near.m_HitPoints);
 		Assert.Equal(100, far.m_HitPoints);
-		// The wreck is left out of the splash: waits for a mend of Detonator (exclude is read off the prefab).
+		// The placed wreck is left out of the splash.
 		Assert.Equal(100, Get<DamageReceiver>(wreck).m_HitPoints);
 	}
 

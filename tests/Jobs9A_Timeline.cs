@@ -33,6 +33,11 @@ public class Jobs9A_Timeline : World
 		Assert.Equal("ajar", tl._states[1]);
 		Assert.Same(tl._actionList1, tl.GetActions("ajar"));
 		Assert.True(tl._actionList1[0]);
+		// A state array not saved yet holds nulls, and its first slot is still free.
+		Timeline fresh = Get<Timeline>(Make("Gate", typeof(MissionTimeline)));
+		fresh._states = new string[30];
+		fresh.AddState("open");
+		Assert.Equal("open", fresh._states[0]);
 	}
 
 	[Fact]
@@ -104,6 +109,10 @@ public class Jobs9A_Timeline : World
 		Assert.Equal("open", tl.currentState);
 		Assert.Equal(new Vector3(5, 0, 0), tl.transform.position);
 		Assert.Equal(1, tl.transform.TransformDirection(new Vector3(0, 0, 1)).x, 3);
+		// A setup moves the actor it is applied to.
+		Transform actor = Make("Actor").transform;
+		((TimelineSetup)tl.GetActions("open")[0]).Apply(actor);
+		Assert.Equal(new Vector3(5, 0, 0), actor.position);
 		MissionManager.get.FireMissionEvent("s_other");
 		Assert.Equal("open", tl.currentState);
 		MissionManager.get.FireMissionEvent("shut");

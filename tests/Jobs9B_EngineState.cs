@@ -67,7 +67,10 @@ public class Jobs9B_EngineState : Jobs9B_Base
 		Material debug = new Material("") { mainTexture = m.debug.lightMap0 };
 		Get<MeshRenderer>(wall).sharedMaterials = new Material[] { lit, brick, debug };
 		m.lighting = CubeLightManager.Lighting.sunshine;
-		Step(2);
+		// The first frame's LateUpdate comes before any camera renders.
+		Step();
+		Assert.Empty(Errors());
+		Step();
 		Assert.Equal(Color.white, RenderSettings.fogColor);
 		Assert.Same(m.sunshine.skybox, RenderSettings.skybox);
 		Assert.Same(m.sunshine.lightMap1, lit.mainTexture);
@@ -78,6 +81,7 @@ public class Jobs9B_EngineState : Jobs9B_Base
 
 		m.lighting = CubeLightManager.Lighting.night;
 		m.hdr = true;
+		m.night.diffuseHDRCubemap = null;
 		Step();
 		Assert.Equal(Color.blue * .5f, RenderSettings.fogColor);
 		Assert.Same(m.night.skybox, RenderSettings.skybox);

@@ -50,10 +50,12 @@ public class CubeLightManager : MonoBehaviour
 
 		public void Apply(CubeLightManager target, bool hdr)
 		{		
-			// set camera matrix
-			Matrix4x4 cameraMatrix = Camera.current.cameraToWorldMatrix;
-			cameraMatrix.SetColumn(3, new Vector4(0,0,0,1));
-	        Shader.SetGlobalMatrix("_ViewToWorld", cameraMatrix);
+			// set camera matrix (only inside a render or gizmo callback, where Camera.current is set)
+			if (Camera.current) {
+				Matrix4x4 cameraMatrix = Camera.current.cameraToWorldMatrix;
+				cameraMatrix.SetColumn(3, new Vector4(0,0,0,1));
+		        Shader.SetGlobalMatrix("_ViewToWorld", cameraMatrix);
+			}
 	        
 	        // apply cube map switching for each shader material
 	        if (specularCubemap) {
@@ -71,8 +73,8 @@ public class CubeLightManager : MonoBehaviour
 		        Shader.SetGlobalTextureMatrixName("_DiffuseCube", "_ViewToWorld");
 		        
 		        // sample the ground color from the cubemap
-		        Shader.SetGlobalColor("_GroundColor",
-			       	cube.GetPixel(CubemapFace.PositiveY, diffuseCubemap.width / 2, diffuseCubemap.height / 2));
+		        if (cube) Shader.SetGlobalColor("_GroundColor",
+			       	cube.GetPixel(CubemapFace.PositiveY, cube.width / 2, cube.height / 2));
 	        }
 	        else Debug.LogError("Diffuse cubemap not found in lightmanager");
 	        if (skinCubemap) {
@@ -164,8 +166,8 @@ public class CubeLightManager : MonoBehaviour
 
  	public void Apply(bool hdr)
 	{
-		// The preset's Apply overwrites this when it has a diffuse cubemap, so groundColor shows
-		// only without one.
+		// The preset's Apply overwrites this when the diffuse cubemap for the mode is set, so
+		// groundColor shows only without one.
 		Shader.SetGlobalColor("_GroundColor", groundColor);
 	
 		// get selected preview preset

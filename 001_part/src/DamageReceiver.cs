@@ -20,7 +20,7 @@ public class DamageReceiver : MonoBehaviour
     virtual public void ApplyDamage(DamageMessage damage)
     {
         // Hit points below -0.9 count as already destroyed: no more damage is taken and Detonate
-        // is not sent again, yet force still applies.
+        // is not sent again, yet force still applies. Detonate is sent once hit points run out.
         bool wasDetonated = m_HitPoints < -0.9F;
         if (!wasDetonated)
             m_HitPoints -= damage.CalculateDamage(this);
@@ -40,7 +40,7 @@ public class DamageReceiver : MonoBehaviour
             StartCoroutine("FixedUpdateApplyForce", forceEvent);
         }
 
-        if (!wasDetonated)
+        if (!wasDetonated && m_HitPoints <= 0.0F)
             BroadcastMessage("Detonate");
     }
 

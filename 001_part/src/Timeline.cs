@@ -108,7 +108,7 @@ public abstract class Timeline : MonoBehaviour{
 	}
 
 	public Vector3 GetStartPosition(){
-		// With no current state the origin is returned; GetStartDirection has no such guard.
+		// With no current state the origin is returned; GetStartDirection returns forward.
 		if(currentState != ""){//This really is an unneccessary; what good is a timeline without a current state....? Might be good when no state is active though.
 			return ((TimelineSetup)GetActions(currentState)[0]).startPosition;
 		}else{
@@ -117,6 +117,9 @@ public abstract class Timeline : MonoBehaviour{
 		}
 	}
 	public Vector3 GetStartDirection(){
+		if(currentState == ""){
+			return Vector3.forward;
+		}
 		return ((TimelineSetup)GetActions(currentState)[0]).lookDirection;
 	}
 	
@@ -250,7 +253,7 @@ public abstract class Timeline : MonoBehaviour{
 				for(int i = 0; i < _states.Length; i++){
 					// The first free slot is taken, so the new state's action list is the array
 					// with that index.
-					if(_states[i] == ""){
+					if(String.IsNullOrEmpty(_states[i])){
 						_states[i] = stateName;//Add name.
 						MonoBehaviourExt s = gameObject.AddComponent("TimelineSetup") as MonoBehaviourExt;
 						s.ownedByState = stateName;

@@ -13,14 +13,14 @@ public class TimelineSetup : MonoBehaviourExt {
     }
 
 	/// <summary>
-	/// Moves this component's own transform; the parameter t is not used.
+	/// Moves t, the actor the setup is applied to.
 	/// </summary>
 	public void Apply(Transform t){
 		if(applyPosition){
-			transform.position = startPosition;
+			t.position = startPosition;
 		}
 		if(applyRotation){
-			transform.LookAt(transform.position+lookDirection);
+			t.LookAt(t.position+lookDirection);
 		}
 	}
 
