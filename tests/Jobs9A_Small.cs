@@ -111,6 +111,12 @@ public class Jobs9A_Small : World
 		Assert.True(watch.ElapsedMilliseconds >= 100);
 		Assert.Equal(shown, Get<GUIText>(go).text);
 		Assert.Equal((int)(1 / step), Get<CPUThrottle>(go).timeLeft);
+		// Paused, the throttle still sleeps.
+		Time.timeScale = 0;
+		watch.Restart();
+		Step(5);
+		Assert.True(watch.ElapsedMilliseconds >= 100);
+		Assert.Empty(Errors());
 	}
 
 	[Fact]

@@ -12,7 +12,8 @@ public partial class CPUThrottle : MonoBehaviour {
 	}
 	
 	public void LateUpdate () {
-		timeLeft=checked((int)(1/Time.deltaTime));
+		// A paused game (time scale 0) has no frame delta: the last rate stays.
+		if (Time.deltaTime > 0) timeLeft=checked((int)(1/Time.deltaTime));
 		
 		// Sleeping 1000/capFps ms each frame, 83 ms at 12, caps the frame rate.
 		Thread.Sleep(checked((int)(1000/capFps)));  // milliseconds
