@@ -159,6 +159,12 @@ public class Jobs9A_Damage : World
 		Assert.All(bits, b => Assert.InRange(b.velocity.y, 1, 3));
 		k.enabled = false;
 		Assert.False(p[4].emit);
+		// With no shockwave emitter the later stages still come.
+		k.p3 = null;
+		k.enabled = true;
+		Step(6);
+		Assert.Empty(Errors());
+		Assert.Equal(10, Object.FindObjectsOfType(typeof(Rigidbody)).Length);
 	}
 
 	[Theory]

@@ -1,6 +1,7 @@
 // Issue 9, jobs that need characters: blob shadows, the radar, Fix Layers, the dialogue camera and
 // LayeredCameraController, on a bare level built here.
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -138,11 +139,9 @@ public class Jobs9B_Npcs : Jobs9B_Base
 		return s;
 	}
 
-	// Each shot has its own field of view, so the camera's tells which one shows.
-	[Theory]
-	[InlineData(0xFFFF, 20f)]
-	[InlineData(0xFFFF & ~(1 << 2), 40f)]
-	public void DialogueCamera_CutsBetweenShotsDuringATalk(int flags, float reactionFov)
+	// A level with a dialogue camera whose shots each have their own field of view, so the camera's
+	// tells which one shows, and Omri.
+	static DialogueCamera ShotsLevel(out ConversationAgent omri)
 	{
 		DialogueCamera dc = null;
 		ConversationAgent a = null;
@@ -158,6 +157,19 @@ public class Jobs9B_Npcs : Jobs9B_Base
 			a = Agent("Omri", Vector3.zero, Talk);
 		});
 		Step();
+		omri = a;
+		return dc;
+	}
+
+	[Theory]
+	[InlineData(0xFFFF, 20f)]
+	[InlineData(0xFFFF & ~(1 << 2), 40f)]
+	// No shot allowed: the fallback gives up and the shot asked for shows.
+	[InlineData(0, 20f)]
+	public void DialogueCamera_CutsBetweenShotsDuringATalk(int flags, float reactionFov)
+	{
+		ConversationAgent a;
+		DialogueCamera dc = ShotsLevel(out a);
 		a.cameraAngleFlags = flags;
 		Camera cam = dc.camera;
 		ConversationManager.get.EnterConversation(a);
@@ -176,6 +188,32 @@ public class Jobs9B_Npcs : Jobs9B_Base
 		Assert.Equal(10f, cam.fieldOfView);
 		Step(10);
 		Assert.Equal(reactionFov, cam.fieldOfView);
+	}
+
+	// The editor's panel in play mode: the box beside a shot's button flips that shot's bit, and
+	// mirror flips the shots once.
+	[Fact]
+	public void DialogueCamera_EditorPanelSetsShotsAndMirror()
+	{
+		ConversationAgent a;
+		ShotsLevel(out a);
+		a.cameraAngleFlags = 3;
+		Application.isEditor = true;
+		ConversationManager.get.EnterConversation(a);
+		Step();
+		var blank = Host.controls.Where(c => c.text == "" || c.textureName == "").ToList();
+		// The second box stands beside OverShoulder, shot 2.
+		int box = blank.IndexOf(blank.Where(c => c.kind == "Toggle").ElementAt(1));
+		Click("", box);
+		Assert.Equal(3 | 1 << 2, a.cameraAngleFlags);
+		Click("", box);
+		Assert.Equal(3, a.cameraAngleFlags);
+		Click("mirror");
+		Assert.True(a.xScale < 0);
+		// A frame with a key event has one more GUI pass.
+		Host.PressKey(KeyCode.A);
+		Step();
+		Assert.True(a.xScale < 0);
 	}
 
 	[Fact]

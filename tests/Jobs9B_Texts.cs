@@ -20,8 +20,7 @@ public class Jobs9B_Texts : Jobs9B_Base
 		<israeliDebrief>I2</israeliDebrief>
 		<palestinianDebrief>P1</palestinianDebrief>
 	</mission>
-	<mission id=""m2""><title>T2</title>
-	</mission>
+	<mission id=""m2""><title>T2</title><p>A</p><p>B</p></mission>
 </missionlist>"));
 		Assert.Empty(Errors());
 		Assert.Equal(2, MissionInfo.missions.Count);
@@ -30,7 +29,9 @@ public class Jobs9B_Texts : Jobs9B_Base
 		Assert.Equal(new[] { "I1", "I2" }, m.israeliDebrief);
 		Assert.Equal(new[] { "P1" }, m.palestinianDebrief);
 		Assert.Empty(m.neutralDebrief);
-		Assert.Equal("T2", ((MissionInfo)MissionInfo.missions[1]).title);
+		// Elements written back to back are each read.
+		MissionInfo m2 = (MissionInfo)MissionInfo.missions[1];
+		Assert.Equal(new[] { "T2", "AB" }, new[] { m2.title, m2.description });
 	}
 
 	// Each error names the source and the reader's line and column: after the element for one read whole.
@@ -56,14 +57,13 @@ public class Jobs9B_Texts : Jobs9B_Base
 		<headline>First <i>one</i></headline>
 		<headline>Second</headline>
 	</mission>
-	<mission id=""a"">
-		<headline>Other</headline>
-	</mission>
+	<mission id=""a""><headline>Other</headline><headline>Last</headline></mission>
 </headlinelist>"));
 		Assert.Empty(Errors());
 		Assert.Equal("First <i>one</i>", ArticleHeadline.Get(0, 0));
 		Assert.Equal("Second", ArticleHeadline.Get(0, 1));
 		Assert.Equal("Other", ArticleHeadline.Get(1, 0));
+		Assert.Equal("Last", ArticleHeadline.Get(1, 1));
 
 		ArticleHeadline.SetSourceScript(Host.NewTextAsset("Bad", "<headlinelist>\n<headline>H</headline>\n<mission>\n<what/>\n</mission>\n</headlinelist>"));
 		Assert.Equal(new[]
@@ -72,6 +72,19 @@ public class Jobs9B_Texts : Jobs9B_Base
 			"ERROR: Mission does not have an ID tag. Bad:(3,2)",
 		}, Errors());
 		Assert.True(Logged("LOG: Unknown element: what:(4,2)"));
+	}
+
+	[Fact]
+	public void GameMenu_ReadsElementsWrittenBackToBack()
+	{
+		Host.RegisterScene(0, "menu", () =>
+		{
+			GameMenu menu = (GameMenu)new GameObject("GameMenu").AddComponent(typeof(GameMenu));
+			menu.missionSource = Host.NewTextAsset("Menu", "<missionlist><mission id=\"a\"><title>T</title><p>One</p><p>Two</p></mission></missionlist>");
+		});
+		Host.LoadLevel(0);
+		object m = ((System.Collections.ArrayList)Field(GameMenu.get, "missions"))[0];
+		Assert.Equal(new[] { "T", "<p>One</p><p>Two</p>" }, new[] { Field(m, "title"), Field(m, "description") });
 	}
 
 	class HelloLabel : MonoBehaviour

@@ -96,10 +96,8 @@ public class ArticleHeadline
 					                        reader.Name,
 					                        reader.LineNumber, reader.LinePosition),
 					          headlinesSource);
+					reader.Read();
 				}
-				// Every element branch ends with this extra Read, so after a <headline> one
-				// further node is skipped.
-				reader.Read();
 				break;
 			case XmlNodeType.Comment:
 			case XmlNodeType.Whitespace:

@@ -104,7 +104,7 @@ public class DialogueCamera : MonoBehaviourExt {
 	
 	/// <summary>
 	/// Fallback chain used when a shot is disabled for this npc. Entry 9 leads back to 3, and some
-	/// starts never return, so FindValidShot can end on a disabled shot.
+	/// starts never return, so FindValidShot gives up after one step per entry.
 	/// </summary>
 	private CameraPositions[] validateSequence = new CameraPositions[] {
 		CameraPositions.establish,
@@ -220,6 +220,7 @@ public class DialogueCamera : MonoBehaviourExt {
 			nfo.path = path;
 			nfo.flags = ca.cameraAngleFlags;
 			nfo.xScale = ca.xScale;
+			s_SavedInfo[path] = nfo;
 			// Keyed by path, so repeated edits to one agent keep only the latest values.
 			s_SavedInfo[path] = nfo;
 		}
@@ -245,17 +246,16 @@ public class DialogueCamera : MonoBehaviourExt {
 			return;
 		ConversationAgent npc = ConversationManager.get.npc;
 		bool saveIt = false;
-		// Buttons are 1..9 and map to enum values via i+1; toggle i edits bit i, which
-		// FindValidShot reads as enum value i.
+		// Buttons are 1..9 and map to enum values via i+1; toggle i edits bit i+1, the bit
+		// FindValidShot reads for that enum value.
 		Rect buttonRect = new Rect(0,0,Screen.width-200,9*40+50);
 		GUILayout.BeginArea(buttonRect,"Camera setups"); {
 			for (int i = 0; i < 9; i++) {
                 GUILayout.BeginHorizontal();                
-				isAvailable = (npc.cameraAngleFlags & (1 << i)) != 0;
-				if (GUILayout.Toggle(isAvailable,GUIContent.none)) {
-					// The toggle's return value is written into bit i, so it applies whenever a
-					// box is ticked.
-					npc.cameraAngleFlags = (npc.cameraAngleFlags & ~(1 << i)) | (isAvailable ? (1 << i) : 0);
+				isAvailable = (npc.cameraAngleFlags & (1 << (i+1))) != 0;
+				if (GUILayout.Toggle(isAvailable,GUIContent.none) != isAvailable) {
+					// A click flips the box, and bit i+1 follows it.
+					npc.cameraAngleFlags = (npc.cameraAngleFlags & ~(1 << (i+1))) | (!isAvailable ? (1 << (i+1)) : 0);
 					saveIt = true;
 				}
 				if (GUILayout.Button(cameraNames[i],GUILayout.Width(150))) {
@@ -264,10 +264,9 @@ public class DialogueCamera : MonoBehaviourExt {
                 GUILayout.EndHorizontal();
             }
             GUILayout.BeginHorizontal();
-			// mirror is static and is only set to true here.
-			if (npc.xScale < 0)
-				mirror = true;
-			if (GUILayout.Toggle(mirror, "mirror"))  {
+			// mirror shows whether the npc's shots are mirrored; a click flips them.
+			mirror = npc.xScale < 0;
+			if (GUILayout.Toggle(mirror, "mirror") != mirror)  {
 				npc.xScale *= -1;
 				saveIt = true;
 			}
@@ -293,13 +292,15 @@ public class DialogueCamera : MonoBehaviourExt {
 	CameraPositions FindValidShot(CameraPositions pos) {
 		CameraPositions ret = pos;
 		ConversationAgent npc = ConversationManager.get.npc;
-		// Walks the fallback chain until an allowed shot is found or it returns to the start.
+		int steps = 0;
+		// Walks the fallback chain until an allowed shot is found, it returns to the start or every
+		// entry has been tried; then the start shot is kept.
 		do {
 			if ((npc.cameraAngleFlags & (1 << (int)pos)) != 0)
 				return pos;
 			pos = validateSequence[(int)pos];
-		} while (ret != pos);
-		return pos;
+		} while (ret != pos && ++steps < validateSequence.Length);
+		return ret;
 	}
 
     /// <summary>

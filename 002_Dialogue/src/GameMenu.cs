@@ -126,7 +126,7 @@ public class GameMenu : MonoBehaviourExt
 					reader.Read();
 				}
 				else if (reader.Name == "title") {
-					// Consumes the element; the following Read then skips one more node.
+					// Consumes the element, leaving the reader on the node after it.
 					string	innerHTML = XMLHelper.XmlNodeToInnerHTML(reader);
 					if (missionInfo == null) {
 						Debug.LogError(string.Format("Title is only allowed inside a <Mission> structure. {0}:({1},{2})",
@@ -136,7 +136,6 @@ public class GameMenu : MonoBehaviourExt
 					} else {
 						missionInfo.title = innerHTML;
 					}
-					reader.Read();
 				}
 				else if (reader.Name == "playMissionButton") {
 					// Global button text, not per mission; no Read follows, since the element is
@@ -155,7 +154,6 @@ public class GameMenu : MonoBehaviourExt
 						// breaks.
 						missionInfo.description += "<p>"+innerHTML+"</p>";;
 					}
-					reader.Read();
 				}
 				else if (reader.Name == "missionlist") {
 					// The root only needs stepping into; its children are handled by the loop.

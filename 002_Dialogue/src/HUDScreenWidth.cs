@@ -11,7 +11,7 @@ public class HUDScreenWidth : MonoBehaviour {
 		Camera thisCamera;
 		if (m_Camera != null) thisCamera = m_Camera;
 		else thisCamera = transform.parent.camera;
-		// Both are ints, so the division drops the fraction: 1024/768 gives 1.
+		// Both are floats, so the ratio keeps its fraction: 1024/768 gives 1.33.
 		float widthRatio = thisCamera.pixelWidth / thisCamera.pixelHeight;
 		
 		// Positions are laid out for a 1.33 aspect and then scaled by the actual ratio.

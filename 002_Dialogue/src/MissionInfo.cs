@@ -93,7 +93,6 @@ public class MissionInfo
 					} else {
 						missionInfo.title = innerHTML;
 					}
-					reader.Read();
 				}
 				else if (reader.Name == "p") {
 					string	innerHTML = XMLHelper.XmlNodeToInnerHTML(reader);
@@ -107,7 +106,6 @@ public class MissionInfo
 						// wraps each in <p>.
 						missionInfo.description += innerHTML; 
 					}
-					reader.Read();
 				}
 				else if (reader.Name == "extro1") {
 					string	innerHTML = XMLHelper.XmlNodeToInnerHTML(reader);
@@ -121,7 +119,6 @@ public class MissionInfo
 						// concatenates as empty.
 						missionInfo.extro1 += innerHTML; 
 					}
-					reader.Read();
 				}
 				else if (reader.Name == "extro2") {
 					string	innerHTML = XMLHelper.XmlNodeToInnerHTML(reader);
@@ -133,7 +130,6 @@ public class MissionInfo
 					} else {
 						missionInfo.extro2 += innerHTML; 
 					}
-					reader.Read();
 				}
 				else if (reader.Name == "israeliDebrief") {
 					string	innerHTML = XMLHelper.XmlNodeToInnerHTML(reader);
@@ -146,7 +142,6 @@ public class MissionInfo
 						// Each debrief element becomes one more array entry, in file order.
 						AddTextString(innerHTML, ref missionInfo.israeliDebrief); 
 					}
-					reader.Read();
 				}
 				else if (reader.Name == "neutralDebrief") {
 					string	innerHTML = XMLHelper.XmlNodeToInnerHTML(reader);
@@ -158,7 +153,6 @@ public class MissionInfo
 					} else {
 						AddTextString(innerHTML, ref missionInfo.neutralDebrief); 
 					}
-					reader.Read();
 				}
 				else if (reader.Name == "palestinianDebrief") {
 					string	innerHTML = XMLHelper.XmlNodeToInnerHTML(reader);
@@ -170,7 +164,6 @@ public class MissionInfo
 					} else {
 						AddTextString(innerHTML, ref missionInfo.palestinianDebrief); 
 					}
-					reader.Read();
 				}
 				else if (reader.Name == "missionlist") {
 					reader.Read ();

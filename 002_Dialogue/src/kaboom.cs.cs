@@ -23,7 +23,7 @@ public class Kaboom : MonoBehaviour{
 			Vector3 velocityDir = new Vector3 (Mathf.Cos (angle), (Random.Range(-0.3f, 0.3f)), Mathf.Sin (angle));
 			e.Emit(
 				Random.onUnitSphere * 0.3f,	// pos
-				velocityDir * Vector3.SqrMagnitude(e.localVelocity),		// velocity
+				velocityDir * Vector3.Magnitude(e.localVelocity),		// velocity
 				Random.Range(e.minSize, e.maxSize),							// size
 				Random.Range(e.minEnergy, e.maxEnergy),						// energy
 				Color.white);												// color
@@ -40,7 +40,7 @@ public class Kaboom : MonoBehaviour{
 		yield return new WaitForSeconds(0.03f);
 		
 		// Shockwave
-		EmitSpherical(p3);
+		if(p3)EmitSpherical(p3);
 		
 		yield return new WaitForSeconds(0.03f);
 		

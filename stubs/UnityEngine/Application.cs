@@ -17,7 +17,8 @@ namespace UnityEngine
 
 		public static string dataPath { get { return m_DataPath; } }
 
-		public static bool isEditor { get { return false; } }
+		// False, as in a player; the host sets it to run the editor's play-mode panels.
+		public static bool isEditor { get; internal set; }
 
 		public static bool isPlaying { get { return true; } }
 

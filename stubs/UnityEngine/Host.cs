@@ -55,6 +55,7 @@ namespace UnityEngine
 			PlayerPrefs.Forget();
 			log.Clear();
 			quitRequested = false;
+			Application.isEditor = false;
 			Screen.m_Width = 1024;
 			Screen.m_Height = 768;
 			Screen.fullScreen = false;
