@@ -165,7 +165,7 @@ public class Jobs9C_Article : World
 	[InlineData("g_m1_newspaper_israeli", 9, 0, 2, 0.25f, "I0")]
 	[InlineData("g_m1_newspaper_neutral", 9, 0, 2, 0.75f, "N2")]
 	[InlineData("g_m1_newspaper_neutral", 4, 1, 1, 0.5556f, "N1")]
-	[InlineData("g_m1_newspaper_neutral", 9, 0, 4, 0.25f, "N0")]
+	[InlineData("g_m1_newspaper_neutral", 9, 0, 4, 0.75f, "N2")]
 	[InlineData("g_m1_newspaper_israeli g_m1_newspaper_pal", 9, 0, 2, 1.25f, "P3")]
 	[InlineData("g_m2_newspaper_pal", 9, 0, 2, 0.75f, "N2")]
 	public void SubmitArticle_DebriefByPaperAndGain(string papers, int news, int isr, int pal, float level, string debrief)
@@ -193,13 +193,13 @@ public class Jobs9C_Article : World
 		Globals["g_baz_trust"] = 5;
 		qm.SubmitArticle();
 		Step(2);
-		// News 12 counts as 9 and the bonus 8 as 6; the level stops at 6, so the gain is small.
+		// News 12 counts as 9 and each alignment 4 as 2; the level stops at 6, so the gain is small.
 		Assert.Equal(new object[] { 6f, 9.9f, 10f, 1f, 1f, null }, new[] { "g_player_level", "g_israeli_alignment", "g_palestinian_alignment", "g_a", "g_b", "g_c" }.Select(k => Globals[k]));
 		Assert.True(Shown("P0"));
 		Assert.Equal(new object[] { -1f, 0f, 1f, null, 0f, 0f, 0f, 5 }, new[] { "leah", "omri", "roi", "baz" }.Select(n => Globals["g_" + n + "_attitude"])
 			.Concat(new[] { "leah", "omri", "roi", "baz" }.Select(n => Globals["g_" + n + "_trust"])));
 		Assert.Equal(new[] { "quote 604g_a", "", "quote 604g_b" }, qm.article.quotes);
-		Assert.Equal(new[] { 0, 6 }, new[] { qm.article.isrAlign, qm.article.palAlign });
+		Assert.Equal(new[] { 0, 4 }, new[] { qm.article.isrAlign, qm.article.palAlign });
 		// Played alone, nothing is kept in the profile.
 		Assert.Null(MissionLoader.get.currentProfile.GetMissionArticle("Embedded"));
 		Click("Continue");

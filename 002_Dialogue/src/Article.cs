@@ -91,12 +91,12 @@ public class Article: IStorable
 		
 		WriteArticle.PaperLayout paper = null;
 		
-		// All three paper types take their layout from paper1, and only the top image differs by
-		// type. Any other paperType leaves paper null, and the next access throws.
+		// Each paper type takes its layout from its own paper. Any other paperType leaves paper
+		// null, and the next access throws.
 		switch (paperType) {
 			case 0: paper = s_WriteArticle.paper1; break;
-			case 1: paper = s_WriteArticle.paper1; break;
-			case 2: paper = s_WriteArticle.paper1; break;
+			case 1: paper = s_WriteArticle.paper2; break;
+			case 2: paper = s_WriteArticle.paper3; break;
 		}
 		
 		Rect mainR = new Rect(bottomLeft.x, bottomLeft.y, 478, 704);	
@@ -111,8 +111,7 @@ public class Article: IStorable
 			case 2 : resource = s_WriteArticle.paper3.topImage; break;
 		}
 		
-		// The top image is sized by paper1's image but shows the image chosen for the given paper
-		// type.
+		// The top image is sized by and shows the image of the given paper type.
 		Rect photoR = new Rect(34, 624, paper.topImage.width, paper.topImage.height);
 		GUI.Box(Flipper.Rect(photoR), resource);
 		

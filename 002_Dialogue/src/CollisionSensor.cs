@@ -64,7 +64,7 @@ public class CollisionSensor : MonoBehaviour {
 	}
 	
 	// Draw a 3d cube in the the game view
-	void OnDrawSelectedGizmos() {
+	void OnDrawGizmosSelected() {
 			
 		Bounds bounds = collider.bounds;
 	

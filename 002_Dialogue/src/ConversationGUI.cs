@@ -67,18 +67,17 @@ public class ConversationGUI : MonoBehaviourExt {
 		
 		if (ConversationManager.get.GetCard.quote != null && ConversationManager.get.GetCard.quote.quote != "") {
 			
-			Color col = GUI.skin.button.normal.textColor;
-			
 			GUILayout.BeginHorizontal();
 			GUILayout.FlexibleSpace();
 		
 			GUIStyle st = canTakeQuote ? "Button" : "DisabledButton";
+			Color col = st.normal.textColor;
 			if (OverlayGUI.flashQuote == true) {
 				// Changing the style's text colour affects the shared skin style, which is why the
 				// button text colour is saved above and restored afterwards.
 				st.normal.textColor = OverlayGUI.flashingColor;
 			}
-			if (GUILayout.Button(Local.STR["Quote"] + string.Format(" ({0}/{1})", QuoteManager.get.currentQuoteNumber, 15), GUILayout.MinWidth(180))) {
+			if (GUILayout.Button(Local.STR["Quote"] + string.Format(" ({0}/{1})", QuoteManager.get.currentQuoteNumber, 15), st, GUILayout.MinWidth(180))) {
 				if (canTakeQuote) {
 					OverlayGUI.flashQuote = false;
 					
@@ -93,7 +92,7 @@ public class ConversationGUI : MonoBehaviourExt {
 		
 			GUILayout.EndHorizontal();
 			
-			GUI.skin.button.normal.textColor = col;
+			st.normal.textColor = col;
 			
 		}
 		/* END QUOTES */

@@ -62,7 +62,7 @@ public class Letterboxer : MonoBehaviour
 			float scale = cameraHeight / Screen.height;
 			camera.rect = new Rect(0, (1.0f - scale) / 2.0f, 1, scale);
 		}
-		else if (aspect < screenAspect)
+		else
 		{
 			float cameraWidth = Screen.height * aspect;
 			float scale = cameraWidth / Screen.width;

@@ -104,12 +104,12 @@ public class LocalizationManager : MonoBehaviour {
 			Debug.LogWarning("Couldn't find stringTable (" +language+ FindPath(defaultStringTable) + "), using default");
 		}
 		
-		// Help text and credits keep their previous asset when missing; nothing assigns the
-		// defaults to them here.
+		// Credits, below, keep their previous asset when missing; nothing assigns the default to them.
 		tmp = Resources.Load(language + FindPath(defaultHelpText), typeof(TextAsset)) as TextAsset;
 		if(tmp) {
 			helpText = tmp;
 		} else {
+			helpText = defaultHelpText;
 			Debug.LogWarning("Couldn't find helpText (" + language + FindPath(defaultHelpText) + "), using default");
 		}
 		

@@ -507,12 +507,12 @@ public class OverlayGUI : MonoBehaviourExt {
 	
 	void Start () {
 		MissionManager.get.MissionEvent += Signal;
-		// ConversationEvent is subscribed here but OnDisable only unsubscribes MissionEvent.
 		ConversationManager.get.ConversationEvent += this.OnConversationEvent;
 	}
 	
-	void OnDisable () {
+	void OnDestroy () {
 		MissionManager.get.MissionEvent -= Signal;
+		ConversationManager.get.ConversationEvent -= this.OnConversationEvent;
 	}
 
 }

@@ -571,8 +571,8 @@ public class Quote {
 		this.israeliAlignment = israeliAlignment;
 		this.palestinianAlignment = palestinianAlignment;
 		this.flag = flag;
-		Mathf.Clamp(israeliAlignment,0,2);
-		Mathf.Clamp(palestinianAlignment,0,2);
+		this.israeliAlignment = Mathf.Clamp(israeliAlignment,0,2);
+		this.palestinianAlignment = Mathf.Clamp(palestinianAlignment,0,2);
 	}
 	
 	public override string ToString() {

@@ -59,7 +59,7 @@ public class SoundManager : MonoBehaviour {
 			aas = (AUXAudioSource) clips[i];
 			// With two registered sounds sharing a soundName, the one found later replaces the
 			// earlier one.
-			if(aas.name != "") sounds[aas.soundName] = aas;
+			if(aas.soundName != "") sounds[aas.soundName] = aas;
 			// Keyed by the animation clip, so each clip maps to at most one sound.
 			if(aas.correspondingAnimation) animationSounds[aas.correspondingAnimation] = aas;
 		}

@@ -148,8 +148,8 @@ public class SoundZoneRune : SoundZone
         {
             sum += sound.probability;
             // Cumulative pick: with probabilities 0.2 and 0.8, a value of 0.5 returns the second
-            // element.
-            if (value <= sum)
+            // element. A sum that reaches 1 short by float rounding still takes a value of 1.
+            if (value <= sum || sum >= 0.9999f)
             {
                 return sound;
             }
