@@ -81,8 +81,15 @@ public class Jobs5_Walking : World
 	{
 		StartMission(1);
 		ClickGround(new Vector3(13, 0, -13));
+		float longest = 0;
 		for (int i = 0; i < 400 && !ConversationManager.get.isRunning; i++)
+		{
+			Vector3 was = PersPlayer.get.transform.position;
 			Step();
+			longest = Mathf.Max(longest, (PersPlayer.get.transform.position - was).magnitude);
+		}
+		// The player walks over to the chat spot.
+		Assert.True(longest < 0.2f);
 		Assert.Equal(PlayerState.TALK, State());
 		Assert.Same(Agent("Shopkeeper"), ConversationManager.get.npc);
 		Assert.True((PersPlayer.get.transform.position - Agent("Shopkeeper").chatSpot).magnitude < 0.01f);

@@ -84,6 +84,12 @@ public class Jobs7_Traffic : Jobs7_World
 		Step(50);
 		Assert.Equal(stop, first.transform.position.z, 4);
 		player.transform.position = new Vector3(50, 0, 0);
+		// A sensor at the dead end, as a following car's would be there.
+		GameObject follower = Make("Follower", typeof(BoxCollider));
+		follower.transform.position = new Vector3(10, 0, 40);
+		CollisionSensor sensor = Get<CollisionSensor>(Make("Sensor", typeof(BoxCollider), typeof(CollisionSensor)));
+		sensor.transform.parent = follower.transform;
+		sensor.transform.position = new Vector3(0, 0, 40);
 		float last = 0;
 		for (int i = 0; i < 1000 && first; i++)
 		{
@@ -93,6 +99,7 @@ public class Jobs7_Traffic : Jobs7_World
 		}
 		Assert.False(first);
 		Assert.InRange(last, 37.9f, 40f);
+		Assert.False(sensor.isActive);
 		Step();
 		Assert.Equal(Vector3.zero, Cars().Single().transform.position);
 	}

@@ -38,6 +38,14 @@ public class Jobs9A_Small : World
 	static int Count(string name) { return Object.FindObjectsOfType(typeof(Transform)).Count(t => t.name == name); }
 
 	[Fact]
+	public void Handles_KeepOneStateForEachTypeAndArguments()
+	{
+		object list = _Handles.GetState(typeof(ArrayList), 1, "x");
+		Assert.Same(list, _Handles.GetState(typeof(ArrayList), 1, "x"));
+		Assert.IsType<Hashtable>(_Handles.GetState(typeof(Hashtable), 1, "x"));
+	}
+
+	[Fact]
 	public void FPSWalker_WalksOnGroundOnly()
 	{
 		Box("ground", new Vector3(0, -0.9f, 0)).transform.localScale = new Vector3(10, 1, 10);

@@ -272,6 +272,9 @@ public class Jobs9B_EngineState : Jobs9B_Base
 		Transform helmet = Path(npc, "Helmet");
 		helmet.gameObject.tag = "HIGH_HEAD";
 		helmet.position = new Vector3(0, 1.5f, 0);
+		// The face rig's head and the helmet start turned two different ways.
+		rig.Find("Face_Neck/Face_Head").rotation = Quaternion.LookRotation(new Vector3(1, 0, 0));
+		helmet.rotation = Quaternion.LookRotation(new Vector3(0, 1, 1));
 		mouth.localPosition = new Vector3(0, 0, 0.1f);
 		rig.gameObject.AddComponent(typeof(HeadToBody));
 
@@ -284,6 +287,8 @@ public class Jobs9B_EngineState : Jobs9B_Base
 		Assert.Equal(head.rotation, rig.Find("Face_Neck/Face_Head").rotation);
 		Assert.Equal(new Vector3(0, 0, 0.1f), mouth.localPosition);
 		Assert.True((helmet.position - new Vector3(3, 1.5f, 0)).magnitude < 1e-4f);
+		// The head ends turned as it started, so the helmet does too.
+		Assert.True((helmet.rotation * Vector3.forward - new Vector3(0, 1, 1).normalized).magnitude < 1e-4f);
 		Assert.Empty(Errors());
 	}
 

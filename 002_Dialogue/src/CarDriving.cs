@@ -154,11 +154,13 @@ public class CarDriving : MonoBehaviour
 				Vector3 dist = targetNode.cachedTransform.position - cachedTransform.position;
 				if (dist.magnitude < distToTN) {
 					// A node with no usable edges, or one marked unavailable, is a dead end, so
-					// the car is removed there.
+					// the car is removed there: moved out of the way first, as a stuck car is, so
+					// the sensors it is in see it leave.
 					if (targetNode.GetNrOfEdges() == 0) {
-						owner.CarDestroyed();
-
-						Destroy(gameObject);
+						Vector3 carPos = cachedTransform.position;
+						carPos.y = -100f;
+						cachedTransform.position = carPos;
+						flagedForDestruction = true;
 						return;
 					} else {
 						targetNode = targetNode.GetRandomEdge(out softTurn);

@@ -87,13 +87,13 @@ public class HeadToBody : MonoBehaviour{
 		//store the offset between wires and helmet, so we can move them about the head
 		if(highpolyHead!=null && highpolyHead != headI){
 			highTransformOffset = headI.InverseTransformPoint(highpolyHead.transform.position);
-			// World rotation offset: variant rotation times inverse head rotation, later reapplied
-			// as headI.rotation * offset.
-			highRotationOffset = highpolyHead.transform.rotation*Quaternion.Inverse(headI.transform.rotation);
+			// Rotation offset in the head's frame: inverse head rotation times variant rotation,
+			// later reapplied as headI.rotation * offset.
+			highRotationOffset = Quaternion.Inverse(headI.transform.rotation)*highpolyHead.transform.rotation;
 		}
 		if(lowpolyHead!=null && lowpolyHead != headI){
 			lowTransformOffset = headI.InverseTransformPoint(lowpolyHead.transform.position);
-			lowRotationOffset = lowpolyHead.transform.rotation*Quaternion.Inverse(headI.transform.rotation);
+			lowRotationOffset = Quaternion.Inverse(headI.transform.rotation)*lowpolyHead.transform.rotation;
 		}
 	}
 	

@@ -511,10 +511,9 @@ public class PersPlayer : MonoBehaviour
     {
         // While already talking the request is refused.
         if (state != PlayerState.TALK) {
-            // TALK is set immediately here even when a path was started, which makes the walk path
-            // get cleared at once.
+            // When a path was started the player walks it, and TALK is entered on arrival.
             if (!SetTarget(npc)) {
-                SetState(PlayerState.TALK);
+                SetState(PlayerState.WALK);
             }
             return true;
         }

@@ -6,14 +6,14 @@ public class _Handles
 {
 	
 	/// <summary>
-	/// One instance is kept for each combined hash. Argument lists whose hashes collide share an
-	/// instance, even across different types.
+	/// One instance is kept for each combined hash of the type and the arguments. Combinations
+	/// whose hashes collide share an instance.
 	/// </summary>
 	static Hashtable cache = new Hashtable();
 	
 	public static object GetState( Type t, params object[] arr )
 			{
-				int hash = CalcHashCode(arr);
+				int hash = CalcHashCode(arr) * 37 + t.GetHashCode();
 				object o = cache[hash];
 				if (o == null)
 				{
