@@ -197,7 +197,7 @@ public class Jobs7_Sound : Jobs7_World
 	[Theory]
 	[InlineData(20f, 10f, 0.4f)]
 	[InlineData(20f, 30f, 0f)]
-	[InlineData(0f, 30f, 1f)]
+	[InlineData(0f, 30f, 0.8f)]
 	public void PlaySoundComponent_VolumeFallsWithPlayerDistance(float radius, float distance, float volume)
 	{
 		Scene(() =>

@@ -78,6 +78,8 @@ public class Jobs9B_Npcs : Jobs9B_Base
 		Assert.Equal(new[] { 0, 1, 2, 0, 2, 3, 4, 5, 6, 4, 6, 7 }, mesh.triangles);
 		Assert.Equal(new Vector3(10.5f, 0, 0.8f), mesh.vertices[0]);
 		Assert.Equal(new Vector3(-0.5f, 0, -1.2f), mesh.vertices[6]);
+		// The quad shows the whole blob texture.
+		Assert.Equal(new[] { new Vector2(1, 1), new Vector2(1, 0), new Vector2(0, 0), new Vector2(0, 1) }, mesh.uv.Take(4));
 
 		foreach (Renderer r in walker.GetComponentsInChildren(typeof(Renderer)))
 			r.enabled = false;

@@ -78,6 +78,7 @@ public class Jobs9C_Article : World
 
 		Host.CallContextMenu(LocalizationManager.get, "Switch to English");
 		Assert.Equal("Road by the Market Closed for a Morning", ArticleHeadline.Get(0, 0));
+		Assert.Same(Resources.Load("English/Dialogue/Leah", typeof(TextAsset)), agent.dialogue);
 	}
 
 	[Fact]
@@ -177,6 +178,18 @@ public class Jobs9C_Article : World
 		Assert.Equal(level, (float)Globals["g_player_level"], 3);
 		Assert.True(Shown(debrief));
 		Assert.Equal(papers.StartsWith("g_m2"), Logged("ERROR: Unable to determine selected paper for mission 1 - returning 1"));
+	}
+
+	[Fact]
+	public void SubmitArticle_WithNoMissionLoaderStillDebriefs()
+	{
+		QuoteManager qm = Written(At(0, 6, 0, 2));
+		Globals["g_m1_newspaper_neutral"] = 1f;
+		typeof(MissionLoader).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		qm.SubmitArticle();
+		Step(2);
+		Assert.Empty(Errors());
+		Assert.True(Shown(Local.STR["CONTINUE"]));
 	}
 
 	[Fact]

@@ -489,7 +489,7 @@ public class AnimationController : MonoBehaviour
                         currentEmotion.weight = 1;
                     
                         // Start next emotion
-                        nextEmotionVariation = Random.Range(1f, maxEmotionVariationInterval);
+                        nextEmotionVariation = Random.Range(minEmotionVariationInterval, maxEmotionVariationInterval);
                         emotionState = EmotionState.NONE;
                     }
                     break;

@@ -36,11 +36,12 @@ public class BlobShadows : MonoBehaviour {
 	private int lastTotalCount;
 	private int lastShadowCount;
 	
-	// UV Coordinate Variables. UV variables defined for clarity.
-    private Vector2 uv0;
-	private Vector2 uv1;
-	private Vector2 uv2;
-	private Vector2 uv3;
+	// UV Coordinate Variables. UV variables defined for clarity: the blob texture's corners, in
+	// the order the quad's corners are written (+x+z, +x-z, -x-z, -x+z).
+    private Vector2 uv0 = new Vector2(1, 1);
+	private Vector2 uv1 = new Vector2(1, 0);
+	private Vector2 uv2 = new Vector2(0, 0);
+	private Vector2 uv3 = new Vector2(0, 1);
 
     #endregion
    

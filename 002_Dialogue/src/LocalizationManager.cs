@@ -104,7 +104,6 @@ public class LocalizationManager : MonoBehaviour {
 			Debug.LogWarning("Couldn't find stringTable (" +language+ FindPath(defaultStringTable) + "), using default");
 		}
 		
-		// Credits, below, keep their previous asset when missing; nothing assigns the default to them.
 		tmp = Resources.Load(language + FindPath(defaultHelpText), typeof(TextAsset)) as TextAsset;
 		if(tmp) {
 			helpText = tmp;
@@ -117,6 +116,7 @@ public class LocalizationManager : MonoBehaviour {
 		if(tmp) {
 			credits = tmp;
 		} else {
+			credits = defaultCredits;
 			Debug.LogWarning("Couldn't find credits (" + language + FindPath(defaultCredits) + "), using default");
 		}
 		
@@ -189,6 +189,10 @@ public class LocalizationManager : MonoBehaviour {
 	private string FindPath(TextAsset script) {
 		for(int i = 0; i < scripts.Length; i++) {
 			if(scripts[i] == script) return scriptPaths[i];
+		}
+		// A translation loaded earlier is not in the table: it is found by its name.
+		for(int i = 0; i < scripts.Length; i++) {
+			if(scripts[i].name == script.name) return scriptPaths[i];
 		}
 		// An unlisted asset yields an empty path, so the load tries the bare language folder name
 		// and normally falls back.

@@ -62,6 +62,8 @@ public class PlayIntro : MonoBehaviourExt {
         for (float timer = fadeTime; timer > 0.0f && !skip; timer -= Time.deltaTime) {
             yield return 0;
         }
+        // A press that cut the fade-out short does not also skip the movie.
+        skip = false;
         pixelTexture = null;
         // Copies the screen colour into pixelColor, so the next pixel texture starts from the
         // screen alpha rather than the faded-out logo alpha.

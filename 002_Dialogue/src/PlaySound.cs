@@ -18,11 +18,11 @@ public class PlaySound : MonoBehaviour {
 		if (sound) {
 			float distance = (PersPlayer.get.transform.position - transform.position).magnitude;
 			// Volume falls linearly from maxVolume at the source to 0 at radius. A radius of zero
-			// or less gives full volume at any distance.
+			// or less gives maxVolume at any distance.
 			if (radius > 0) {
 				sound.volume = maxVolume*Mathf.Clamp01((radius-distance)/radius);
 			} else {
-				sound.volume = 1.0f;
+				sound.volume = maxVolume;
 			}
 		}
 	}

@@ -338,8 +338,8 @@ public class QuoteManager : MonoBehaviourExt {
 		}
 		string debriefText = "";
 		// Paper 0 is Palestinian, 1 is neutral and 2 is Israeli, the same mapping GetSelectedPaper
-		// returns.
-		switch(GetSelectedPaper()) {
+		// returns. With no mission loader there is no mission info, and the debrief is empty.
+		if(MissionLoader.get != null) switch(GetSelectedPaper()) {
 		case 0:
 			debriefText = MissionLoader.get.currentMissionInfo.palestinianDebrief[debrief];
 			break;
