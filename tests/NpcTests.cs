@@ -1,11 +1,11 @@
-// Issue 9, jobs that need characters: blob shadows, the radar, Fix Layers, the dialogue camera and
+// Scripts that need characters: blob shadows, the radar, Fix Layers, the dialogue camera and
 // LayeredCameraController, on a bare level built here.
 using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Jobs9B_Npcs : Jobs9B_Base
+public class NpcTests : PathAndCameraWorld
 {
 	const string Talk = "<script><card name='a'><line>Hello there.</line><reply text='Go on.'><goto card='b'/></reply></card>"
 		+ "<card name='b'><line>The road was closed.</line><reply text='Bye.'><end/></reply></card></script>";

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Jobs9A_Timeline : World
+public class TimelineTests : World
 {
 	static MonoBehaviourExt Action(Timeline tl)
 	{

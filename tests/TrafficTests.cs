@@ -1,10 +1,10 @@
-// Issue 7, traffic: CarSpawnManager setting up the RoadNodes and spawning CarDriving cars that brake on their
+// Traffic: CarSpawnManager setting up the RoadNodes and spawning CarDriving cars that brake on their
 // CollisionSensors.
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Jobs7_Traffic : Jobs7_World
+public class TrafficTests : SoundSceneWorld
 {
 	// In a scene build: a car prefab, body 2x1x4, a front sensor (named as CarDriving looks for it) and a back one.
 	static GameObject CarPrefab()

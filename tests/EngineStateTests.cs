@@ -1,12 +1,11 @@
-// Issue 9, scripts whose output is engine state: read back from what the stand-in keeps.
+// Scripts whose output is engine state: read back from what the stand-in keeps.
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Helpers shared by the Jobs9B_ classes.
-public abstract class Jobs9B_Base : World
+// Helpers shared by the engine state, NPC, editor tool and text asset tests: object paths and a main camera.
+public abstract class PathAndCameraWorld : World
 {
-	// A private field of a game script (its state, where no engine state shows it).
 	// Makes the objects of a "/"-separated path under root, each at its parent (or finds them); gives the last.
 	protected static Transform Path(Transform root, string path)
 	{
@@ -32,7 +31,7 @@ public abstract class Jobs9B_Base : World
 	}
 }
 
-public class Jobs9B_EngineState : Jobs9B_Base
+public class EngineStateTests : PathAndCameraWorld
 {
 	static CubeLightManager.LightSettings Preset(CubeLightManager.LightSettings s, string n, Color fog)
 	{

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class Jobs3_Menu : World
+public class MenuTests : World
 {
 	static MainMenu Menu { get { return Get<MainMenu>(Find("MainMenu")); } }
 

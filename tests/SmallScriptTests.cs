@@ -5,9 +5,9 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class Jobs9A_Small : World
+public class SmallScriptTests : World
 {
-	public class Jobs9A_Receiver : MonoBehaviour
+	public class MessageReceiver : MonoBehaviour
 	{
 		public int fired, downs, ups;
 		void Fire() { fired++; }
@@ -163,10 +163,10 @@ public class Jobs9A_Small : World
 		int[] n = Enumerable.Range(0, 6).Select(i => g.getRandomNumber()).ToArray();
 		Assert.Equal(new[] { 1, 2, 3 }, n.Take(3).OrderBy(i => i));
 		Assert.Equal(new[] { 1, 2, 3 }, n.Skip(3).OrderBy(i => i));
-		object a = _Handles.GetState(typeof(ArrayList), "jobs9a", 1);
+		object a = _Handles.GetState(typeof(ArrayList), "unique", 1);
 		Assert.IsType<ArrayList>(a);
-		Assert.Same(a, _Handles.GetState(typeof(ArrayList), "jobs9a", 1));
-		Assert.NotSame(a, _Handles.GetState(typeof(ArrayList), "jobs9a", 2));
+		Assert.Same(a, _Handles.GetState(typeof(ArrayList), "unique", 1));
+		Assert.NotSame(a, _Handles.GetState(typeof(ArrayList), "unique", 2));
 	}
 
 	[Fact]
@@ -216,7 +216,7 @@ public class Jobs9A_Small : World
 	public void MouseForwarding_ToTargetAndParent()
 	{
 		Cam();
-		GameObject target = Make("door", typeof(Jobs9A_Receiver));
+		GameObject target = Make("door", typeof(MessageReceiver));
 		GameObject lever = Box("lever", Ahead, typeof(GUITexture), typeof(SendMessageOnMouseDown));
 		SendMessageOnMouseDown s = Get<SendMessageOnMouseDown>(lever);
 		s.target = target;
@@ -228,7 +228,7 @@ public class Jobs9A_Small : World
 		Step(3);
 		Host.HoldMouse(false);
 		Step();
-		Assert.Equal(2, Get<Jobs9A_Receiver>(target).fired);
+		Assert.Equal(2, Get<MessageReceiver>(target).fired);
 		Host.MoveMouse(0, 0);
 		Step();
 		Assert.Equal(Color.grey, Get<GUITexture>(lever).color);
@@ -237,7 +237,7 @@ public class Jobs9A_Small : World
 		knob.transform.parent = target.transform;
 		Host.ClickMouse(512, 384);
 		Step(2);
-		Jobs9A_Receiver r = Get<Jobs9A_Receiver>(target);
+		MessageReceiver r = Get<MessageReceiver>(target);
 		Assert.True(r.downs == 1 && r.ups == 1);
 	}
 

@@ -3,8 +3,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The rules issue 4's jobs rest on: camera zoom and fade, text boxes, the scroller's end.
-public class Jobs4_Rules : Jobs4_World
+// The rules the mission tests rest on: camera zoom and fade, text boxes, the scroller's end.
+public class MissionRuleTests : MissionWorld
 {
 	[Fact]
 	public void PersCamera_ZoomClampedAndEased_HeldOutOfPlay_FadeToColour()

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public abstract class Jobs4_World : World
+public abstract class MissionWorld : World
 {
 	protected static string LastScene()
 	{
@@ -16,8 +16,8 @@ public abstract class Jobs4_World : World
 	}
 }
 
-// Issue 4's jobs on the example's mission level.
-public class Jobs4_Mission : Jobs4_World
+// Play on the example's mission level: the camera, help, the article to the extro, game over.
+public class MissionTests : MissionWorld
 {
 	static float Distance(Vector3 a, Vector3 b)
 	{

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class Jobs5_Walking : World
+public class WalkingTests : World
 {
 	static PlayerState State()
 	{
@@ -24,7 +24,7 @@ public class Jobs5_Walking : World
 		Step(2);
 	}
 
-	// A mouse click on the lowest pixels of the name tag, just above the NPC's head.
+	// The ConversationAgent of the NPC with that name.
 	static ConversationAgent Agent(string name)
 	{
 		return Get<ConversationAgent>(Find(name));

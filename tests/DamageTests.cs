@@ -2,10 +2,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Jobs9A_Damage : World
+public class DamageTests : World
 {
 	// A receiver's Detonate listener.
-	public class Jobs9A_Hits : MonoBehaviour
+	public class DetonationCounter : MonoBehaviour
 	{
 		public int detonations;
 		void Detonate() { detonations++; }
@@ -45,7 +45,7 @@ public class Jobs9A_Damage : World
 	[Fact]
 	public void DamageReceiver_PushesUpAndDetonatesOnceHitPointsRunOut()
 	{
-		GameObject go = Box("crate", new Vector3(0, 0, 4), typeof(Rigidbody), typeof(DamageReceiver), typeof(Jobs9A_Hits));
+		GameObject go = Box("crate", new Vector3(0, 0, 4), typeof(Rigidbody), typeof(DamageReceiver), typeof(DetonationCounter));
 		DamageReceiver r = Get<DamageReceiver>(go);
 		r.ApplyDamage(new DamageMessage(DamageMessage.DamageType.kBulletNoForce, 40, Vector3.zero, 0, 0));
 		Step();
@@ -58,11 +58,11 @@ public class Jobs9A_Damage : World
 		Assert.Equal(16 * 0.4472f, v.z, 3);
 		Assert.Equal(2 * v.z, v.y, 3);
 		Assert.NotEqual(Vector3.zero, go.rigidbody.angularVelocity);
-		Assert.Equal(0, Get<Jobs9A_Hits>(go).detonations);
+		Assert.Equal(0, Get<DetonationCounter>(go).detonations);
 		r.ApplyDamage(hit);
 		r.ApplyDamage(hit);
 		Assert.Equal(-20, r.m_HitPoints);
-		Assert.Equal(1, Get<Jobs9A_Hits>(go).detonations);
+		Assert.Equal(1, Get<DetonationCounter>(go).detonations);
 		Assert.Empty(Errors());
 	}
 
@@ -73,7 +73,7 @@ public class Jobs9A_Damage : World
 		Detonator d = Get<Detonator>(barrel);
 		d.m_DetonationDelay = 0.5f;
 		d.explosion = Prefab("Boom");
-		d.wreck = Prefab("Wreck", typeof(BoxCollider), typeof(Rigidbody), typeof(DamageReceiver), typeof(Jobs9A_Hits));
+		d.wreck = Prefab("Wreck", typeof(BoxCollider), typeof(Rigidbody), typeof(DamageReceiver), typeof(DetonationCounter));
 		barrel.rigidbody.velocity = new Vector3(1, 0, 0);
 		Detonator near = Get<Detonator>(Box("near", new Vector3(3, 0, 0), typeof(Detonator)));
 		near.m_DetonationDelay = 100;

@@ -1,4 +1,4 @@
-// Issue 6 jobs: talks with Leah in the example's mission (her script English/Dialogue/Leah.xml),
+// Talks with Leah in the example's mission (her script English/Dialogue/Leah.xml),
 // through ConversationManager and ConversationGUI as the game joins them.
 using System.Collections;
 using System.Collections.Generic;
@@ -6,7 +6,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Jobs6_Talks : World
+public class TalkTests : World
 {
 	const string Road = "The road by the market was closed all morning. Nobody told us why.";
 

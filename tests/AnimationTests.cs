@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class Jobs9A_Animation : World
+public class AnimationTests : World
 {
 	static readonly string[] Mouth = { "BlankFace", "BlankMouth", "A", "E_I", "O", "F", "M_P" };
 

@@ -1,11 +1,11 @@
-// Issue 9, editor tools run through their context-menu items.
+// Editor tools run through their context-menu items.
 using System.Collections;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Jobs9B_EditorTools : Jobs9B_Base
+public class EditorToolTests : PathAndCameraWorld
 {
 	[Fact]
 	public void MeshShredder_TurnsTheMeshIntoTaggedTriangles()

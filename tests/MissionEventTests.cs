@@ -1,4 +1,4 @@
-// Issue 9, mission events: MissionManager's events, the score, props, area triggers and the HUD's
+// Mission events: MissionManager's events, the score, props, area triggers and the HUD's
 // flash signals, on the example's mission level.
 using System.Collections;
 using System.Collections.Generic;
@@ -6,10 +6,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public abstract class Jobs9D_Base : World
+public abstract class HudWorld : World
 {
 	// The flash flags are static and outlive a test.
-	protected Jobs9D_Base()
+	protected HudWorld()
 	{
 		OverlayGUI.flashMap = OverlayGUI.flashNotebook = OverlayGUI.flashQuote = false;
 	}
@@ -27,7 +27,7 @@ public abstract class Jobs9D_Base : World
 		return Host.controls.Last(c => c.text == text || c.textureName == text);
 	}
 
-	// A click on the NPC's name tag; the player walks over and the talk starts.
+	// Presses a key for one frame, then runs one more.
 	protected static void Press(KeyCode key)
 	{
 		Host.PressKey(key);
@@ -35,7 +35,7 @@ public abstract class Jobs9D_Base : World
 	}
 }
 
-public class Jobs9D_Missions : Jobs9D_Base
+public class MissionEventTests : HudWorld
 {
 	[Fact]
 	public void Events_NowAndTimed_EarliestFirst()

@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 using Xunit;
 
-public class Jobs3_StoreInputTests : World
+public class StoreInputTests : World
 {
 	// Reads the keys in Update, as MainMenu and IngameGUI do.
 	class Typist : MonoBehaviour

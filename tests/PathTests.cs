@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 using Xunit;
 
-public class Jobs5_PathTests : World
+public class PathTests : World
 {
 	static NavigationNode Node(float x, float z, int kind = 0)
 	{

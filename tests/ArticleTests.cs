@@ -1,11 +1,11 @@
-// Issue 9: languages (LocalizationManager, the menu's flags) and the article (WriteArticle, QuoteManager, Article).
+// Languages (LocalizationManager, the menu's flags) and the article (WriteArticle, QuoteManager, Article).
 using System.Collections;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class Jobs9C_Article : World
+public class ArticleTests : World
 {
 	const string Q1 = "The road by the market was closed all morning. Nobody told us why.";
 	const string Q2 = "I think everyone on this street just wants the road open again.";

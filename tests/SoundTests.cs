@@ -1,14 +1,14 @@
-// Issue 7, sound: SoundManager with its AUXAudioSources, PlaySound, SoundTrackManager, SoundZoneRune,
+// Sound: SoundManager with its AUXAudioSources, PlaySound, SoundTrackManager, SoundZoneRune,
 // PlayerBlocksCar and the volume keys of IngameGUI.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Helpers of the issue 7 tests.
-public abstract class Jobs7_World : World
+// Helpers of the sound and traffic tests: a level built in code, its SoundManager and a player standing still.
+public abstract class SoundSceneWorld : World
 {
-	protected Jobs7_World() { AudioListener.volume = 1; }
+	protected SoundSceneWorld() { AudioListener.volume = 1; }
 
 	// Builds the level, then its scripts wake as on a level load.
 	protected static void Scene(System.Action build)
@@ -53,7 +53,7 @@ public abstract class Jobs7_World : World
 
 }
 
-public class Jobs7_Sound : Jobs7_World
+public class SoundTests : SoundSceneWorld
 {
 	static SoundZoneRune Zone(string main, params AudioElementRune[] sounds)
 	{

@@ -1,7 +1,7 @@
 using System.Collections;
 using Xunit;
 
-public class Jobs9A_Template : World
+public class TemplateTests : World
 {
 	class Quote : IRendersHTML
 	{
@@ -9,7 +9,7 @@ public class Jobs9A_Template : World
 		public string htmlDetailed { get { return "<p>quote</p>"; } }
 	}
 
-	// "\$" gives "$" and "${ key }" is trimmed: both wait for a mend of TemplateParser's regex.
+	// Rows 2 and 5 check that "\$" gives a plain "$" (so "\$name" is no key) and that "${ key }" is read with its spaces trimmed.
 	[Theory]
 	[InlineData("Hi ${name}, $name!", "Hi Ann, Ann!")]
 	[InlineData("${ name } costs \\$5", "Ann costs $5")]

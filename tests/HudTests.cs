@@ -1,11 +1,11 @@
-// Issue 9, the HUD and game modes on the example's mission level: keys and buttons, the settings
+// The HUD and game modes on the example's mission level: keys and buttons, the settings
 // menu, the minimap, the letterbox during talks and the article button.
 using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Jobs9D_Hud : Jobs9D_Base
+public class HudTests : HudWorld
 {
 	// "key X" presses key X, anything else clicks that control.
 	static void Use(string what)

@@ -1,8 +1,8 @@
-// Issue 9, missions and headlines read from their XML, and Local's string table.
+// Missions and headlines read from their XML, and Local's string table.
 using UnityEngine;
 using Xunit;
 
-public class Jobs9B_Texts : Jobs9B_Base
+public class TextAssetTests : PathAndCameraWorld
 {
 	[Fact]
 	public void MissionInfo_ReadsTheMissionList()

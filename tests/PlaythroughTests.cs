@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 8's job: the game played from its start through the example's own scenes and commands (Program.Run).
-public class Jobs8_Playthrough : World
+// The game played from its start through the example's own scenes and commands (Program.Run).
+public class PlaythroughTests : World
 {
 	// Runs command lines as the example reads them; every "click" must land on a drawn control.
 	static void Run(params string[] lines)

@@ -1,9 +1,9 @@
-// Issue 6 rules: Dialogue.Conversation's parse errors, conditions and commands, on small scripts.
+// Script rules: Dialogue.Conversation's parse errors, conditions and commands, on small scripts.
 using System.Collections;
 using System.Linq;
 using Xunit;
 
-public class Jobs6_Script : World
+public class DialogueScriptTests : World
 {
 	static Dialogue.Conversation Parse(string cards)
 	{
