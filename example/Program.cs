@@ -33,14 +33,14 @@ public static class Program
 		}
 	}
 
-	// The game's data folder: 002_Dialogue beside or above the current directory or the program.
+	// The game's data folder: game beside or above the current directory or the program.
 	static string FindData()
 	{
 		foreach (string start in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
 			for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
-				if (Directory.Exists(Path.Combine(d.FullName, "002_Dialogue", "Resources")))
-					return Path.Combine(d.FullName, "002_Dialogue");
-		throw new DirectoryNotFoundException("002_Dialogue/Resources not found");
+				if (Directory.Exists(Path.Combine(d.FullName, "game", "Resources")))
+					return Path.Combine(d.FullName, "game");
+		throw new DirectoryNotFoundException("game/Resources not found");
 	}
 
 	public static void Run(string line)

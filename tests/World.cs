@@ -26,15 +26,15 @@ public abstract class World : IDisposable
 		if (File.Exists(Host.prefsPath)) File.Delete(Host.prefsPath);
 	}
 
-	// The game's data folder (002_Dialogue), found upwards from the test binaries.
+	// The game's data folder (game), found upwards from the test binaries.
 	public static string DataPath
 	{
 		get
 		{
 			for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-				if (Directory.Exists(Path.Combine(d.FullName, "002_Dialogue")))
-					return Path.Combine(d.FullName, "002_Dialogue");
-			throw new DirectoryNotFoundException("002_Dialogue");
+				if (Directory.Exists(Path.Combine(d.FullName, "game", "Resources")))
+					return Path.Combine(d.FullName, "game");
+			throw new DirectoryNotFoundException("game/Resources");
 		}
 	}
 
