@@ -205,9 +205,9 @@ public class EngineStateTests : PathAndCameraWorld
 	public void Letterboxer_BarsTheScreenTo16By9(int w, int h, float x, float y, float rw, float rh)
 	{
 		Camera cam = MainCamera();
-		Host.screen(1024, 576);
+		Host.SetScreenSize(1024, 576);
 		Letterboxer box = (Letterboxer)cam.gameObject.AddComponent(typeof(Letterboxer));
-		Host.screen(w, h);
+		Host.SetScreenSize(w, h);
 		Step();
 		Rect r = cam.rect;
 		Assert.Equal(new[] { x, y, rw, rh }, new[] { r.x, r.y, r.width, r.height }, new FloatNear());
@@ -226,11 +226,11 @@ public class EngineStateTests : PathAndCameraWorld
 	{
 		Camera cam = MainCamera();
 		cam.gameObject.AddComponent(typeof(PlaceRadarCamera));
-		Host.screen(1000, 800);
+		Host.SetScreenSize(1000, 800);
 		Step();
 		Rect r = cam.rect;
 		Assert.Equal(new[] { 0.813f, 0.7025f, 0.158f, 0.19375f }, new[] { r.x, r.y, r.width, r.height }, new FloatNear());
-		Host.screen(2000, 800);
+		Host.SetScreenSize(2000, 800);
 		Step();
 		Assert.Equal(1813f, cam.rect.x * 2000, 2);
 	}
@@ -238,7 +238,7 @@ public class EngineStateTests : PathAndCameraWorld
 	[Fact]
 	public void HUDScreenWidth_ScalesXByTheCameraAspect()
 	{
-		Host.screen(1280, 720);
+		Host.SetScreenSize(1280, 720);
 		GameObject hud = Make("Hud", typeof(Camera));
 		GameObject item = new GameObject("Item");
 		item.transform.parent = hud.transform;

@@ -91,7 +91,7 @@ public class HudTests : HudWorld
 			.Select(c => Mathf.Round(c.rect.x) + " " + Mathf.Round(c.rect.width) + " " + Mathf.Round(c.rect.height)).OrderBy(s => s));
 		Assert.Equal("", drawn());
 		TalkTo("Leah");
-		Host.screen(width, height);
+		Host.SetScreenSize(width, height);
 		Step(2);
 		Assert.Equal(bars, drawn());
 		Click("Goodbye.");

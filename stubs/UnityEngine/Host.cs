@@ -36,7 +36,7 @@ namespace UnityEngine
 			set { Application.m_DataPath = value; }
 		}
 
-		public static void screen(int width, int height)
+		public static void SetScreenSize(int width, int height)
 		{
 			Screen.m_Width = width;
 			Screen.m_Height = height;
