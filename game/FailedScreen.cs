@@ -67,10 +67,10 @@ public class FailedScreen : MonoBehaviour {
 		r = new Rect(Screen.width/2 + 100, Screen.height/2 - 80, 120, 40);
 		if (GUI.Button(r, Local.STR["Restart"], "button"))
 		{
-			// Resets time scale before reloading level 2; the screen may be shown while the game
-			// is paused.
+			// Resets time scale before reloading the mission level; the screen may be shown while the
+			// game is paused.
 			Time.timeScale = 1f;
-			Application.LoadLevel(2);//Mission level
+			Application.LoadLevel((int)GameLevel.kMissionLevel);
 		}		
 	}
 }

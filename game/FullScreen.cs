@@ -3,8 +3,8 @@ using UnityEngine;
 public class FullScreen : MonoBehaviour {
 
 	void OnMouseDown () {
-		// Loads level 0 on click.
-		Application.LoadLevel (0); //menu
+		// Loads the initial level on click.
+		Application.LoadLevel ((int)GameLevel.kInitialLevel);
 
 	}
 }
