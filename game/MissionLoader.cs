@@ -58,23 +58,23 @@ public class MissionLoader : MonoBehaviour
 	/// A prefab is matched by its name against the mission id. If none matches, an error is logged
 	/// and no scene loads.
 	/// </summary>
-	private void LoadMissionQuick(string name)
+	private void LoadMissionQuick(string missionId)
 	{
 		missionPrefab = null;
 		foreach (var go in missionPrefabs) {
-			if (go.name == name) {
+			if (go.name == missionId) {
 				missionPrefab = go;
 				break;
 			}
 		}
 		if (missionPrefab == null) {
-			Debug.LogError(string.Format("Unable to locate mission prefab '{0}'", name), this);
+			Debug.LogError(string.Format("Unable to locate mission prefab '{0}'", missionId), this);
 			return;
 		}
 	
 		// The time scale is restored in case a mission left the game paused.
 		Time.timeScale = 1;
-		Application.LoadLevel(2);
+		Application.LoadLevel((int)GameLevel.kMissionLevel);
 		
 	}
 	public void InstantiateMission() {
@@ -86,7 +86,7 @@ public class MissionLoader : MonoBehaviour
 	
 	public void LoadMenu(MenuPlace place) {
 		menuStartPlace = place;
-		Application.LoadLevel(1);
+		Application.LoadLevel((int)GameLevel.kMenuLevel);
 	}
 	
 	/// <summary>
