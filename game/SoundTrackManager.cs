@@ -95,9 +95,9 @@ public class SoundTrackManager : MonoBehaviour {
 			// The rate is set from the current volume so the fade reaches zero in `time` seconds;
 			// for example, 1 over 2 seconds is 0.5 per second. A time of 0 or less stops
 			// immediately.
-			float interval = source.volume / time;
+			float fadeRate = source.volume / time;
 			while (source.volume > 0) {						
-				source.volume = Mathf.Max(source.volume - (interval) * Time.deltaTime, 0);
+				source.volume = Mathf.Max(source.volume - (fadeRate) * Time.deltaTime, 0);
 				yield return 0;
 			}
 		}
@@ -108,9 +108,8 @@ public class SoundTrackManager : MonoBehaviour {
 	}
 	
 	private void OnLevelWasLoaded(int level) {
-		// Hack in the fact that mainmenu is level[1]
-		if(level == 1) { @get.ChangeMode(SoundTrack.MAINMENU, 2f); }
-		// Level[2] should always be a scene 
-		if(level == 2) { ChangeMode(SoundTrack.NONE, 2f); }
+		if(level == (int)GameLevel.kMenuLevel) { get.ChangeMode(SoundTrack.MAINMENU, 2f); }
+		// The mission level should always be a scene 
+		if(level == (int)GameLevel.kMissionLevel) { ChangeMode(SoundTrack.NONE, 2f); }
 	}
 }
