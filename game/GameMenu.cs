@@ -46,28 +46,26 @@ public class GameMenu : MonoBehaviourExt
 
 	void OnLevelWasLoaded(int level)
 	{
-		// Level 0 just forwards to the menu level; level 1 is the menu itself.
-		if (level == 0) {
+		// The initial level just forwards to the menu level; the menu level is the menu itself.
+		if (level == (int)GameLevel.kInitialLevel) {
 			Invoke("LoadMenu", 0);
-		}  else if (level == 1) {
-			string	text = "";
+		}  else if (level == (int)GameLevel.kMenuLevel) {
+			string	missionListHtml = "";
 
 			// Must run first: it finds the menu objects that the lines below position.
 			HookupToMenu ();
 
 			foreach (MissionInfo info in missions) {
-				{ 
 				// Mission name is its short description
-				text += "<h2><a href='"+URLForMessage("OnSelectMission", info.id)+"'>"+info.title+"</a></h2> ";
-				} 
-			};
+				missionListHtml += "<h2><a href='"+URLForMessage("OnSelectMission", info.id)+"'>"+info.title+"</a></h2> ";
+			}
 			
 			if (this.missionListTemplate == null) {
 				Debug.LogError("You need to attach the HTML template to the GameMenu list", this);
 			}
 			
-			Hashtable values = new Hashtable();;
-			values["text"] = text;
+			Hashtable values = new Hashtable();
+			values["text"] = missionListHtml;
 		
 			missionInfo.transform.position = new Vector3 (100, 100);
 		}
@@ -98,26 +96,25 @@ public class GameMenu : MonoBehaviourExt
 		missions = new ArrayList();
 		
 		// Save whatever tags we extracted
-		MissionInfo missionInfo = null;
+		MissionInfo currentMission = null;
 
 		reader.Read();
 		while(!reader.EOF) {
-			XmlNodeType nodeType = reader.NodeType;
-			switch(nodeType) {
+			switch(reader.NodeType) {
 			case XmlNodeType.Element:
 				if (reader.Name == "mission") {
-					missionInfo = new MissionInfo();
+					currentMission = new MissionInfo();
 					// Added even when the id is missing, so it still appears in the list.
-					missions.Add(missionInfo);
+					missions.Add(currentMission);
 					if (reader.HasAttributes) {
 						while (reader.MoveToNextAttribute()) {
 							if (reader.Name == "id") {
-								missionInfo.id = reader.Value;
+								currentMission.id = reader.Value;
 								break;
 							}
 						}
 					}
-					if (string.IsNullOrEmpty(missionInfo.id)) {
+					if (string.IsNullOrEmpty(currentMission.id)) {
 						Debug.LogError(string.Format("Mission does not have an ID tag. {0}:({1},{2})",
 						                             missionSource.name, 
 						                             reader.LineNumber, reader.LinePosition),
@@ -128,13 +125,13 @@ public class GameMenu : MonoBehaviourExt
 				else if (reader.Name == "title") {
 					// Consumes the element, leaving the reader on the node after it.
 					string	innerHTML = XMLHelper.XmlNodeToInnerHTML(reader);
-					if (missionInfo == null) {
+					if (currentMission == null) {
 						Debug.LogError(string.Format("Title is only allowed inside a <Mission> structure. {0}:({1},{2})",
                                                      missionSource.name, 
                                                      reader.LineNumber, reader.LinePosition),
                                        		missionSource);
 					} else {
-						missionInfo.title = innerHTML;
+						currentMission.title = innerHTML;
 					}
 				}
 				else if (reader.Name == "playMissionButton") {
@@ -144,7 +141,7 @@ public class GameMenu : MonoBehaviourExt
 				}
 				else if (reader.Name == "p") {
 					string	innerHTML = XMLHelper.XmlNodeToInnerHTML(reader);
-					if (missionInfo == null) {
+					if (currentMission == null) {
 						Debug.LogError(string.Format("Title is only allowed inside a <Mission> structure. {0}:({1},{2})",
                                                      missionSource.name, 
                                                      reader.LineNumber, reader.LinePosition),
@@ -152,7 +149,7 @@ public class GameMenu : MonoBehaviourExt
 					} else {
 						// Each paragraph is wrapped back in <p> so the description keeps paragraph
 						// breaks.
-						missionInfo.description += "<p>"+innerHTML+"</p>";;
+						currentMission.description += "<p>"+innerHTML+"</p>";
 					}
 				}
 				else if (reader.Name == "missionlist") {
@@ -200,12 +197,12 @@ public class GameMenu : MonoBehaviourExt
 	/// </summary>
 	void OnSelectMission(String missionID)
     {
-		MissionInfo m = null;
+		MissionInfo selectedMission = null;
 		foreach (MissionInfo info in missions)
 		{
 			if (info.id == missionID)
 			{
-				m = info;
+				selectedMission = info;
 				break;
 			}
 		}
@@ -213,8 +210,8 @@ public class GameMenu : MonoBehaviourExt
 		Hashtable values = new Hashtable();
 
 		
-		values["text"] = m.description;
-		values["beginMissionURL"] = URLForMessage("OnStartMission", m.id);
+		values["text"] = selectedMission.description;
+		values["beginMissionURL"] = URLForMessage("OnStartMission", selectedMission.id);
 		values["beginMission"] = playMissionButtonText;
 
 		ShowMissionInfo();
@@ -226,15 +223,15 @@ public class GameMenu : MonoBehaviourExt
 
 	public void LoadMenu()
 	{
-		Application.LoadLevel(1);
+		Application.LoadLevel((int)GameLevel.kMenuLevel);
 	}
 
 	void OnStartMission(string missionID)
 	{
 		missionPrefab = null;
-		foreach (GameObject l in missionPrefabs) {
-			if (l.name == missionID) {
-				missionPrefab = l;
+		foreach (GameObject prefab in missionPrefabs) {
+			if (prefab.name == missionID) {
+				missionPrefab = prefab;
 				break;
 			}
 		}
@@ -246,19 +243,19 @@ public class GameMenu : MonoBehaviourExt
 	}
 
 	/// <summary>
-	/// Ramps alpha from 0 to 0.5 over fadeOut seconds; at 0.2 s of 0.4 s the alpha is 0.25.
+	/// Ramps alpha from 0 to 0.5 over duration seconds; at 0.2 s of 0.4 s the alpha is 0.25.
 	/// </summary>
-	IEnumerator FadeOut(float fadeOut)
+	IEnumerator FadeOut(float duration)
 	{
 		float fadeStart = Time.time;
-		GameObject fadeout = GameObject.Find("/FadeoutPlane");
+		GameObject fadePlane = GameObject.Find("/FadeoutPlane");
 		// Kept alive so the fade stays on screen across the level load.
-		DontDestroyOnLoad(fadeout);
-		fadeout.transform.position = new Vector3(0.5f, 0.5f,999);
-		fadeout.active = true;
-		GUITexture f = (GUITexture)fadeout.GetComponent(typeof(GUITexture));
-		while ((Time.time - fadeStart) < fadeOut) {
-			f.color = new Color (0,0,0, (Time.time-fadeStart)/fadeOut * 0.5f);
+		DontDestroyOnLoad(fadePlane);
+		fadePlane.transform.position = new Vector3(0.5f, 0.5f,999);
+		fadePlane.active = true;
+		GUITexture fadeTexture = (GUITexture)fadePlane.GetComponent(typeof(GUITexture));
+		while ((Time.time - fadeStart) < duration) {
+			fadeTexture.color = new Color (0,0,0, (Time.time-fadeStart)/duration * 0.5f);
 			yield return 0;
 		}
 	}
@@ -269,13 +266,13 @@ public class GameMenu : MonoBehaviourExt
 		StartCoroutine("FadeOut", 0.4f);
 		// One second gives the 0.4 s fade and the description animation time before the scene
 		// switch.
-		Invoke ("LoadMission2", 1);
+		Invoke ("LoadMissionLevel", 1);
 	}
 	
-	void LoadMission2()
+	void LoadMissionLevel()
 	{
 		missionDescription.animation.Stop();
-		Application.LoadLevel(2);
+		Application.LoadLevel((int)GameLevel.kMissionLevel);
 		// Short delay so the new level's objects exist before the mission is created in it.
 		Invoke ("ClickStart", 0.1f);
 	}
@@ -291,7 +288,7 @@ public class GameMenu : MonoBehaviourExt
 	// Instantiates the selected mission prefab and initializes all score keepers.
 	void CreateMission()
 	{
-		GameObject o = (GameObject) Instantiate(missionPrefab);
+		Instantiate(missionPrefab);
 
 		// Score keepers are initialized only after the prefab instance exists, so its own keepers
 		// are included.
