@@ -472,7 +472,7 @@ public partial class MainMenu : MonoBehaviourExt
 				selected = (selectedMission == i);
 				var clicked = GUILayout.Button(((MissionInfo) MissionInfo.missions[i]).title,
 					!avail ? loadButtonDis : (selected ? loadButtonSelected : loadButton));
-				selected = clicked ? avail : false;
+				selected = clicked && avail;
 				
 			if (selected)
 			{
@@ -509,9 +509,8 @@ public partial class MainMenu : MonoBehaviourExt
 			}
 			else {
 				var rectContainer=new Rect(310, 63, 510, 440);
-				var articleScrollPos=s_ArticleScrollPos;
 				var contentSize = new Rect(0,0,478,704);
-				s_ArticleScrollPos=GUI.BeginScrollView(Flipper.BeginContainer(rectContainer), articleScrollPos, Flipper.Rect(contentSize));
+				s_ArticleScrollPos=GUI.BeginScrollView(Flipper.BeginContainer(rectContainer), s_ArticleScrollPos, Flipper.Rect(contentSize));
 				{
 					article.Draw( Vector2.zero, profile.GetMissionArticleType(missionId));
 				}
