@@ -38,8 +38,6 @@ public class OverlayGUI : MonoBehaviourExt {
 	
 	static float audioVolume = 0.5f;
 	
-	static bool tempValue;
-	
 	// relative positions should snap to the edge
 	private static Rect SnapRect(Rect rect) {
 		if (rect.xMin < 0.0f) {
@@ -72,15 +70,15 @@ public class OverlayGUI : MonoBehaviourExt {
 	
 	public void DoGameMenu () {
 		if (Event.current.type == EventType.Layout) {
-			DoGameMenu2();
+			DrawSettingsMenu();
 		}
 		else {
-			DoGameMenu2();
+			DrawSettingsMenu();
 		}
 	}
 	
 	// Display this whenever the settings menu is visible
-	void DoGameMenu2 () {
+	void DrawSettingsMenu () {
 		int i=0;
 		
 		// A 500x400 panel centred on the screen, built from the current Screen size on every call.
@@ -111,8 +109,8 @@ public class OverlayGUI : MonoBehaviourExt {
 			// One toggle per quality level 0 to 4. Only the current level shows checked, so
 			// clicking another one switches the level rather than adding to a selection.
 			for (i=0; i < 5; ++i) {
-				tempValue = (int)(QualitySettings.currentLevel) == i;
-				if (GUILayout.Toggle(tempValue, Local.GUI["GraphicQuality" + i], settingsToggle)) {
+				bool isCurrentLevel = (int)(QualitySettings.currentLevel) == i;
+				if (GUILayout.Toggle(isCurrentLevel, Local.GUI["GraphicQuality" + i], settingsToggle)) {
 						QualitySettings.currentLevel = (QualityLevel) i;
 						
 						if (NPCManager.get) {
@@ -137,8 +135,8 @@ public class OverlayGUI : MonoBehaviourExt {
 				GUILayout.Space(30);
 				
 				if (GUILayout.Button(Local.GUI["AbortToMenu"])) {
-					// Scene index 1 is loaded here; this depends on the build scene order.
-					Application.LoadLevel(1);
+					// The menu level is loaded here; this depends on the build scene order.
+					Application.LoadLevel((int)GameLevel.kMenuLevel);
 				}
 			GUILayout.EndHorizontal();
 			GUILayout.Space(30);
@@ -221,16 +219,16 @@ public class OverlayGUI : MonoBehaviourExt {
 		if (Application.isPlaying) {
 			// The conversation "trust" variable is offset by 5, so a raw value of 0 shows as a
 			// half-full bar. The result is clamped to 0..10, which matches kMaxTrust.
-			object var = ConversationManager.get.parser.variables[Utilities.FormatVarName("trust")];
-			if (var != null) {
-				trust = ((float) var) + 5 ;
+			object trustValue = ConversationManager.get.parser.variables[Utilities.FormatVarName("trust")];
+			if (trustValue != null) {
+				trust = ((float) trustValue) + 5 ;
 			}
 			else {
 				trust = 5 ;
 			}
 			
 			trust = Mathf.Max(0, trust);
-			trust = Mathf.Min(10, trust);	
+			trust = Mathf.Min(kMaxTrust, trust);	
 		}
 		
 		GUI.Box(Flipper.Rect(SnapRect(trustR)), "");
@@ -238,14 +236,14 @@ public class OverlayGUI : MonoBehaviourExt {
 			Rect nameR = new Rect(19, 27, 200, 20);
 			GUI.Label(Flipper.Rect(nameR), Application.isPlaying ? Local.STR[ConversationManager.get.npc.npcName] : "NPC name here" );
 				
-			Rect textR = new Rect(15, 12, 192, 12);
+			Rect trustBarR = new Rect(15, 12, 192, 12);
 			GUIStyle trustBar = "TrustBar";
-			GUI.Box(Flipper.Rect(textR), GUIContent.none, trustBar);
+			GUI.Box(Flipper.Rect(trustBarR), GUIContent.none, trustBar);
 			
-			GUIStyle newStyle = "TrustKnob";
+			GUIStyle knobStyle = "TrustKnob";
 			// The knob is 4 pixels wide, so the travel is width minus 4. For example, trust 5
 			// gives round(188 * 0.5) = 94.
-			textR.width = Mathf.Round((textR.width - 4) * trust/kMaxTrust);
+			trustBarR.width = Mathf.Round((trustBarR.width - 4) * trust/kMaxTrust);
 			
 			// A lastTrust of -1 marks a fresh conversation or NPC. The first value then sets the
 			// baseline without flashing.
@@ -258,8 +256,8 @@ public class OverlayGUI : MonoBehaviourExt {
 			
 			// The knob is drawn just after the filled portion, tinted with the current flash
 			// colour.
-			Rect tmp = new Rect(textR.x + textR.width, textR.y, 4, 12);
-			GUI.Box(Flipper.Rect(tmp), "", newStyle);
+			Rect knobR = new Rect(trustBarR.x + trustBarR.width, trustBarR.y, 4, 12);
+			GUI.Box(Flipper.Rect(knobR), "", knobStyle);
 			
 			GUI.color = Color.white;
 		
@@ -324,15 +322,14 @@ public class OverlayGUI : MonoBehaviourExt {
 	// top-left
 	// alignment
 	void DoAlignment () {
-		float isrAlign = 2;
-		float palAlign = 3;
+		float palestinianAlign = 2;
+		float israeliAlign = 3;
 		float playerLevel = 2;
 		
 		if (Application.isPlaying) {
-			// Note the crossing: palAlign reads the Israeli variable and isrAlign the Palestinian
-			// one. The casts throw if a variable is missing or is not a boxed float.
-			palAlign = (float)ConversationManager.get.globalVariables["g_israeli_alignment"];
-			isrAlign = (float)ConversationManager.get.globalVariables["g_palestinian_alignment"];
+			// The casts throw if a variable is missing or is not a boxed float.
+			israeliAlign = (float)ConversationManager.get.globalVariables["g_israeli_alignment"];
+			palestinianAlign = (float)ConversationManager.get.globalVariables["g_palestinian_alignment"];
 			playerLevel = (float) ConversationManager.get.globalVariables["g_player_level"];
 		}
 		
@@ -351,7 +348,7 @@ public class OverlayGUI : MonoBehaviourExt {
 			GUI.Label(Flipper.Rect(alignmentTsR), Local.GUI["ALIGNMENT"]);
 			
 			Rect alignment1R = new Rect(15, 31, 113, 20);
-			SeriousGUI.ProgressBar(alignment1R, palAlign/kMaxTrust, alignment1Bar, SeriousGUI.get.alignmentThumb);
+			SeriousGUI.ProgressBar(alignment1R, israeliAlign/kMaxAlign, alignment1Bar, SeriousGUI.get.alignmentThumb);
 			
 			
 			
@@ -359,7 +356,7 @@ public class OverlayGUI : MonoBehaviourExt {
 			GUI.Box(Flipper.Rect(flag1R), GUIContent.none, (GUIStyle) "AlignIsrFlag");
 			
 			Rect alignment2R = new Rect(15, 9, 113, 20);
-			SeriousGUI.ProgressBar(alignment2R, isrAlign/kMaxTrust, alignment2Bar, SeriousGUI.get.alignmentThumb);
+			SeriousGUI.ProgressBar(alignment2R, palestinianAlign/kMaxAlign, alignment2Bar, SeriousGUI.get.alignmentThumb);
 			
 			Rect flag2R = new Rect(15 + 115, 9, 10, 20);
 			GUI.Box(Flipper.Rect(flag2R), GUIContent.none, (GUIStyle) "AlignPalFlag");			
@@ -442,25 +439,26 @@ public class OverlayGUI : MonoBehaviourExt {
 	public static bool flashNotebook;
 	public static bool flashMap;
 	
-	float val = 0;
-	float delta = 0.7f;
+	float flashBlend = 0;
+	float flashBlendSpeed = 0.7f;
 	
 	public static Color flashingColor = new Color();
 	
 	/// <summary>
-	/// val ping-pongs between 0 and 1 at 0.7 per second. Reversing delta and clamping at either end
-	/// keeps it in range, and the resulting colour drives the flashing menu captions.
+	/// flashBlend ping-pongs between 0 and 1 at 0.7 per second. Reversing flashBlendSpeed and
+	/// clamping at either end keeps it in range, and the resulting colour drives the flashing menu
+	/// captions.
 	/// </summary>
 	void Update () {
-		float amt = delta * Time.deltaTime;
-		val += amt;
+		float amt = flashBlendSpeed * Time.deltaTime;
+		flashBlend += amt;
 		
-		if (val > 1 || val < 0) {
-			delta = -delta;
-			val = Mathf.Clamp(val, 0, 1);
+		if (flashBlend > 1 || flashBlend < 0) {
+			flashBlendSpeed = -flashBlendSpeed;
+			flashBlend = Mathf.Clamp(flashBlend, 0, 1);
 		}
 		
-		flashingColor = Color.Lerp(flash1Color, flash2Color, val);
+		flashingColor = Color.Lerp(flash1Color, flash2Color, flashBlend);
 		
 		flashMenu.normal.textColor = flashingColor;
 	}
