@@ -40,8 +40,8 @@ public class IngameGUI : MonoBehaviourExt
     }
   }
 
-  private int quoteButtonWidth  = 200;
-  private int quoteButtonHeight = 30;
+  private int submitButtonWidth  = 200;
+  private int submitButtonHeight = 30;
   
   private string articlesSubmissionButtonCheat = "";
     
@@ -59,15 +59,11 @@ public class IngameGUI : MonoBehaviourExt
 
     //Start the text box
     TextBox.SetSkin(this.skin);
-    
-		return;
 	}
 
 	private void Start()
 	{
         MissionManager.get.MissionEvent += this.OnMissionEvents;
-				
-		return;
     }
 	
 	
@@ -198,8 +194,6 @@ public class IngameGUI : MonoBehaviourExt
     {
       SoundManager.get.DecreaseVolume(0.2f);
     }
-    
-		return;
 	}
 	
 	public void OnGUI()
@@ -207,11 +201,9 @@ public class IngameGUI : MonoBehaviourExt
         Event e = Event.current;
         GUI.skin = skin;
 
-        bool mouseOverGUI = false;
-
         // The GUI must be drawn first, because its result decides whether a mouse event belongs to
         // a widget or to the world.
-        mouseOverGUI = DrawGUIElements(e) ? true : mouseOverGUI;
+        bool mouseOverGUI = DrawGUIElements(e);
         float realtimeSinceStartup = Time.realtimeSinceStartup;
         switch (e.type)
         {
@@ -258,8 +250,6 @@ public class IngameGUI : MonoBehaviourExt
       Rect rect = new Rect(Screen.width / 2, 30, 100f, 20f);
       GUI.Label(Flipper.Rect(rect), MissionManager.gameMode.ToString(), "ConversationDebug");
     }
-
-		return;
 	}
 
     private void GenerateMouseClick(Event e)
@@ -268,21 +258,21 @@ public class IngameGUI : MonoBehaviourExt
         {
             // A fresh MouseDown event is built with the real event's fields, because
             // HandleMouseInput reads e.button, for example in HitInteractiveProps.
-            Event ee = new Event();
-            ee.type = EventType.MouseDown;
-            ee.mousePosition = e.mousePosition;
-            ee.delta = e.delta;
-            ee.mouseRay = e.mouseRay;
-            ee.lastMouseRay = e.lastMouseRay;
-            ee.button = e.button;
-            ee.pressure = e.pressure;
-            ee.clickCount = e.clickCount;
-            ee.camera = e.camera;
-            ee.dragState = e.dragState;
-            ee.character = e.character;
-            ee.keyCode = e.keyCode;
+            Event click = new Event();
+            click.type = EventType.MouseDown;
+            click.mousePosition = e.mousePosition;
+            click.delta = e.delta;
+            click.mouseRay = e.mouseRay;
+            click.lastMouseRay = e.lastMouseRay;
+            click.button = e.button;
+            click.pressure = e.pressure;
+            click.clickCount = e.clickCount;
+            click.camera = e.camera;
+            click.dragState = e.dragState;
+            click.character = e.character;
+            click.keyCode = e.keyCode;
 
-            this.HandleMouseInput(ee);
+            this.HandleMouseInput(click);
         }
     }
 
@@ -290,7 +280,7 @@ public class IngameGUI : MonoBehaviourExt
     {
         // When autoClicksPerSecond is 0, this divides to +Infinity, so the repeat time is never
         // reached. GenerateMouseClick also checks for zero.
-        nextAutoClickTime = timeElapsed + 1f / (float)autoClicksPerSecond;
+        nextAutoClickTime = timeElapsed + 1f / autoClicksPerSecond;
     }
 
     private void OnValidate()
@@ -306,7 +296,7 @@ public class IngameGUI : MonoBehaviourExt
 
 	private bool DrawGUIElements(Event e)
 	{
-    Rect undoButtonRect;
+    Rect submitButtonRect;
     bool mouseOverGUI = false;
 
 		switch(MissionManager.gameMode)
@@ -315,13 +305,13 @@ public class IngameGUI : MonoBehaviourExt
 			{
         if(!PersPlayer.get.Disabled)
         {
-           mouseOverGUI = ((OverlayGUI)this.GetComponent(typeof(OverlayGUI))).DoPlaying() ? true : mouseOverGUI;
+           mouseOverGUI = ((OverlayGUI)this.GetComponent(typeof(OverlayGUI))).DoPlaying();
 
             //Cheat button for article submission
             if ((Application.isEditor) || articlesSubmissionButtonCheat == "article1984")
             {
-              undoButtonRect = new Rect(250, 50, quoteButtonWidth, quoteButtonHeight);
-              if(GUI.Button(Flipper.Rect(undoButtonRect), "Submit Article"))
+              submitButtonRect = new Rect(250, 50, submitButtonWidth, submitButtonHeight);
+              if(GUI.Button(Flipper.Rect(submitButtonRect), "Submit Article"))
               {
                 // This fires the same event that OnMissionEvents handles, so it runs the normal
                 // GoToArticle sequence.
@@ -447,7 +437,7 @@ public class IngameGUI : MonoBehaviourExt
           RaycastHit hit;
           // The same layer mask 4608 is used in HitInteractiveProps, so hover and click pick the
           // same props.
-          if(Physics.Raycast(Camera.current.ScreenPointToRay(Input.mousePosition), out hit,float.PositiveInfinity, 4608))
+          if(Physics.Raycast(Camera.current.ScreenPointToRay(Input.mousePosition), out hit,Mathf.Infinity, 4608))
           {
             InteractiveProp prop = hit.transform.GetComponent(typeof(InteractiveProp)) as InteractiveProp;
             if(prop != null)
@@ -567,7 +557,7 @@ public class IngameGUI : MonoBehaviourExt
           {
             RaycastHit hit;
             // Layer mask 256 limits clicks that move the player to a single layer.
-            if(Physics.Raycast(Camera.current.ScreenPointToRay(Input.mousePosition), out hit,float.PositiveInfinity, 256))
+            if(Physics.Raycast(Camera.current.ScreenPointToRay(Input.mousePosition), out hit,Mathf.Infinity, 256))
             {
               PersPlayer.get.SetTarget(hit.point);
             }
@@ -619,7 +609,6 @@ public class IngameGUI : MonoBehaviourExt
       }
 
     }
-		return;
 	}
 
     private bool HitNPC(Event e)
@@ -639,7 +628,7 @@ public class IngameGUI : MonoBehaviourExt
 		RaycastHit hit;
 		
     if (e.button == 0 && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition),
-        out hit, float.PositiveInfinity, 4608))
+        out hit, Mathf.Infinity, 4608))
     {
       InteractiveProp prop = hit.transform.GetComponent(typeof (InteractiveProp)) as InteractiveProp;
       if (prop != null)
@@ -667,20 +656,20 @@ public class IngameGUI : MonoBehaviourExt
         {
             if (agent.isAvailableForConversation && agent.dialogueActive)
             {
-                Component[] mrs = agent.GetComponentsInChildren(typeof(Renderer));
+                Component[] renderers = agent.GetComponentsInChildren(typeof(Renderer));
 
                 // Agents without any renderer get no nametag, because their bounds would have
                 // nothing to start from.
-                if (mrs.Length == 0)
+                if (renderers.Length == 0)
                     continue;
 
                 // Bounds start from the first renderer and then take in all the rest. This avoids
                 // growing from a zero-size box at the origin.
-                Bounds b = ((Renderer)mrs[0]).bounds;
+                Bounds b = ((Renderer)renderers[0]).bounds;
 
-                foreach (Renderer mr in mrs)
+                foreach (Renderer rend in renderers)
                 {
-                    b.Encapsulate(mr.bounds);
+                    b.Encapsulate(rend.bounds);
                 }
 
                 nametags.Add(new Nametag(agent, b));
@@ -802,9 +791,9 @@ public class IngameGUI : MonoBehaviourExt
 	{
 		SoundTrackManager.get.ChangeMode(SoundTrack.EXTRO, 2f);
     // One of two ending texts is picked at random with equal odds.
-    string text = (UnityEngine.Random.value < 0.5f) ? MissionLoader.get.currentMissionInfo.extro1 : MissionLoader.get.currentMissionInfo.extro2;
+    string extroText = (UnityEngine.Random.value < 0.5f) ? MissionLoader.get.currentMissionInfo.extro1 : MissionLoader.get.currentMissionInfo.extro2;
 
-    yield return TextScroller.get.StartCoroutine("PlayText", text);
+    yield return TextScroller.get.StartCoroutine("PlayText", extroText);
 
     if (MissionLoader.get.IsLastMission())
     {
@@ -857,14 +846,9 @@ public class IngameGUI : MonoBehaviourExt
       // Every script under each NPC is disabled, so nothing in the scene acts while the article
       // screen is shown.
       Component[] components = npc.GetComponentsInChildren(typeof(MonoBehaviour));
-      int l = components.Length;
-      int i = 0;
-      while(i < l)
+      foreach (MonoBehaviour mB in components)
       {
-        MonoBehaviour mB = (MonoBehaviour)components[i];
         mB.enabled = false;
-
-        i++;
       }
     }
 
@@ -883,9 +867,9 @@ public class IngameGUI : MonoBehaviourExt
 		
 		GUI.color  = Color.red;
 		
-		float currentRatioWidth  = Screen.width;
-		float currentRatioHeight = Screen.height;
-		float currentRatio       = currentRatioWidth / currentRatioHeight;
+		float screenWidth  = Screen.width;
+		float screenHeight = Screen.height;
+		float currentRatio = screenWidth / screenHeight;
 		float percentage, percentageWidth;
        
 		// Compares the target ratio with the screen's. A screen narrower than 16:9 gets bars at
@@ -894,17 +878,17 @@ public class IngameGUI : MonoBehaviourExt
 		if(aspect > currentRatio)
 		{
 			// Draw on top and bottom of screen
-			percentage = (((float)Screen.width) / aspect);
+			percentage = Screen.width / aspect;
 
 			// Converts the visible height into the fraction each bar covers. For example, on
 			// 1024x768 the visible height is 1024 / 1.777778 = 576, so each bar is 0.5 - (576/768)
 			// * 0.5 = 0.125 of the height, or 96 px.
 			percentage = 0.5f - ((percentage / Screen.height) * 0.5f);
 			
-			Rect rect = new Rect(0, 0, currentRatioWidth, percentage * Screen.height);
+			Rect rect = new Rect(0, 0, screenWidth, percentage * Screen.height);
 			GUI.Box(Flipper.Rect(rect), "", "Black");
 
-			rect = new Rect(0, (1 - percentage) * Screen.height, currentRatioWidth, percentage * Screen.height);
+			rect = new Rect(0, (1 - percentage) * Screen.height, screenWidth, percentage * Screen.height);
 			GUI.Box(Flipper.Rect(rect), "", "Black");
 		}
 		else if(aspect < currentRatio)
@@ -917,10 +901,10 @@ public class IngameGUI : MonoBehaviourExt
 			// 0.125 of the width, or 320 px.
 			percentageWidth = 0.5f - ((percentageWidth / Screen.width) * 0.5f);
 			
-			Rect rect = new Rect(0, 0, (percentageWidth * Screen.width), currentRatioHeight);
+			Rect rect = new Rect(0, 0, (percentageWidth * Screen.width), screenHeight);
 			GUI.Box(Flipper.Rect(rect), "", "Black");
 
-			rect = new Rect((1 - percentageWidth) * Screen.width, 0, percentageWidth * Screen.width, currentRatioHeight);
+			rect = new Rect((1 - percentageWidth) * Screen.width, 0, percentageWidth * Screen.width, screenHeight);
 			GUI.Box(Flipper.Rect(rect), "", "Black");
 		}
 		GUI.color = saveColor;
