@@ -9,27 +9,27 @@ using UnityEngine;
 public class HeadToBody : MonoBehaviour{
 	/*
 	 * In-order:
-	 * 			headI = 				head, attached to neck in front and body in back
-				neckI = 				neck, spine
+	 * 			faceHead = 				head, attached to neck in front and body in back
+				faceNeck = 				neck, spine
 				mouthGroup =			attached to head
 				faceGroup = 			attached to head
 				leftEyeGroup		attached to head
 				rightEyeGroup		attached to head
 	 */
 	//set to head object
-	private Transform headI;
-	private Transform headII;
+	private Transform faceHead;
+	private Transform bodyHead;
 	
 	//neck assembly
-	private Transform neckI;
-	private Transform neckII;
+	private Transform faceNeck;
+	private Transform bodyNeck;
 	
 	private Transform mouthGroup;
 	private Transform faceGroup;
 	private Transform leftEyeGroup;
 	private Transform rightEyeGroup;
-	private Vector3 pos1, pos2, pos3, pos4;
-	private Quaternion rot1, rot2, rot3, rot4;
+	private Vector3 mouthGroupPos, faceGroupPos, leftEyeGroupPos, rightEyeGroupPos;
+	private Quaternion mouthGroupRot, faceGroupRot, leftEyeGroupRot, rightEyeGroupRot;
 	
 	private GameObject highpolyHead;
 	private GameObject lowpolyHead;
@@ -44,19 +44,19 @@ public class HeadToBody : MonoBehaviour{
 	/// </summary>
 	void Awake(){
 		//assing all head objects to their transforms
-		neckI = transform.Find("Face_Neck");
-		headI = transform.Find("Face_Neck/Face_Head");
+		faceNeck = transform.Find("Face_Neck");
+		faceHead = transform.Find("Face_Neck/Face_Head");
 		
 		//assing all neck objects to their transforms
-		neckII = transform.Find("Root/Root_ncl1_1/Spine_1/Spine_2/Spine_3/Neck");
-		headII = transform.Find("Root/Root_ncl1_1/Spine_1/Spine_2/Spine_3/Neck/Head");
+		bodyNeck = transform.Find("Root/Root_ncl1_1/Spine_1/Spine_2/Spine_3/Neck");
+		bodyHead = transform.Find("Root/Root_ncl1_1/Spine_1/Spine_2/Spine_3/Neck/Head");
 		
 		//debug warnings in-case the objects don't exist
-		if(!neckI)Debug.LogError(transform.parent.gameObject.name + ": Could not find the head's neck");
-		if(!headI)Debug.LogError(transform.parent.gameObject.name + ": Could not find the body's neck");
+		if(!faceNeck)Debug.LogError(transform.parent.gameObject.name + ": Could not find the head's neck");
+		if(!faceHead)Debug.LogError(transform.parent.gameObject.name + ": Could not find the body's neck");
 		
-		if(!neckII)Debug.LogError(transform.parent.gameObject.name + ": Could not find the head's head");
-		if(!headII)Debug.LogError(transform.parent.gameObject.name + ": Could not find the body's head");
+		if(!bodyNeck)Debug.LogError(transform.parent.gameObject.name + ": Could not find the head's head");
+		if(!bodyHead)Debug.LogError(transform.parent.gameObject.name + ": Could not find the body's head");
 		
 		//get mouthGroup and faceGroup by path string
 		mouthGroup = transform.Find("Face_Neck/Face_Head/Face_MouthGroup");
@@ -71,29 +71,29 @@ public class HeadToBody : MonoBehaviour{
 		if(!rightEyeGroup)Debug.LogError(transform.parent.gameObject.name + ": Could not find the head's right eyeGroup");
 		
 		//store each of their original positions, rotations
-		pos1=mouthGroup.localPosition;
-		pos2=faceGroup.localPosition;
-		pos3=leftEyeGroup.localPosition;
-		pos4=rightEyeGroup.localPosition;
-		rot1=mouthGroup.localRotation;
-		rot2=faceGroup.localRotation;
-		rot3=leftEyeGroup.localRotation;
-		rot4=rightEyeGroup.localRotation;
+		mouthGroupPos=mouthGroup.localPosition;
+		faceGroupPos=faceGroup.localPosition;
+		leftEyeGroupPos=leftEyeGroup.localPosition;
+		rightEyeGroupPos=rightEyeGroup.localPosition;
+		mouthGroupRot=mouthGroup.localRotation;
+		faceGroupRot=faceGroup.localRotation;
+		leftEyeGroupRot=leftEyeGroup.localRotation;
+		rightEyeGroupRot=rightEyeGroup.localRotation;
 		
 		//find hipoly and low poly head of each variant
 		highpolyHead = Utilities.GetObjectByTag(transform.parent.gameObject, "HIGH_HEAD");
 		lowpolyHead = Utilities.GetObjectByTag(transform.parent.gameObject, "LOW_HEAD");
 		
 		//store the offset between wires and helmet, so we can move them about the head
-		if(highpolyHead!=null && highpolyHead != headI){
-			highTransformOffset = headI.InverseTransformPoint(highpolyHead.transform.position);
+		if(highpolyHead!=null && highpolyHead != faceHead){
+			highTransformOffset = faceHead.InverseTransformPoint(highpolyHead.transform.position);
 			// Rotation offset in the head's frame: inverse head rotation times variant rotation,
-			// later reapplied as headI.rotation * offset.
-			highRotationOffset = Quaternion.Inverse(headI.transform.rotation)*highpolyHead.transform.rotation;
+			// later reapplied as faceHead.rotation * offset.
+			highRotationOffset = Quaternion.Inverse(faceHead.transform.rotation)*highpolyHead.transform.rotation;
 		}
-		if(lowpolyHead!=null && lowpolyHead != headI){
-			lowTransformOffset = headI.InverseTransformPoint(lowpolyHead.transform.position);
-			lowRotationOffset = Quaternion.Inverse(headI.transform.rotation)*lowpolyHead.transform.rotation;
+		if(lowpolyHead!=null && lowpolyHead != faceHead){
+			lowTransformOffset = faceHead.InverseTransformPoint(lowpolyHead.transform.position);
+			lowRotationOffset = Quaternion.Inverse(faceHead.transform.rotation)*lowpolyHead.transform.rotation;
 		}
 	}
 	
@@ -104,31 +104,31 @@ public class HeadToBody : MonoBehaviour{
 	void LateUpdate()
 	 {
 		//it's a child of the neck, which is a child of the spine, and attached in-front,
-		neckI.position = neckII.position;
-		neckI.rotation = neckII.rotation;
+		faceNeck.position = bodyNeck.position;
+		faceNeck.rotation = bodyNeck.rotation;
 		
 		//and the head is attached to the back
-		headI.position = headII.position;
-		headI.rotation = headII.rotation;
+		faceHead.position = bodyHead.position;
+		faceHead.rotation = bodyHead.rotation;
 		
 		//reset the mouth, eye and face groups
-		mouthGroup.localPosition=pos1;
-		faceGroup.localPosition=pos2;
-		leftEyeGroup.localPosition=pos3;
-		rightEyeGroup.localPosition=pos4;
-		mouthGroup.localRotation=rot1;
-		faceGroup.localRotation=rot2;
-		leftEyeGroup.localRotation=rot3;
-		rightEyeGroup.localRotation=rot4;
+		mouthGroup.localPosition=mouthGroupPos;
+		faceGroup.localPosition=faceGroupPos;
+		leftEyeGroup.localPosition=leftEyeGroupPos;
+		rightEyeGroup.localPosition=rightEyeGroupPos;
+		mouthGroup.localRotation=mouthGroupRot;
+		faceGroup.localRotation=faceGroupRot;
+		leftEyeGroup.localRotation=leftEyeGroupRot;
+		rightEyeGroup.localRotation=rightEyeGroupRot;
 		
 		//move all helmeted models and their associated wires to the head
-		if(highpolyHead!=null && highpolyHead != headI){
-			highpolyHead.transform.position = headI.TransformPoint(highTransformOffset);
-			highpolyHead.transform.rotation = headI.rotation*highRotationOffset;
+		if(highpolyHead!=null && highpolyHead != faceHead){
+			highpolyHead.transform.position = faceHead.TransformPoint(highTransformOffset);
+			highpolyHead.transform.rotation = faceHead.rotation*highRotationOffset;
 		}
-		if(lowpolyHead!=null && lowpolyHead != headI){
-			lowpolyHead.transform.position = headI.TransformPoint(lowTransformOffset);
-			lowpolyHead.transform.rotation = headI.rotation*lowRotationOffset;
+		if(lowpolyHead!=null && lowpolyHead != faceHead){
+			lowpolyHead.transform.position = faceHead.TransformPoint(lowTransformOffset);
+			lowpolyHead.transform.rotation = faceHead.rotation*lowRotationOffset;
 		}
 	}
 }

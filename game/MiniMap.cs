@@ -90,11 +90,11 @@ public class MiniMap : MonoBehaviourExt {
 				}
 			}
 		}
-		foreach( CustomMapEntry e in customMapEntries ) {
+		foreach( CustomMapEntry entry in customMapEntries ) {
 			bool hide = false;
 			// An entry is hidden when any of its hideIn ids equals the current mission id; with no
 			// MissionLoader nothing is hidden.
-			foreach( string mission in e.hideIn ) {
+			foreach( string mission in entry.hideIn ) {
 				if( MissionLoader.get != null 
 				 && MissionLoader.get.currentMissionInfo.id == mission ) {
 					hide = true;
@@ -103,7 +103,7 @@ public class MiniMap : MonoBehaviourExt {
 			if( hide ) {
 				continue;
 			}
-			Vector2 mapPosition = GetMapPosition( e.worldPosition );
+			Vector2 mapPosition = GetMapPosition( entry.worldPosition );
 			Rect iconPosition = new Rect( mapPosition.x,
 										   mapPosition.y, 
 										   customIcon.width,
@@ -124,9 +124,9 @@ public class MiniMap : MonoBehaviourExt {
 		ArrayList usedSpace = new ArrayList();
 		Vector3 playerPosition = PersPlayer.get.transform.position;
 		DrawLabel( playerPosition, Local.STR[ "MAPPlayer" ], ref usedSpace, playerLabel );
-		foreach( CustomMapEntry e in customMapEntries ) {
+		foreach( CustomMapEntry entry in customMapEntries ) {
 			bool hide = false;
-			foreach( string mission in e.hideIn ) {
+			foreach( string mission in entry.hideIn ) {
 				if( MissionLoader.get != null 
 				 && MissionLoader.get.currentMissionInfo.id == mission ) {
 					hide = true;
@@ -135,7 +135,7 @@ public class MiniMap : MonoBehaviourExt {
 			if( hide ) {
 				continue;
 			}
-			DrawLabel( e.worldPosition, Local.STR[ e.textID ], ref usedSpace, npcLabel );
+			DrawLabel( entry.worldPosition, Local.STR[ entry.textID ], ref usedSpace, npcLabel );
 		}
 		if(Application.isPlaying) {
 			foreach( ConversationAgent agent in NPCManager.get.GetConversationAgents() ) {
@@ -176,15 +176,15 @@ public class MiniMap : MonoBehaviourExt {
 		float zPosition = worldPosition.z - bottomLeft.position.z;
 
 		// Divides by zero when the two corners share an X or Z.
-		float xX = xPosition / xWorld;
-		float zX = zPosition / zWorld;
+		float xFraction = xPosition / xWorld;
+		float zFraction = zPosition / zWorld;
 
-		float xTex = xX * 1024 + (Screen.width - 1024 ) / 2;
+		float screenX = xFraction * 1024 + (Screen.width - 1024 ) / 2;
 		float scaleRatio = 1024 / xWorld;
 		float height = zWorld * scaleRatio;
-		float yTex = height * zX + ( Screen.height - height ) / 2;
+		float screenY = height * zFraction + ( Screen.height - height ) / 2;
 
-		return new Vector2( xTex, yTex );
+		return new Vector2( screenX, screenY );
 	}
 
 	bool Overlap( Rect label1, ArrayList usedSpace) {
