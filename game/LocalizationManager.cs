@@ -75,46 +75,46 @@ public class LocalizationManager : MonoBehaviour {
 
 		// The lookup path is the language folder plus the default asset's path below English, e.g.
 		// "Danish" + "/Missions" gives "Danish/Missions".
-		TextAsset tmp = Resources.Load(language + FindPath(defaultMissionList), typeof(TextAsset)) as TextAsset;
-		if(tmp) {
-			missionList = tmp;
-			MissionInfo.SetSourceScript(tmp);
+		TextAsset translated = Resources.Load(language + FindPath(defaultMissionList), typeof(TextAsset)) as TextAsset;
+		if(translated) {
+			missionList = translated;
+			MissionInfo.SetSourceScript(translated);
 		} else {
 			missionList = defaultMissionList;
 			MissionInfo.SetSourceScript(defaultMissionList);
 			Debug.LogWarning("Couldn't find missionList (" + language + FindPath(defaultMissionList) + "), using default");
 		}
 		
-		tmp = Resources.Load(language + FindPath(defaultHeadlineList), typeof(TextAsset)) as TextAsset;
-		if(tmp) {
-			headlineList = tmp;
-			ArticleHeadline.SetSourceScript(tmp);
+		translated = Resources.Load(language + FindPath(defaultHeadlineList), typeof(TextAsset)) as TextAsset;
+		if(translated) {
+			headlineList = translated;
+			ArticleHeadline.SetSourceScript(translated);
 		} else {
 			headlineList = defaultHeadlineList;
 			ArticleHeadline.SetSourceScript(defaultHeadlineList);
 			Debug.LogWarning("Couldn't find headlineList (" + language + FindPath(defaultHeadlineList) + "), using default");
 		}
 		
-		tmp = Resources.Load(language + FindPath(defaultStringTable), typeof(TextAsset)) as TextAsset;
-		if(tmp) {
-			stringTable = tmp;
-			Local.LoadLanguage( tmp );
+		translated = Resources.Load(language + FindPath(defaultStringTable), typeof(TextAsset)) as TextAsset;
+		if(translated) {
+			stringTable = translated;
+			Local.LoadLanguage( translated );
 		} else {
 			Local.LoadLanguage( defaultStringTable );
 			Debug.LogWarning("Couldn't find stringTable (" +language+ FindPath(defaultStringTable) + "), using default");
 		}
 		
-		tmp = Resources.Load(language + FindPath(defaultHelpText), typeof(TextAsset)) as TextAsset;
-		if(tmp) {
-			helpText = tmp;
+		translated = Resources.Load(language + FindPath(defaultHelpText), typeof(TextAsset)) as TextAsset;
+		if(translated) {
+			helpText = translated;
 		} else {
 			helpText = defaultHelpText;
 			Debug.LogWarning("Couldn't find helpText (" + language + FindPath(defaultHelpText) + "), using default");
 		}
 		
-		tmp = Resources.Load(language + FindPath(defaultCredits), typeof(TextAsset)) as TextAsset;
-		if(tmp) {
-			credits = tmp;
+		translated = Resources.Load(language + FindPath(defaultCredits), typeof(TextAsset)) as TextAsset;
+		if(translated) {
+			credits = translated;
 		} else {
 			credits = defaultCredits;
 			Debug.LogWarning("Couldn't find credits (" + language + FindPath(defaultCredits) + "), using default");
@@ -125,9 +125,7 @@ public class LocalizationManager : MonoBehaviour {
 	}
 	
 	public void LoadDialogScripts() {
-		ConversationAgent agent;
-		foreach(ConversationAgent found in FindObjectsOfType(typeof(ConversationAgent))) {
-			agent = found;
+		foreach(ConversationAgent agent in FindObjectsOfType(typeof(ConversationAgent))) {
 			for(int i = 0; i < agent.conversations.Count; i++) {
 				ConversationPart part = agent.conversations[i] as ConversationPart;
 				// The script is only replaced when found, so a part keeps whatever it held before,
@@ -212,13 +210,13 @@ public class LocalizationManager : MonoBehaviour {
 	}
 	
 	[ContextMenu("Switch to English")]
-	private void STE() {
+	private void SwitchToEnglish() {
 		get.LoadLanguage("English");
 		get.LoadDialogScripts();
 	}
 	
 	[ContextMenu("Switch to Danish")]
-	private void STD() {
+	private void SwitchToDanish() {
 		get.LoadLanguage("Danish");
 		get.LoadDialogScripts();
 	}
