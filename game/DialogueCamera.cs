@@ -141,12 +141,12 @@ public class DialogueCamera : MonoBehaviourExt {
 	}
 
 	public void ShowAngle(ConversationAgent npc, Transform pc, CameraPositions position) {
-		PositionAndTarget pos = new PositionAndTarget(positions[(int)position]);
+		PositionAndTarget shot = new PositionAndTarget(positions[(int)position]);
 
 		// Negative xScale mirrors the shot to the other side of the line between the two
 		// characters.
-		pos.position = Vector3.Scale(pos.position,new Vector3(npc.xScale,1,1));
-		pos.lookAt = Vector3.Scale(pos.lookAt,new Vector3(npc.xScale,1,1));
+		shot.position = Vector3.Scale(shot.position,new Vector3(npc.xScale,1,1));
+		shot.lookAt = Vector3.Scale(shot.lookAt,new Vector3(npc.xScale,1,1));
 		currentAngle = position;
 		// The camera is framed on the midpoint between the npc chest and the player; its height
 		// follows whoever the shot favours.
@@ -154,7 +154,7 @@ public class DialogueCamera : MonoBehaviourExt {
 		Debug.DrawLine(pc.position,pc.position);
 		Debug.DrawLine(pc.position,pc.position+Vector3.up,Color.blue);
 		Debug.DrawLine(pc.position,pc.position+Vector3.up,Color.green);
-		if (pos.playerShot)
+		if (shot.playerShot)
 			spot.y = pc.position.y;
 		else
 			spot.y = npc.chest.position.y;
@@ -163,9 +163,9 @@ public class DialogueCamera : MonoBehaviourExt {
 		// Offsets are local to the horizontal line between npc and player, so one setup works at
 		// any facing. A zero normal (both at the same spot) gives a degenerate rotation.
 		Quaternion q = Quaternion.LookRotation(normal, Vector3.up);
-		transform.position = spot + (q) * pos.position;
-		transform.LookAt(spot + (q) * pos.lookAt);
-		camera.fieldOfView = pos.fov;
+		transform.position = spot + (q) * shot.position;
+		transform.LookAt(spot + (q) * shot.lookAt);
+		camera.fieldOfView = shot.fov;
 	}
 
 	public void Update() {
@@ -216,11 +216,10 @@ public class DialogueCamera : MonoBehaviourExt {
 			}
 			// Example: Root/Npc becomes "Root/Npc/", then "/Root/Npc" for GameObject.Find.
 			path = "/"+path.Substring(0,path.Length-1);
-				SaveInfo nfo = new SaveInfo();
+			SaveInfo nfo = new SaveInfo();
 			nfo.path = path;
 			nfo.flags = ca.cameraAngleFlags;
 			nfo.xScale = ca.xScale;
-			s_SavedInfo[path] = nfo;
 			// Keyed by path, so repeated edits to one agent keep only the latest values.
 			s_SavedInfo[path] = nfo;
 		}
@@ -239,7 +238,6 @@ public class DialogueCamera : MonoBehaviourExt {
 		};
 
 	static bool isAvailable = false;
-    static int asdf = 0;
 	
 	public void OnGUI() {
 		if (!Application.isEditor || !enabled || !Application.isPlaying || !ConversationManager.get || !ConversationManager.get.isRunning)
@@ -290,7 +288,7 @@ public class DialogueCamera : MonoBehaviourExt {
 	//a playerShot camera will at least show the player. Prefer not to show player for reaction edits.
 
 	CameraPositions FindValidShot(CameraPositions pos) {
-		CameraPositions ret = pos;
+		CameraPositions startShot = pos;
 		ConversationAgent npc = ConversationManager.get.npc;
 		int steps = 0;
 		// Walks the fallback chain until an allowed shot is found, it returns to the start or every
@@ -299,8 +297,8 @@ public class DialogueCamera : MonoBehaviourExt {
 			if ((npc.cameraAngleFlags & (1 << (int)pos)) != 0)
 				return pos;
 			pos = validateSequence[(int)pos];
-		} while (ret != pos && ++steps < validateSequence.Length);
-		return ret;
+		} while (startShot != pos && ++steps < validateSequence.Length);
+		return startShot;
 	}
 
     /// <summary>
