@@ -3,15 +3,15 @@ using System.Collections;
 
 public class GlobalSingleton : MonoBehaviour {
 
-	static System.Collections.Hashtable gets = new System.Collections.Hashtable();
+	static System.Collections.Hashtable instancesByType = new System.Collections.Hashtable();
 	void Awake () {
-		if (gets[GetType()] == null) {
-			gets[GetType()] = this;
+		if (instancesByType[GetType()] == null) {
+			instancesByType[GetType()] = this;
 		}
 	}
 	void Start () {
 		// Checked in Start, after every Awake, so a later duplicate of the same type is destroyed.
-		if (gets[GetType()] != null && gets[GetType()] != this) {
+		if (instancesByType[GetType()] != null && instancesByType[GetType()] != this) {
 			Destroy(gameObject);
 		}
 		DontDestroyOnLoad(this);

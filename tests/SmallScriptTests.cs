@@ -268,7 +268,7 @@ public class SmallScriptTests : World
 	[Fact]
 	public void KeptObjects_AcrossLevelLoads()
 	{
-		typeof(GlobalSingleton).GetField("gets", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Hashtable());
+		typeof(GlobalSingleton).GetField("instancesByType", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Hashtable());
 		Host.RegisterScene(0, "menu", () =>
 		{
 			Make("Music", typeof(DontDestroyOnLoad));
