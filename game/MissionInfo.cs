@@ -59,8 +59,7 @@ public class MissionInfo
 
 		reader.Read();
 		while(!reader.EOF) {
-			XmlNodeType nodeType = reader.NodeType;
-			switch(nodeType) {
+			switch(reader.NodeType) {
 			case XmlNodeType.Element:
 				if (reader.Name == "mission") {
 					missionInfo = new MissionInfo();
@@ -208,13 +207,13 @@ public class MissionInfo
 	/// Grows the array by one and appends text; copies the whole array each call, fine for short
 	/// lists.
 	/// </summary>
-	static void AddTextString(String text, ref string[] array) 
+	static void AddTextString(String text, ref string[] entries) 
 	{
-		string[]	newArray = array.Clone() as string[];
+		string[]	oldEntries = entries.Clone() as string[];
 		// Replaces the caller's array through ref, so the field itself gets the new array.
-		array = new string[array.Length+1];
-		newArray.CopyTo(array, 0);
-		array[array.Length-1] = text;
+		entries = new string[entries.Length+1];
+		oldEntries.CopyTo(entries, 0);
+		entries[entries.Length-1] = text;
 
 	}
 }
