@@ -18,9 +18,9 @@ class GrabLocator: MonoBehaviour
 		if (t.gameObject.name == n)
 			return t;
 		foreach(Transform c in t) {
-			Transform i = Find(c,n);
-			if (i)
-				return i;
+			Transform found = Find(c,n);
+			if (found)
+				return found;
 		}
 		return null;
 	}
