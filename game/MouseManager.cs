@@ -31,13 +31,13 @@ public class MouseManager : MonoBehaviour
 		// handling GUI.Buttons
 		
 		foreach(Camera c in Camera.allCameras) {
-			var guii = c.GetComponent(typeof(GUILayer)) as GUILayer;
-			if(guii != null)
-				if(guii.HitTest(mp) != null)
+			var guiLayer = c.GetComponent(typeof(GUILayer)) as GUILayer;
+			if(guiLayer != null)
+				if(guiLayer.HitTest(mp) != null)
 					return true;
 		}
 		
-		// and any 3D GUI (finds all instances of MouseBlockingCamera)
+		// and any 3D GUI (every camera registered with AddBlockingCamera)
 		foreach(Camera cam in m_BlockingCameras) {
 			Vector3 vp = cam.ScreenToViewportPoint(mp);
 			
