@@ -154,17 +154,17 @@ public class BlurEffect : MonoBehaviour {
 		
 		// True means the latest result is in buffer. It starts true because DownSample4x wrote
 		// buffer, and it flips after every pass.
-		bool exchangeValueWeird = true;
+		bool resultInBuffer = true;
 		for(int i = 0; i < levels; i++) 
 		{
-			if(exchangeValueWeird)
+			if(resultInBuffer)
 				FourTapCone (buffer, new Rect(0,0,1,1), buffer2, new Rect(0,0,1,1));
 			else 
 				FourTapCone (buffer2, new Rect(0,0,1,1), buffer, new Rect(0,0,1,1));
 				
-			exchangeValueWeird = !exchangeValueWeird;
+			resultInBuffer = !resultInBuffer;
 		}
-		if(exchangeValueWeird)
+		if(resultInBuffer)
 			ImageEffects.Blit (buffer, destination);
 		else 
 			ImageEffects.Blit (buffer2, destination);
