@@ -9,12 +9,12 @@ using System.Text.RegularExpressions;
 /// alternative matches.
 /// </summary>
 public class TemplateParser{
-	static Regex megaRegex = new Regex("\\G(\\${\\s*(?<param>[^}]*?)\\s*}|\\$\\s*(?<param2>\\w+)|(?<value>[^\\$\\\\]+|\\\\(?!\\$)|\\$(?!\\s*[{\\w]))|(?<escape>\\\\\\$))", RegexOptions.Compiled | RegexOptions.ExplicitCapture | RegexOptions.IgnoreCase);
+	static Regex megaRegex = new Regex("\\G(\\${\\s*(?<param>[^}]*?)\\s*}|\\$\\s*(?<shortParam>\\w+)|(?<value>[^\\$\\\\]+|\\\\(?!\\$)|\\$(?!\\s*[{\\w]))|(?<escape>\\\\\\$))", RegexOptions.Compiled | RegexOptions.ExplicitCapture | RegexOptions.IgnoreCase);
 	ArrayList template;
 	static Hashtable internalKeys;
 	
 	public TemplateParser(object source){
-		string source2 = source.ToString();
+		string sourceText = source.ToString();
 		int pos=0;
 		
 		// Static but rebuilt by every constructor, so all parsers share the table last written
@@ -23,21 +23,21 @@ public class TemplateParser{
 		internalKeys["HTMLBASE"] = string.Format("file://{0}/HTML/", Application.dataPath);
 		
 		template = new ArrayList();
-		Match m = megaRegex.Match(source2, pos);
+		Match m = megaRegex.Match(sourceText, pos);
 		while(m.Success){
 			// Advance by the match length so the next \G match starts exactly where this one
 			// ended; a zero-length match would loop forever.
 			pos += m.Length;
 			if(m.Groups["param"].Success){
 				template.Add(new TPKey(m.Groups["param"].Value));
-			}else if(m.Groups["param2"].Success){
-				template.Add(new TPKey2(m.Groups["param2"].Value));
+			}else if(m.Groups["shortParam"].Success){
+				template.Add(new TPShortKey(m.Groups["shortParam"].Value));
 			}else if(m.Groups["value"].Success){
 				template.Add(new TPValue(m.Groups["value"].Value));
 			}else if(m.Groups["escape"].Success){
 				template.Add(new TPValue("$"));
 			}
-			m = megaRegex.Match(source2, pos);
+			m = megaRegex.Match(sourceText, pos);
 		}
 	}
 
@@ -76,7 +76,7 @@ public class TemplateParser{
 			get{
 				object ret = h[key];
 				if(ret != null){
-					// ${key} renders the detailed HTML form, while $key in TPKey2 renders the
+					// ${key} renders the detailed HTML form, while $key in TPShortKey renders the
 					// short form.
 					if(ret is IRendersHTML){
 						return (ret as IRendersHTML).htmlDetailed;
@@ -93,9 +93,9 @@ public class TemplateParser{
 			}
 		}
 	}
-	class TPKey2 : TPKeyValue{
+	class TPShortKey : TPKeyValue{
 		string key;
-		public TPKey2(string s){
+		public TPShortKey(string s){
 			key = s;
 		}
 		public object this[Hashtable h]{
