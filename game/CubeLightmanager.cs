@@ -159,8 +159,8 @@ public class CubeLightManager : MonoBehaviour
 
     LightSettings GetLightSetting(int lightingIdx)
     {
-    	LightSettings[] arr = {debug, sunshine, cloudy, dawn, night};
-    	return arr[lightingIdx];
+    	LightSettings[] presets = {debug, sunshine, cloudy, dawn, night};
+    	return presets[lightingIdx];
     }
 
 
@@ -187,8 +187,8 @@ public class CubeLightManager : MonoBehaviour
 	/// </summary>
 	public float hdrExposure()
 	{
-		LightSettings[] arr = {debug, sunshine, cloudy, dawn, night};
-    	return arr[(int)lighting].hdrExposure;
+		LightSettings[] presets = {debug, sunshine, cloudy, dawn, night};
+    	return presets[(int)lighting].hdrExposure;
 	}
 	
 
@@ -203,7 +203,7 @@ public class CubeLightManager : MonoBehaviour
 		}
 
 		// translation table between original and lighting configs
-		LightSettings lighting = GetLightSetting((int)this.lighting);
+		LightSettings current = GetLightSetting((int)lighting);
 		// Maps every preset's lightmaps to the current preset's, so a material is switched
 		// whichever preset it showed before. Index 0 (debug) is skipped, so debug lightmaps are
 		// never keys.
@@ -211,9 +211,9 @@ public class CubeLightManager : MonoBehaviour
 		for (int i = 1; i < (int)Lighting.lightingCount; i++)
 		{
 			LightSettings setting = GetLightSetting(i);
-			table[setting.lightMap0] = lighting.lightMap0;
-			table[setting.lightMap1] = lighting.lightMap1;
-			table[setting.lightMap2] = lighting.lightMap2;
+			table[setting.lightMap0] = current.lightMap0;
+			table[setting.lightMap1] = current.lightMap1;
+			table[setting.lightMap2] = current.lightMap2;
 		}
 		
 		Component[] meshes = rootLightmapObject.GetComponentsInChildren(typeof(MeshRenderer));
