@@ -24,10 +24,10 @@ public class ShadowRenderer : MonoBehaviour {
         Matrix4x4 orthoMatrix;
         Matrix4x4 orthoOffsetMatrix;
 
-        Vector3 destPos = (destCam).transform.position;
+        Vector3 destPos = destCam.transform.position;
         destPos.y = 50;
 
-        Transform shadowCamTrans = (shadowCam).transform;
+        Transform shadowCamTrans = shadowCam.transform;
 
         // Set up the shadow camera position and all that.
         shadowCamTrans.position = new Vector3(
@@ -38,12 +38,12 @@ public class ShadowRenderer : MonoBehaviour {
 
         // Offsets scale with the fixed height of 50: an xOffset of 0.1 shifts the frustum by -5
         // units.
-        float j = -xOffset * (destPos.y );
-        float k = -zOffset * (destPos.y );
+        float shiftX = -xOffset * destPos.y;
+        float shiftZ = -zOffset * destPos.y;
         float w = r.width  * 0.5f;
         float h = r.height * 0.5f;
 
-        orthoMatrix = Matrix4x4.Ortho(-w + j, w  + j, -h + k, h + k, 0.0f, 50.0f);
+        orthoMatrix = Matrix4x4.Ortho(-w + shiftX, w  + shiftX, -h + shiftZ, h + shiftZ, 0.0f, 50.0f);
         orthoOffsetMatrix = Matrix4x4.identity;
 
         // nasty - this should be done by fixing the screen to world space coordinates in lower left corner of screen
@@ -54,8 +54,7 @@ public class ShadowRenderer : MonoBehaviour {
         shadowCam.projectionMatrix = orthoMatrix;
 
         // slap together device actual projection matrix
-        Vector3 scale;
-        scale = new Vector3 (0.5f, 0.5f, 1.0f);
+        Vector3 scale = new Vector3 (0.5f, 0.5f, 1.0f);
         // A scale and translation of 0.5 map clip range -1..1 to texture range 0..1.
         orthoOffsetMatrix.SetTRS(scale, Quaternion.identity, scale);
 
