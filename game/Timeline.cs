@@ -112,8 +112,7 @@ public abstract class Timeline : MonoBehaviour{
 		if(currentState != ""){//This really is an unneccessary; what good is a timeline without a current state....? Might be good when no state is active though.
 			return ((TimelineSetup)GetActions(currentState)[0]).startPosition;
 		}else{
-			Vector3 v = new Vector3(0,0,0);
-			return v;
+			return Vector3.zero;
 		}
 	}
 	public Vector3 GetStartDirection(){
@@ -228,7 +227,7 @@ public abstract class Timeline : MonoBehaviour{
 	void TrimState(string state){
 		// Count of nulls seen so far; each kept action moves left by this amount, e.g. [a,null,b]
 		// becomes [a,b,null].
-		int nulls = 0;//moveBy
+		int nulls = 0;
 		MonoBehaviourExt [] actions = GetActions(state);
 		for(int i = 0; i < actions.Length; i++){
 			if(actions[i] != null){
@@ -255,10 +254,10 @@ public abstract class Timeline : MonoBehaviour{
 					// with that index.
 					if(String.IsNullOrEmpty(_states[i])){
 						_states[i] = stateName;//Add name.
-						MonoBehaviourExt s = gameObject.AddComponent("TimelineSetup") as MonoBehaviourExt;
-						s.ownedByState = stateName;
-						((TimelineSetup)s).startPosition = transform.position;
-						GetActions(stateName)[0] = s;//Add an initial TimeLineSetup(component) to the state. It stores position, rotation and stuff. Can't be shifted or deleted.
+						TimelineSetup setup = gameObject.AddComponent("TimelineSetup") as TimelineSetup;
+						setup.ownedByState = stateName;
+						setup.startPosition = transform.position;
+						GetActions(stateName)[0] = setup;//Add an initial TimeLineSetup(component) to the state. It stores position, rotation and stuff. Can't be shifted or deleted.
 						return;
 					}
 				}
@@ -382,8 +381,7 @@ public abstract class Timeline : MonoBehaviour{
 	
 	public void DrawActionGizmos(){
 		if(HasState(currentState)){
-			Vector3 startPos;
-			startPos = default(Vector3);			
+			Vector3 startPos = default(Vector3);
 			int moveBy = 0;//Moving text down if inline...
 			if(originalTransform != null){
 				Matrix4x4 oMat = (Matrix4x4)originalTransform;
