@@ -56,8 +56,7 @@ public class DamageReceiver : MonoBehaviour
         while (forceEvent.time > 0.0F)
         {
             rigidbody.AddForce(forceEvent.force);
-            Vector3 torque;
-            torque = Vector3.Cross(forceEvent.position-this.transform.position, forceEvent.force) * kDamageTorqueOverForceScale;
+            Vector3 torque = Vector3.Cross(forceEvent.position-this.transform.position, forceEvent.force) * kDamageTorqueOverForceScale;
             rigidbody.AddTorque(torque);
 
             // Force is multiplied by 2*deltaTime each step, e.g. 0.04 at a 0.02 s step, so it
