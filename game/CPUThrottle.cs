@@ -19,9 +19,6 @@ public partial class CPUThrottle : MonoBehaviour {
 		Thread.Sleep(checked((int)(1000/capFps)));  // milliseconds
 	}
 	
-	
-	public void Main(){}
-	
 	internal void InitializeDefaults()
 	{
 		capFps=12f; //cap to 12 fps or lower

@@ -27,8 +27,6 @@ public partial class MoveGUIonDrag : MonoBehaviour {
 	this.transform.position= GetMouseInScreen()-tPos;
 	print(this.transform.position);
 	}
-	
-	public void Main(){}
  
  
 }
