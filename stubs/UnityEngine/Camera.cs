@@ -13,7 +13,7 @@ namespace UnityEngine
 		bool customProjection;
 		Matrix4x4 projection;
 
-		// The camera rendering now (set while MEDIA's Systems.RenderCameras runs it).
+		// The camera rendering now (set while the stand-in's Systems.RenderCameras runs it; afterwards the last camera it ran stays set).
 		public static Camera current { get; internal set; }
 
 		// The first enabled camera on an active object tagged MainCamera.
