@@ -18,14 +18,14 @@ public class SoundManager : MonoBehaviour {
 	private static SoundManager instance;
 	private static SoundManager auxInstance;		
 
-	private AudioSource pca;
-	private float pcaMaxVolume;
+	private AudioSource palestinianCityAmbience;
+	private float palestinianCityAmbienceMaxVolume;
 		
-	private AudioSource da;
-	private float daMaxVolume;
+	private AudioSource desertAmbience;
+	private float desertAmbienceMaxVolume;
 	
-	private AudioSource ica;
-	private float icaMaxVolume;
+	private AudioSource israeliCityAmbience;
+	private float israeliCityAmbienceMaxVolume;
 	
 	public float mixingZone = 50;
 	private float zBorder = 300;
@@ -54,9 +54,9 @@ public class SoundManager : MonoBehaviour {
 		
 		// Retrieve registered AudioSources via the editor.
 		AUXAudioSource aas;
-		Component[] clips = GetComponents(typeof(AUXAudioSource));
-		for(int i = 0, len = clips.Length; i < len; i++) {
-			aas = (AUXAudioSource) clips[i];
+		Component[] auxSources = GetComponents(typeof(AUXAudioSource));
+		for(int i = 0, len = auxSources.Length; i < len; i++) {
+			aas = (AUXAudioSource) auxSources[i];
 			// With two registered sounds sharing a soundName, the one found later replaces the
 			// earlier one.
 			if(aas.soundName != "") sounds[aas.soundName] = aas;
@@ -70,41 +70,41 @@ public class SoundManager : MonoBehaviour {
 	/// the editor is kept as that track's maximum.
 	/// </summary>
 	void Start() {
-		pca = GetSound("PalestinianCityAmbience", this);
-		pcaMaxVolume = pca.volume;
-		pca.volume = 0;
-		pca.Play();
+		palestinianCityAmbience = GetSound("PalestinianCityAmbience", this);
+		palestinianCityAmbienceMaxVolume = palestinianCityAmbience.volume;
+		palestinianCityAmbience.volume = 0;
+		palestinianCityAmbience.Play();
 			
-		da = GetSound("DesertAmbience", this);
-		daMaxVolume = da.volume;
-		da.volume = 0;
-		da.Play();
+		desertAmbience = GetSound("DesertAmbience", this);
+		desertAmbienceMaxVolume = desertAmbience.volume;
+		desertAmbience.volume = 0;
+		desertAmbience.Play();
 			
-		ica = GetSound("IsraeliCityAmbience", this);
-		icaMaxVolume = ica.volume;
-		ica.volume = 0;
-		ica.Play();
+		israeliCityAmbience = GetSound("IsraeliCityAmbience", this);
+		israeliCityAmbienceMaxVolume = israeliCityAmbience.volume;
+		israeliCityAmbience.volume = 0;
+		israeliCityAmbience.Play();
 	}
 		
 	public void Update()
 	{
 		// Only the camera's x position drives the mix. Each city fades linearly across a band of
 		// width 2 * mixingZone centred on its desert line.
-		float playerX = Camera.main.transform.position.x;
+		float cameraX = Camera.main.transform.position.x;
 			
 		// Example with palestinianDesertLine = 100 and mixingZone = 50: x = 50 gives (150 - 50) /
 		// 100 = 1 (full), x = 100 gives 0.5, and x = 150 or more gives 0.
-		float palestinianFactor = Mathf.Clamp01( (palestinianDesertLine + mixingZone - playerX) / (mixingZone * 2) );
-		pca.volume = palestinianFactor * pcaMaxVolume;		
+		float palestinianFactor = Mathf.Clamp01( (palestinianDesertLine + mixingZone - cameraX) / (mixingZone * 2) );
+		palestinianCityAmbience.volume = palestinianFactor * palestinianCityAmbienceMaxVolume;		
 				
 		// This mirrors the line above and rises toward the east. With israeliDesertLine = 500 and
 		// mixingZone = 50: x = 450 gives 0, x = 500 gives 0.5, and x = 550 gives 1.
-		float israeliFactor = Mathf.Clamp01( (playerX - (israeliDesertLine - mixingZone)) / (mixingZone * 2) );
-		ica.volume = israeliFactor * icaMaxVolume;		
+		float israeliFactor = Mathf.Clamp01( (cameraX - (israeliDesertLine - mixingZone)) / (mixingZone * 2) );
+		israeliCityAmbience.volume = israeliFactor * israeliCityAmbienceMaxVolume;		
 				
 		// The desert takes whatever the louder city leaves. With both factors at 0.5 it plays at
 		// half its maximum, and it is silent while either city is full.
-		da.volume = (1 - Mathf.Max(palestinianFactor, israeliFactor)) * daMaxVolume;
+		desertAmbience.volume = (1 - Mathf.Max(palestinianFactor, israeliFactor)) * desertAmbienceMaxVolume;
 	}
 		
 	#region Singleton	
@@ -149,9 +149,8 @@ public class SoundManager : MonoBehaviour {
 	/// travel together in one ParameterCollection.
 	/// </summary>
 	public void PlaySound(string soundName, GameObject caller) {
-		string routine = "AUXPlaySound";
 		ParameterCollection parameters = new ParameterCollection(soundName, caller);
-		StartCoroutine(routine, parameters);
+		StartCoroutine("AUXPlaySound", parameters);
 	}
 		
 	private IEnumerator AUXPlaySound(ParameterCollection parameters) {
@@ -176,9 +175,9 @@ public class SoundManager : MonoBehaviour {
 	public IEnumerator StopAllSounds(float time) {				
 		// Fades linearly from the current listener volume to 0 over `time` seconds. A time of 0 or
 		// less uses a tiny divisor, so the fade ends in one frame.
-		float interval = AudioListener.volume;		
+		float startVolume = AudioListener.volume;		
 		while(AudioListener.volume > 0) {
-			AudioListener.volume = Mathf.Max(AudioListener.volume - (interval / ((time > 0) ? time : 0.00001f) ) * Time.deltaTime, 0);
+			AudioListener.volume = Mathf.Max(AudioListener.volume - (startVolume / ((time > 0) ? time : 0.00001f) ) * Time.deltaTime, 0);
 			yield return 0;
 		}			
 		
@@ -205,7 +204,7 @@ public class SoundManager : MonoBehaviour {
 		
 		// The listener volume is put back only after every sound object is gone, so nothing
 		// becomes audible again.
-		AudioListener.volume = interval;
+		AudioListener.volume = startVolume;
 	}
 	
 	public void DecreaseVolume(float interval) {
@@ -227,8 +226,8 @@ public class SoundManager : MonoBehaviour {
 	/// You have to set it's play mode yourself.
 	/// </summary>		
 	public AudioSource GetSound(string soundName, GameObject caller) {			
-		AUXAudioSource _aas = sounds[soundName] as AUXAudioSource;
-		if (_aas != null) return SetupSound(_aas, caller);
+		AUXAudioSource registered = sounds[soundName] as AUXAudioSource;
+		if (registered != null) return SetupSound(registered, caller);
 		return null;
 	}
 	
@@ -237,8 +236,8 @@ public class SoundManager : MonoBehaviour {
 	}
 	
 	public AudioSource GetSoundByAnimation(AnimationClip animation, GameObject caller) {
-		AUXAudioSource _aas = animationSounds[animation] as AUXAudioSource;
-		if (_aas != null) return SetupSound(_aas, caller);
+		AUXAudioSource registered = animationSounds[animation] as AUXAudioSource;
+		if (registered != null) return SetupSound(registered, caller);
 		return null;
 	}
 	
@@ -247,7 +246,7 @@ public class SoundManager : MonoBehaviour {
 		// the zero local position places it at the caller, so it is destroyed along with the
 		// caller.
 		GameObject go = new GameObject();
-		go.name = (aas.clip != null) ? go.name = aas.clip.name : "Default sound";
+		go.name = (aas.clip != null) ? aas.clip.name : "Default sound";
 		go.tag = "Sound";
 		go.transform.parent = caller.transform;	
 		go.transform.localPosition = Vector3.zero;
@@ -265,20 +264,20 @@ public class SoundManager : MonoBehaviour {
 	/// </summary>
 	/// <returns></returns>
 	public float GetSoundLength(string soundName) {
-		AUXAudioSource _aas = null;
+		AUXAudioSource found = null;
 		// When not in editor, play mode, use the Hashtable since it's quicker.
-		if(Application.isPlaying) _aas = sounds[soundName] as AUXAudioSource;
+		if(Application.isPlaying) found = sounds[soundName] as AUXAudioSource;
 		else { // If playing in editor we have to cycle.
 			AUXAudioSource aas;
-			Component[] clips = GetComponentsInChildren(typeof(AUXAudioSource));
-			for(int i = 0, len = clips.Length; i < len; i++) {
-				aas = (AUXAudioSource) clips[i];
-				if(aas.soundName == soundName) _aas = aas;
+			Component[] auxSources = GetComponentsInChildren(typeof(AUXAudioSource));
+			for(int i = 0, len = auxSources.Length; i < len; i++) {
+				aas = (AUXAudioSource) auxSources[i];
+				if(aas.soundName == soundName) found = aas;
 			}
 		}
 		
-		if(_aas != null) {			
-			 if(_aas.clip) return _aas.clip.length;
+		if(found != null) {			
+			 if(found.clip) return found.clip.length;
 			 else Debug.LogWarning(soundName + " doesn't have a clip");
 		}
 		else Debug.LogError(soundName + " could not be found");	
