@@ -96,7 +96,7 @@ public class SeriousGUI : MonoBehaviourExt
 		
 		// Sanitize so that it is between 0-1
 		float progress = (playerLevel - level) / 3.0f;
-		ProgressBar2(r, progress, sg.levelBar, sg.levelThumb);
+		ProgressBarFromLeft(r, progress, sg.levelBar, sg.levelThumb);
 		
 		// Draw labels
 		float textWidth = r.width / 3.0f;
@@ -144,18 +144,18 @@ public class SeriousGUI : MonoBehaviourExt
 		
 		// Bars start 32 px in to leave room for the icon; alignment 1 is the lower bar (y + 31),
 		// alignment 2 the upper one (y + 6).
-		Rect a1 = new Rect(r.xMin + 32, r.yMin + 31, r.width - 32, 16);
-		ProgressBar(a1, align1Value / maxValue, sg.alignment1Bar, sg.alignmentThumb);
+		Rect barR = new Rect(r.xMin + 32, r.yMin + 31, r.width - 32, 16);
+		ProgressBar(barR, align1Value / maxValue, sg.alignment1Bar, sg.alignmentThumb);
 		
-		Rect a1Icon = new Rect(r.xMin + 4, r.yMin + 1 + 30, sg.alignment1Icon.width, sg.alignment1Icon.height);
-		GUI.DrawTexture(a1Icon.Rect(), sg.alignment1Icon);
+		Rect iconR = new Rect(r.xMin + 4, r.yMin + 1 + 30, sg.alignment1Icon.width, sg.alignment1Icon.height);
+		GUI.DrawTexture(iconR.Rect(), sg.alignment1Icon);
 		
 		// Draw align 2
-		a1 = new Rect(r.xMin + 32, r.yMin + 6, r.width - 32, 16);
-		ProgressBar(a1, align2Value / maxValue, sg.alignment2Bar, sg.alignmentThumb);
+		barR = new Rect(r.xMin + 32, r.yMin + 6, r.width - 32, 16);
+		ProgressBar(barR, align2Value / maxValue, sg.alignment2Bar, sg.alignmentThumb);
 		
-		a1Icon = new Rect(r.xMin + 4, r.yMin + 1 + 5, sg.alignment2Icon.width, sg.alignment2Icon.height);
-		GUI.DrawTexture(a1Icon.Rect(), sg.alignment2Icon);
+		iconR = new Rect(r.xMin + 4, r.yMin + 1 + 5, sg.alignment2Icon.width, sg.alignment2Icon.height);
+		GUI.DrawTexture(iconR.Rect(), sg.alignment2Icon);
 	}
 	
 	/// <summary>
@@ -180,7 +180,7 @@ public class SeriousGUI : MonoBehaviourExt
 	/// <summary>
 	/// Unlike ProgressBar, fills from the left: the thumb width is the padded width times value.
 	/// </summary>
-	public static void ProgressBar2(Rect r, float value, GUIStyle background, GUIStyle thumb)
+	public static void ProgressBarFromLeft(Rect r, float value, GUIStyle background, GUIStyle thumb)
 	{
 		if (Event.current.type != EventType.Repaint) return;
 
