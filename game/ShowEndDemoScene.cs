@@ -74,30 +74,30 @@ public class ShowEndDemoScene : MonoBehaviourExt
 	/// </summary>
 	private void CalculateWidthHeight(Texture texture, out float width, out float height)
 	{
-		float heightRatio = (float)Screen.width / (float)texture.width;
-        float widthRatio = (float)Screen.height / (float)texture.height;
+		float widthRatio = (float)Screen.width / (float)texture.width;
+        float heightRatio = (float)Screen.height / (float)texture.height;
 		
-		bool bScaleToHeight = false;
+		bool fitToWidth = false;
 		
 		// Ratios are only negative with negative sizes, in which case the larger one is picked
 		// instead.
-		if (heightRatio >= 0 && widthRatio >= 0) {
+		if (widthRatio >= 0 && heightRatio >= 0) {
 			// use whichever multiplier is smaller
-			if (heightRatio < widthRatio) {
-				bScaleToHeight = true;
+			if (widthRatio < heightRatio) {
+				fitToWidth = true;
 			} else {
-				bScaleToHeight = false;
+				fitToWidth = false;
 			}
 		} else {
 			// use whichever multiplier is larger
-			if (heightRatio < widthRatio) {
-				bScaleToHeight = false;
+			if (widthRatio < heightRatio) {
+				fitToWidth = false;
 			} else {
-				bScaleToHeight = true;
+				fitToWidth = true;
 			}
 		}
 		
-		if(bScaleToHeight)	{
+		if(fitToWidth)	{
 			width = Screen.width;
 			height = width * (texture.height / (float)texture.width);
 		} else {
