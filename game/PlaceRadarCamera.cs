@@ -8,10 +8,10 @@ public class PlaceRadarCamera : MonoBehaviour
 	/// </summary>
 	void PlaceCamera()
 	{
-		float cameraWidth = Screen.width;
-		float cameraHeight = Screen.height;
-		camera.rect = new Rect((cameraWidth - 187)/cameraWidth, (cameraHeight - 238)/cameraHeight, 
-			158/cameraWidth, 155/cameraHeight);
+		float screenWidth = Screen.width;
+		float screenHeight = Screen.height;
+		camera.rect = new Rect((screenWidth - 187)/screenWidth, (screenHeight - 238)/screenHeight, 
+			158/screenWidth, 155/screenHeight);
 	}
 	
 	/// <summary>
