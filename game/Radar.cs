@@ -13,7 +13,7 @@ public class Radar : MonoBehaviour {
 
 		// Relies on the main camera carrying PersCamera; LateUpdate uses sourceCamera and
 		// particles without null checks.
-		sourceCamera = (PersCamera)((Camera)Camera.main).GetComponent(typeof(PersCamera));
+		sourceCamera = (PersCamera)Camera.main.GetComponent(typeof(PersCamera));
 		if (sourceCamera == null) { Debug.LogError("Unable to find source camera", this); }
 
 		particles = (ParticleEmitter)GetComponentInChildren(typeof(ParticleEmitter));
