@@ -39,8 +39,8 @@ public class PersPlayer : MonoBehaviour
     private float currentSpeed;
     public float kWalkSpeed = 2f;
     public float kRunSpeed = 3f;
-    private WalkCostFactors walkScoreFactor;
-    private WalkCostFactors runScoreFactor = Vector4.zero;
+    private WalkCostFactors walkCostFactors;
+    private WalkCostFactors runCostFactors = Vector4.zero;
     // animations
     private AnimationController animationController;
 
@@ -174,8 +174,7 @@ public class PersPlayer : MonoBehaviour
     public float level;
     public float israeliAlignment;
     public float palestinianAlignment;
-	// Use this for initialization
-    bool start = true;
+    bool isFirstUpdate = true;
 	/// <summary>
 	/// Start must run after the sprite is spawned in SpawnSprite, because the renderer and
 	/// animation controller searches below rely on the spawned model's children.
@@ -271,8 +270,8 @@ public class PersPlayer : MonoBehaviour
     private void Update() {
         // The work is done on the first Update rather than in Start so that other objects' Start
         // methods have run before mission events fire.
-        if(start) {
-            start = false;
+        if(isFirstUpdate) {
+            isFirstUpdate = false;
             // start idle animation
             animationController.Play("Idle2");
             LocalizationManager.get.LoadDialogScripts();
@@ -369,10 +368,10 @@ public class PersPlayer : MonoBehaviour
         sprite.SpawnPC(this);
 
         // set the respective cost factors
-        walkScoreFactor = sprite.costFactors;
+        walkCostFactors = sprite.costFactors;
         // Walking and running share the same cost factors, so the run or walk choice in SetTarget
         // currently has no effect on path cost.
-        runScoreFactor = sprite.costFactors;
+        runCostFactors = sprite.costFactors;
     }
 
 
@@ -416,7 +415,7 @@ public class PersPlayer : MonoBehaviour
         else if (PathFinder.get.GetNodeFromPosition(target, true) != null)
         {
             // Find a path to the destination
-            path = PathFinder.get.FindPath(cachedTransform.position, targetPosition, currentSpeed == kRunSpeed ? runScoreFactor : walkScoreFactor);
+            path = PathFinder.get.FindPath(cachedTransform.position, targetPosition, currentSpeed == kRunSpeed ? runCostFactors : walkCostFactors);
             
             // Do some sloppy post processing
             path.PostProcess(this);
