@@ -73,7 +73,7 @@ public class WriteArticle : MonoBehaviourExt {
 	
 	QuoteManager qm;
 	
-	private Vector2 s_scrollPosition = new Vector2();
+	private Vector2 quotesScrollPosition = new Vector2();
 	
 	public WriteArticle() {
 		newsRects = new Rect[1, 8] {
@@ -344,7 +344,7 @@ public class WriteArticle : MonoBehaviourExt {
 		GUI.BeginGroup( Flipper.BeginContainer(new Rect (0, 40, 486, 373 ))  );
 		
 		GUILayout.BeginHorizontal();
-		s_scrollPosition = GUILayout.BeginScrollView(s_scrollPosition, 
+		quotesScrollPosition = GUILayout.BeginScrollView(quotesScrollPosition, 
 		GUIStyle.none, 
 		GUI.skin.verticalScrollbar,
 		GUILayout.Width(486),
@@ -438,12 +438,6 @@ public class WriteArticle : MonoBehaviourExt {
 		}
 	}
 	
-	/// <summary>
-	/// Shared across instances and rewritten for every photo each pass, so it only carries the
-	/// state of the current toggle.
-	/// </summary>
-	static bool isSelected = false;
-	
 	private void DoPhotos() {
 		if( BackButton() ) {
 			place = Place.mainMenu;
@@ -452,9 +446,9 @@ public class WriteArticle : MonoBehaviourExt {
 		GUI.Label( Flipper.Rect(new Rect (15, 430, 400, 20 )) , s_Photos, mainTitle );
 		GUI.Box( Flipper.Rect( new Rect (25, 41, 436, 374 )), Local.STR ["SubmitPictureToArticle"], photosBack );
 		
-		float yStart = 328;
+		float photoY = 328;
 		
-		int count = 0;
+		int photoIndex = 0;
 		
 		Texture[] photos = PhotoList.GetPhotos(MissionManager.missionIdx);
 		
@@ -464,7 +458,8 @@ public class WriteArticle : MonoBehaviourExt {
 			qm.article.selectedPhoto = -1;
 		
 		foreach( Texture t in photos ) {
-			if(qm.article.selectedPhoto == count)
+			bool isSelected;
+			if(qm.article.selectedPhoto == photoIndex)
 				isSelected = true;
 			else
 				isSelected = false;
@@ -472,19 +467,19 @@ public class WriteArticle : MonoBehaviourExt {
 			// A toggle reports true while its photo is selected, so the selected one keeps setting
 			// selectedPhoto to its own index; unticking it does not clear the selection.
 			if(GUI.Toggle(
-				Flipper.Rect(new Rect (50f, yStart, 65, 47)), 
+				Flipper.Rect(new Rect (50f, photoY, 65, 47)), 
 				isSelected, 
 				new GUIContent(t),
 				photoButton
 			))
 			{
-				qm.article.selectedPhoto = count;
+				qm.article.selectedPhoto = photoIndex;
 			}
 			
-			count++;
+			photoIndex++;
 
 			// Photos stack downward 54 units apart from y 328.
-			yStart -= 54;
+			photoY -= 54;
 		}
 		
 		if(qm.article.selectedPhoto != -1)
@@ -497,11 +492,11 @@ public class WriteArticle : MonoBehaviourExt {
 	/// label is drawn after so it stays on top.
 	/// </summary>
 	private bool ComboButton( Rect rect, string headline, string bodytext, GUIStyle button, GUIStyle text ) {
-		bool ret = GUI.Button( Flipper.Rect( rect ), headline, button );
+		bool clicked = GUI.Button( Flipper.Rect( rect ), headline, button );
 		
 		GUI.Label( Flipper.Rect( rect ), bodytext, text );
 		
-		return ret;
+		return clicked;
 	}
 	
 	void DrawThumbSlider( Rect r, float value, GUIStyle background ) {
