@@ -5,7 +5,7 @@ public class NPCNameUtil : MonoBehaviour
 {
 	
 	[ContextMenu("DoIt")]
-	void DoIt() {
+	void WriteNamePairs() {
 		// Paths are relative to the process working directory, which in the editor is the project
 		// folder; Names2.txt is overwritten each run.
 		using(StreamReader reader = new StreamReader("Names.txt")) {
