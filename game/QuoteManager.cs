@@ -205,22 +205,20 @@ public class QuoteManager : MonoBehaviourExt {
 		// This wraps text at 80 characters, breaking only at spaces. A word longer than 80 stays
 		// whole on its own line. Each word is stored with a leading separator, and the first one
 		// is removed at the end. Empty input returns "".
-		char[] delimiter = new char[1];
-		delimiter[0] = ' '; 
-		string[] split = quote.Split(delimiter);
-		string newQ = "";
+		string[] words = quote.Split(' ');
+		string wrapped = "";
 		int length = 0;
 		const int MAX_LENGTH = 80;
-		foreach(string s in split) {
+		foreach(string s in words) {
 			if(length + s.Length + 1 <= MAX_LENGTH) {
-				newQ += " " + s;
+				wrapped += " " + s;
 				length += s.Length + 1;
 			} else {
-				newQ += "\n" + s;
+				wrapped += "\n" + s;
 				length = s.Length;
 			}
 		}
-		return newQ.Remove(0,1);
+		return wrapped.Remove(0,1);
 	}
 	
 	/// <summary>
