@@ -8,9 +8,7 @@ public class RoadNodeDeactivator : MonoBehaviour {
 	public void _Awake(Component[] roadNodes) {
 		BoxCollider myCollider = GetComponent(typeof(BoxCollider)) as BoxCollider;
 		
-		RoadNode roadNode;
-		foreach (RoadNode v in roadNodes) {
-			roadNode = v;
+		foreach (RoadNode roadNode in roadNodes) {
 			// The box is treated as axis-aligned with its size in world units; rotation and scale
 			// of the transform are not applied to the size.
 			Vector3 max = myCollider.transform.TransformPoint(myCollider.center) + (myCollider.size / 2);
@@ -30,8 +28,7 @@ public class RoadNodeDeactivator : MonoBehaviour {
 		BoxCollider myCollider = GetComponent(typeof(BoxCollider)) as BoxCollider;
 		if (myCollider) {
 			Color prevColor = Gizmos.color;
-			Color tempColor = new Color(1.0f, 1.0f, 1.0f, 0.3f);
-			Gizmos.color = tempColor;
+			Gizmos.color = new Color(1.0f, 1.0f, 1.0f, 0.3f);
 			Gizmos.DrawCube(transform.TransformPoint(myCollider.center), myCollider.size);
 			Gizmos.color = prevColor;
 		}
