@@ -36,7 +36,7 @@ public class TextInput : MonoBehaviour
 		// Arrow keys run first, so typed text in the same frame lands after the moved caret.
 		foreach (char c in Input.inputString)
 		{
-			if (c == "\b"[0])
+			if (c == '\b')
 			{
 				if (leftText.Length > 0)
 				{
