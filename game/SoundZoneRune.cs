@@ -36,8 +36,7 @@ public class SoundZoneRune : SoundZone
             Debug.Log("The main sound " + mainSoundName + " could not be found. No Main sound will be played", this);
 
         // Assumes the array has at least one element; an empty array throws here.
-        AudioElementRune sound = sounds[0];
-        if (sound.soundName != "")
+        if (sounds[0].soundName != "")
             StartCoroutine("RunZone");
     }
 
