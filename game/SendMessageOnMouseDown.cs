@@ -16,8 +16,7 @@ public class SendMessageOnMouseDown : MonoBehaviour {
 	public void OnMouseEnter() {
 		// Assumes a GUITexture on the same object; hover dims it to grey at half alpha.
 		GUITexture tex = this.GetComponent(typeof(GUITexture)) as GUITexture;
-		Color color = new Color(0.6f, 0.6f, 0.6f, 0.5f);
-		tex.color = color;
+		tex.color = new Color(0.6f, 0.6f, 0.6f, 0.5f);
 	}
 	
 	public void OnMouseExit() {
