@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Runtime.CompilerServices;
 using Dialogue;
 using UnityEngine;
 
@@ -35,7 +34,7 @@ public class ConversationManager : MonoBehaviourExt
 
 	public Dialogue.Conversation parser;
 
-	private TemplateParser tp;
+	private TemplateParser templateParser;
 
 	private Card currentCard;
 
@@ -43,23 +42,9 @@ public class ConversationManager : MonoBehaviourExt
 
 	private string originalNPC;
 
-	private ConversationEventHandler ed;
+	private int chosenReply = -1;
 
-	private int got_reply = -1;
-
-	public event ConversationEventHandler ConversationEvent
-	{
-		[MethodImpl(MethodImplOptions.Synchronized)]
-		add
-		{
-			this.ed += value;
-		}
-		[MethodImpl(MethodImplOptions.Synchronized)]
-		remove
-		{
-			this.ed -= value;
-		}
-	}
+	public event ConversationEventHandler ConversationEvent;
 
 	/// <summary>
 	/// Singleton accessor. It is set at the end of Awake, so it is null before that.
@@ -87,9 +72,9 @@ public class ConversationManager : MonoBehaviourExt
 	private void Awake()
 	{
 		this.isRunning = false;
-		this.got_reply = -1;
+		this.chosenReply = -1;
 		this.parser = null;
-		this.tp = null;
+		this.templateParser = null;
 		this.globalVariables = new Hashtable();
 		// Baseline values that LoadState or the single-mission presets may overwrite.
 		this.globalVariables["g_player_level"] = 0f;
@@ -127,37 +112,18 @@ public class ConversationManager : MonoBehaviourExt
 		this.dialogue = this.npc.dialogue;
 		if (this.dialogue == null)
 		{
-			Debug.LogError(string.Concat(new object[]
-			{
-				"LOGICAL ERROR:\nNPC: ",
-				this.npc.gameObject.name,
-				" didn't have any valid conversations. Global variables are:\n",
-				this
-			}));
+			Debug.LogError("LOGICAL ERROR:\nNPC: " + this.npc.gameObject.name + " didn't have any valid conversations. Global variables are:\n" + this);
 			return;
 		}
 		this.isRunning = true;
-		this.tp = new TemplateParser(this.template);
+		this.templateParser = new TemplateParser(this.template);
 		this.parser = new Dialogue.Conversation(this.npc.dialogue.ToString(), this.npc);
 		// The parser works on a copy of the globals, so script changes only reach the globals when
 		// the conversation ends.
 		this.parser.variables = new Hashtable();
-		IDictionaryEnumerator enumerator = this.globalVariables.GetEnumerator();
-		try
+		foreach (DictionaryEntry dictionaryEntry in this.globalVariables)
 		{
-			while (enumerator.MoveNext())
-			{
-				DictionaryEntry dictionaryEntry = (DictionaryEntry)enumerator.Current;
-				this.parser.variables[dictionaryEntry.Key] = dictionaryEntry.Value;
-			}
-		}
-		finally
-		{
-			IDisposable disposable = enumerator as IDisposable;
-			if (disposable != null)
-			{
-				disposable.Dispose();
-			}
+			this.parser.variables[dictionaryEntry.Key] = dictionaryEntry.Value;
 		}
 		MissionManager.gameMode = GameMode.TALKING;
 		base.StartCoroutine("RunConversation");
@@ -174,35 +140,22 @@ public class ConversationManager : MonoBehaviourExt
 			this.currentCard = card;
 			card.SetupCard(this, this.npc);
 			yield return this.StartCoroutine("WaitForReply");
-			// After ExitConversation, got_reply is 0 but isRunning is false, so no reply is
+			// After ExitConversation, chosenReply is 0 but isRunning is false, so no reply is
 			// applied.
-			if (this.got_reply > -1 && this.isRunning)
+			if (this.chosenReply > -1 && this.isRunning)
 			{
-				card.SelectReply(this.got_reply);
+				card.SelectReply(this.chosenReply);
 			}
 		}
 		this.isRunning = false;
 		this.currentCard = null;
-		IDictionaryEnumerator variableEnumerator = this.parser.variables.GetEnumerator();
-		try
+		foreach (DictionaryEntry dictionaryEntry in this.parser.variables)
 		{
-			while (variableEnumerator.MoveNext())
+			// Only g_ variables outlive the conversation; everything else in the parser is
+			// local to it.
+			if (((string)dictionaryEntry.Key).StartsWith("g_"))
 			{
-				DictionaryEntry dictionaryEntry = (DictionaryEntry)variableEnumerator.Current;
-				// Only g_ variables outlive the conversation; everything else in the parser is
-				// local to it.
-				if (((string)dictionaryEntry.Key).StartsWith("g_"))
-				{
-					this.globalVariables[dictionaryEntry.Key] = dictionaryEntry.Value;
-				}
-			}
-		}
-		finally
-		{
-			IDisposable disposable = variableEnumerator as IDisposable;
-			if (disposable != null)
-			{
-				disposable.Dispose();
+				this.globalVariables[dictionaryEntry.Key] = dictionaryEntry.Value;
 			}
 		}
 		PersPlayer.get.StopCoroutine("PlayTakeQuote");
@@ -213,21 +166,20 @@ public class ConversationManager : MonoBehaviourExt
 		{
 			MissionManager.gameMode = GameMode.PLAYING;
 		}
-		yield break;
 	}
 
 	public void ExitConversation()
 	{
 		this.isRunning = false;
 		// A non-negative value releases WaitForReply.
-		this.got_reply = 0;
+		this.chosenReply = 0;
 	}
 
 	public void _SendEvent(ConversationEventArgs.Type type)
 	{
-		if (this.ed != null)
+		if (this.ConversationEvent != null)
 		{
-			this.ed(this, new ConversationEventArgs(type));
+			this.ConversationEvent(this, new ConversationEventArgs(type));
 		}
 	}
 
@@ -241,12 +193,11 @@ public class ConversationManager : MonoBehaviourExt
 	/// </summary>
 	private IEnumerator WaitForReply()
 	{
-		this.got_reply = -1;
-		while (this.got_reply < 0)
+		this.chosenReply = -1;
+		while (this.chosenReply < 0)
 		{
 			yield return 0;
 		}
-		yield break;
 	}
 
 	/// <summary>
@@ -254,30 +205,17 @@ public class ConversationManager : MonoBehaviourExt
 	/// </summary>
 	private void ReplyClicked(string number)
 	{
-		this.got_reply = int.Parse(number);
+		this.chosenReply = int.Parse(number);
 	}
 
 	public override string ToString()
 	{
-		string text = "Global variable:\n";
-		IDictionaryEnumerator enumerator = this.globalVariables.GetEnumerator();
-		try
+		string result = "Global variable:\n";
+		foreach (DictionaryEntry dictionaryEntry in this.globalVariables)
 		{
-			while (enumerator.MoveNext())
-			{
-				DictionaryEntry dictionaryEntry = (DictionaryEntry)enumerator.Current;
-				text = text + dictionaryEntry.Key + ": " + dictionaryEntry.Value + "\n";
-			}
+			result = result + dictionaryEntry.Key + ": " + dictionaryEntry.Value + "\n";
 		}
-		finally
-		{
-			IDisposable disposable = enumerator as IDisposable;
-			if (disposable != null)
-			{
-				disposable.Dispose();
-			}
-		}
-		return text;
+		return result;
 	}
 
 	public float GetCurrentTrust()
@@ -285,10 +223,10 @@ public class ConversationManager : MonoBehaviourExt
 		// Reads the parser's working copy, so it is only valid during or after a conversation,
 		// when npc and parser are set.
 		string key = "g_" + this.npc.Name + "_trust";
-		object obj = this.parser.variables[Utilities.FormatVarName(key)];
-		if (obj != null)
+		object trust = this.parser.variables[Utilities.FormatVarName(key)];
+		if (trust != null)
 		{
-			return (float)obj;
+			return (float)trust;
 		}
 		return 0f;
 	}
@@ -297,50 +235,24 @@ public class ConversationManager : MonoBehaviourExt
 	{
 		get
 		{
-			Hashtable hashtable = new Hashtable();
-			IDictionaryEnumerator enumerator = this.globalVariables.GetEnumerator();
-			try
+			Hashtable saved = new Hashtable();
+			foreach (DictionaryEntry dictionaryEntry in this.globalVariables)
 			{
-				while (enumerator.MoveNext())
+				// Keys containing "%once" are excluded from saves.
+				if (dictionaryEntry.Key.ToString().IndexOf("%once") == -1)
 				{
-					DictionaryEntry dictionaryEntry = (DictionaryEntry)enumerator.Current;
-					// Keys containing "%once" are excluded from saves.
-					if (dictionaryEntry.Key.ToString().IndexOf("%once") == -1)
-					{
-						hashtable[dictionaryEntry.Key] = dictionaryEntry.Value;
-					}
+					saved[dictionaryEntry.Key] = dictionaryEntry.Value;
 				}
 			}
-			finally
-			{
-				IDisposable disposable = enumerator as IDisposable;
-				if (disposable != null)
-				{
-					disposable.Dispose();
-				}
-			}
-			return hashtable;
+			return saved;
 		}
 		set
 		{
 			// Merges into the existing globals rather than replacing them, so keys absent from the
 			// save keep their current values.
-			IDictionaryEnumerator enumerator = value.GetEnumerator();
-			try
+			foreach (DictionaryEntry dictionaryEntry in value)
 			{
-				while (enumerator.MoveNext())
-				{
-					DictionaryEntry dictionaryEntry = (DictionaryEntry)enumerator.Current;
-					this.globalVariables[dictionaryEntry.Key] = dictionaryEntry.Value;
-				}
-			}
-			finally
-			{
-				IDisposable disposable = enumerator as IDisposable;
-				if (disposable != null)
-				{
-					disposable.Dispose();
-				}
+				this.globalVariables[dictionaryEntry.Key] = dictionaryEntry.Value;
 			}
 		}
 	}
@@ -366,29 +278,16 @@ public class ConversationManager : MonoBehaviourExt
 
 	public void PrintDebugToScreen()
 	{
-		string text = string.Empty;
-		text += "TALKING TO:" + this.npc.Name + '\n';
-		text = text + "CURRENT CARD IS: " + this.currentCard.name + '\n';
-		text = text + "DIALOGUE FILE IS: " + this.dialogue.name + ", FOUND ON: " + this.originalNPC + '\n';
-		IEnumerator enumerator = this.parser.GetSortedVariables().GetEnumerator();
-		try
+		string debugText = string.Empty;
+		debugText += "TALKING TO:" + this.npc.Name + '\n';
+		debugText = debugText + "CURRENT CARD IS: " + this.currentCard.name + '\n';
+		debugText = debugText + "DIALOGUE FILE IS: " + this.dialogue.name + ", FOUND ON: " + this.originalNPC + '\n';
+		foreach (string line in this.parser.GetSortedVariables())
 		{
-			while (enumerator.MoveNext())
-			{
-				string value = (string)enumerator.Current;
-				text = text + value + '\n';
-			}
-		}
-		finally
-		{
-			IDisposable disposable = enumerator as IDisposable;
-			if (disposable != null)
-			{
-				disposable.Dispose();
-			}
+			debugText = debugText + line + '\n';
 		}
 		Rect position = new Rect(10f, 10f, (float)(Screen.width - 20), (float)(Screen.height - 20));
-		GUI.Label(position, text, "ConversationDebug");
+		GUI.Label(position, debugText, "ConversationDebug");
 	}
 
 	/// <summary>
