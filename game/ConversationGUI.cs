@@ -23,17 +23,17 @@ public class ConversationGUI : MonoBehaviourExt {
 		values.Clear();
 	}
 	
-	public static void AddReply (string s, int idx)
+	public static void AddReply (string text, int index)
 	{
 		// Empty reply texts are skipped along with their value.
-		if (s != "") {
-			replies.Add (s);
-			values.Add (idx);
+		if (text != "") {
+			replies.Add (text);
+			values.Add (index);
 		}
 	}
 	
 	[ContextMenu("Debug")]
-	public void Deb () {
+	public void LogReplies () {
 		foreach (string s in replies) {
 			Debug.Log(s);
 		}
@@ -41,12 +41,12 @@ public class ConversationGUI : MonoBehaviourExt {
 		
 	public void DrawGUI ()
 	{
-		var GUIWidth = 520.0f;
-		var height1 = 226.0f;
+		var width = 520.0f;
+		var height = 226.0f;
 		
-		var GUITexture = new Rect ((Screen.width - GUIWidth)/2, 26, GUIWidth, height1);
+		var windowRect = new Rect ((Screen.width - width)/2, 26, width, height);
 		
-		GUILayout.BeginArea(Flipper.BeginContainer(GUITexture), "", windowStyle);
+		GUILayout.BeginArea(Flipper.BeginContainer(windowRect), "", windowStyle);
 		
 		// Reset menu sctooll position when changing question
 		if (question != lastQuestion) {
