@@ -5,12 +5,12 @@ using System;
 /// </summary>
 public class ConversationEventArgs : EventArgs
 {
-	public ConversationEventArgs(global::ConversationEventArgs.Type t)
+	public ConversationEventArgs(Type type)
 	{
-		this.type = t;
+		this.type = type;
 	}
 
-	public global::ConversationEventArgs.Type type;
+	public Type type;
 
 	public enum Type
 	{
