@@ -21,52 +21,25 @@ public class ConversationAgent : NPC
 				return null;
 			}
 			TextAsset result = null;
-			ConversationPart conversationPart;
-			IEnumerator enumerator = this.conversations.GetEnumerator();
-			try
+			foreach (ConversationPart conversationPart in this.conversations)
 			{
-				while (enumerator.MoveNext())
+				if (conversationPart.onlyActiveWhen == "" && result == null)
 				{
-					conversationPart = (ConversationPart)enumerator.Current;
-					if (conversationPart.onlyActiveWhen == "" && result == null)
-					{
-						result = conversationPart.conversationScript;
-					}
-					else
-					{
-						IDictionaryEnumerator enumerator2 = ConversationManager.get.globalVariables.GetEnumerator();
-						try
-						{
-							while (enumerator2.MoveNext())
-							{
-								DictionaryEntry dictionaryEntry = (DictionaryEntry)enumerator2.Current;
-								// Keys are compared after lowercasing the condition, so global
-								// variable names must be stored lowercase. The value must be a
-								// boxed float exactly equal to 1; any other type throws on the
-								// cast.
-								if ((string)dictionaryEntry.Key == conversationPart.onlyActiveWhen.ToLower() && (float)dictionaryEntry.Value == 1f)
-								{
-									result = conversationPart.conversationScript;
-								}
-							}
-						}
-						finally
-						{
-							IDisposable disposable = enumerator2 as IDisposable;
-							if (disposable != null)
-							{
-								disposable.Dispose();
-							}
-						}
-					}
+					result = conversationPart.conversationScript;
 				}
-			}
-			finally
-			{
-				IDisposable disposable2 = enumerator as IDisposable;
-				if (disposable2 != null)
+				else
 				{
-					disposable2.Dispose();
+					foreach (DictionaryEntry dictionaryEntry in ConversationManager.get.globalVariables)
+					{
+						// Keys are compared after lowercasing the condition, so global
+						// variable names must be stored lowercase. The value must be a
+						// boxed float exactly equal to 1; any other type throws on the
+						// cast.
+						if ((string)dictionaryEntry.Key == conversationPart.onlyActiveWhen.ToLower() && (float)dictionaryEntry.Value == 1f)
+						{
+							result = conversationPart.conversationScript;
+						}
+					}
 				}
 			}
 			return result;
@@ -93,27 +66,14 @@ public class ConversationAgent : NPC
 	[ContextMenu("Debug")]
 	private void PrintDebug()
 	{
-		string text = string.Empty;
-		IDictionaryEnumerator enumerator = ConversationManager.get.globalVariables.GetEnumerator();
-		try
+		string dump = string.Empty;
+		foreach (DictionaryEntry dictionaryEntry in ConversationManager.get.globalVariables)
 		{
-			while (enumerator.MoveNext())
-			{
-				DictionaryEntry dictionaryEntry = (DictionaryEntry)enumerator.Current;
-				// string.Empty adds no separator, so key and value print run together, for example
-				// "g_player_level0".
-				text = text + dictionaryEntry.Key + string.Empty + dictionaryEntry.Value + '\n';
-			}
+			// No separator is added, so key and value print run together, for example
+			// "g_player_level0".
+			dump = dump + dictionaryEntry.Key + dictionaryEntry.Value + '\n';
 		}
-		finally
-		{
-			IDisposable disposable = enumerator as IDisposable;
-			if (disposable != null)
-			{
-				disposable.Dispose();
-			}
-		}
-		Debug.Log(text);
+		Debug.Log(dump);
 		Debug.Log(this.dialogueActive);
 		Debug.Log(this.dialogue == null);
 		Debug.Log(this.isAvailableForConversation);
@@ -181,27 +141,14 @@ public class ConversationAgent : NPC
 		{
 			this.conversations.Add(this.conversationPartX.ToConversationPart());
 		}
-		IEnumerator enumerator = this.conversations.GetEnumerator();
-		try
+		foreach (ConversationPart conversationPart in this.conversations)
 		{
-			while (enumerator.MoveNext())
+			// Conditions are stored without the g_ prefix in the inspector; it is added here
+			// so they match the global variable names. For example "met_omri" becomes
+			// "g_met_omri". Parts added later through AddConversation do not get this prefix.
+			if (conversationPart.onlyActiveWhen != null && conversationPart.onlyActiveWhen != string.Empty && !conversationPart.onlyActiveWhen.StartsWith("g_"))
 			{
-				ConversationPart conversationPart = (ConversationPart)enumerator.Current;
-				// Conditions are stored without the g_ prefix in the inspector; it is added here
-				// so they match the global variable names. For example "met_omri" becomes
-				// "g_met_omri". Parts added later through AddConversation do not get this prefix.
-				if (conversationPart.onlyActiveWhen != null && conversationPart.onlyActiveWhen != string.Empty && !conversationPart.onlyActiveWhen.StartsWith("g_"))
-				{
-					conversationPart.onlyActiveWhen = "g_" + conversationPart.onlyActiveWhen;
-				}
-			}
-		}
-		finally
-		{
-			IDisposable disposable = enumerator as IDisposable;
-			if (disposable != null)
-			{
-				disposable.Dispose();
+				conversationPart.onlyActiveWhen = "g_" + conversationPart.onlyActiveWhen;
 			}
 		}
 	}
@@ -223,15 +170,15 @@ public class ConversationAgent : NPC
 	{
 		get
 		{
-			Vector3 vector = this.chest.position;
-			vector += this.chest.TransformDirection(Vector3.Scale(Vector3.forward, new Vector3(0f, 0f, 1.2f)));
-			vector.y = 0f;
+			Vector3 spot = this.chest.position;
+			spot += this.chest.TransformDirection(Vector3.Scale(Vector3.forward, new Vector3(0f, 0f, 1.2f)));
+			spot.y = 0f;
 			RaycastHit raycastHit;
-			if (Physics.Raycast(vector + Vector3.up * 10000f, Vector3.down, out raycastHit, float.PositiveInfinity, 256))
+			if (Physics.Raycast(spot + Vector3.up * 10000f, Vector3.down, out raycastHit, Mathf.Infinity, 256))
 			{
-				vector.y = raycastHit.point.y;
+				spot.y = raycastHit.point.y;
 			}
-			return vector;
+			return spot;
 		}
 	}
 
@@ -241,19 +188,19 @@ public class ConversationAgent : NPC
 		{
 			// GetComponentInChildren returns null when no AnimationController exists, so
 			// .transform throws before the null check below can log.
-			Transform transform = base.GetComponentInChildren(typeof(AnimationController)).transform;
-			if (transform == null)
+			Transform rigRoot = base.GetComponentInChildren(typeof(AnimationController)).transform;
+			if (rigRoot == null)
 			{
 				Debug.LogError("Could not find a master mover in: " + this.spriteName, this);
 			}
 			// The bone path must match the rig hierarchy exactly. A null result is logged but
 			// still returned, so callers such as chatSpot then throw.
-			Transform transform2 = transform.Find("Root/Root_ncl1_1/Spine_1/Spine_2/Spine_3");
-			if (transform2 == null)
+			Transform chestBone = rigRoot.Find("Root/Root_ncl1_1/Spine_1/Spine_2/Spine_3");
+			if (chestBone == null)
 			{
 				Debug.LogError("Could not find the 'Spine_3' bone in: " + this.spriteName, this);
 			}
-			return transform2;
+			return chestBone;
 		}
 	}
 
@@ -323,11 +270,11 @@ public class ConversationAgent : NPC
 	/// </summary>
 	private void VerifySpriteName()
 	{
-		Hashtable hashtable = new Hashtable();
-		UnityEngine.Object[] array = UnityEngine.Object.FindObjectsOfType(typeof(SpriteManagerMesh));
-		for (int i = 0; i < array.Length; i++)
+		Hashtable usedSpriteNames = new Hashtable();
+		UnityEngine.Object[] meshes = UnityEngine.Object.FindObjectsOfType(typeof(SpriteManagerMesh));
+		for (int i = 0; i < meshes.Length; i++)
 		{
-			SpriteManagerMesh spriteManagerMesh = (SpriteManagerMesh)array[i];
+			SpriteManagerMesh spriteManagerMesh = (SpriteManagerMesh)meshes[i];
 			if (spriteManagerMesh.spriteName == this.spriteName)
 			{
 				return;
@@ -335,20 +282,20 @@ public class ConversationAgent : NPC
 			// Negative enum values are excluded from the fallback candidates.
 			if ((int)spriteManagerMesh.spriteName >= 0)
 			{
-				hashtable[spriteManagerMesh.spriteName] = spriteManagerMesh.spriteName;
+				usedSpriteNames[spriteManagerMesh.spriteName] = spriteManagerMesh.spriteName;
 			}
 		}
-		int num = (int)this.spriteName - 1;
-		while (!hashtable.Contains((SpriteName)num))
+		int fallback = (int)this.spriteName - 1;
+		while (!usedSpriteNames.Contains((SpriteName)fallback))
 		{
-			if (num <= 0)
+			if (fallback <= 0)
 			{
 				break;
 			}
-			num--;
+			fallback--;
 		}
-		Debug.LogError(string.Format("There is no sprite named {0}. Using {1} instead. Please check the sprite manager to see which are available.", this.spriteName, (SpriteName)num), this);
-		this.spriteName = (SpriteName)num;
+		Debug.LogError(string.Format("There is no sprite named {0}. Using {1} instead. Please check the sprite manager to see which are available.", this.spriteName, (SpriteName)fallback), this);
+		this.spriteName = (SpriteName)fallback;
 	}
 
 	/// <summary>
@@ -357,14 +304,10 @@ public class ConversationAgent : NPC
 	[ContextMenu("Fix Layers")]
 	private void FixLayers()
 	{
-		UnityEngine.Object[] array = UnityEngine.Object.FindObjectsOfType(typeof(ConversationAgent));
-		int i = 0;
-		int num = array.Length;
-		while (i < num)
+		UnityEngine.Object[] agents = UnityEngine.Object.FindObjectsOfType(typeof(ConversationAgent));
+		foreach (ConversationAgent conversationAgent in agents)
 		{
-			ConversationAgent conversationAgent = (ConversationAgent)array[i];
 			conversationAgent.UpdateActiveStatus();
-			i++;
 		}
 	}
 
@@ -379,11 +322,11 @@ public class ConversationAgent : NPC
 	/// </summary>
 	public int GetTrust()
 	{
-		string s = "g_" + base.name + "_trust";
-		object obj = ConversationManager.get.globalVariables[Utilities.FormatVarName(s)];
-		if (obj != null)
+		string trustVariable = "g_" + base.name + "_trust";
+		object trust = ConversationManager.get.globalVariables[Utilities.FormatVarName(trustVariable)];
+		if (trust != null)
 		{
-			return (int)((float)obj);
+			return (int)((float)trust);
 		}
 		return 0;
 	}
