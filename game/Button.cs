@@ -9,14 +9,14 @@ using UnityEngine;
 public class Button : MonoBehaviourExt {
     private bool m_hover;
     private bool m_down;
-    private EventHandler ef;
+    private EventHandler clickHandlers;
 
     /// <summary>
     /// Only the first enter makes the mouse hover; handlers run on release over the button.
     /// </summary>
     public event EventHandler Click {
-        add { ef += value; }
-        remove { ef -= value; }
+        add { clickHandlers += value; }
+        remove { clickHandlers -= value; }
     }
     
     public ButtonState state {
@@ -28,7 +28,7 @@ public class Button : MonoBehaviourExt {
     }
     
     protected void OnMouseClick() {
-        if (ef != null) ef(this, EventArgs.Empty);
+        if (clickHandlers != null) clickHandlers(this, EventArgs.Empty);
     }
     
     public virtual void OnMouseEnter() {
