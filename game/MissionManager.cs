@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using System.Runtime.CompilerServices;
 
 
 public class MissionManager : MonoBehaviour
@@ -26,10 +25,10 @@ public class MissionManager : MonoBehaviour
 			if(MissionLoader.get != null) return MissionLoader.get.currentMissionInfo.id;
 			
 			if(missionName == "") {
-				GameObject[] tempGO = GameObject.FindGameObjectsWithTag("MissionPrefab");
-				if(tempGO.Length > 0) {
-					GameObject t = GameObject.FindGameObjectsWithTag("MissionPrefab")[0];
-					if(t) return missionName = t.name;
+				GameObject[] missionPrefabs = GameObject.FindGameObjectsWithTag("MissionPrefab");
+				if(missionPrefabs.Length > 0) {
+					GameObject missionPrefab = GameObject.FindGameObjectsWithTag("MissionPrefab")[0];
+					if(missionPrefab) return missionName = missionPrefab.name;
 				}
 				Debug.Log("Unable to get mission ID - is there a mission prefab in the scene AND does it have the MissionPrefab tag set?");
 			}
@@ -155,11 +154,11 @@ public class MissionManager : MonoBehaviour
 		ArrayList newTimedEvents = new ArrayList();
 
 		foreach(var ev in timedEvents) {
-			var tev = (TimedEvent) ev;
-			if(tev.time <= Time.time) {
-				FireMissionEvent(tev.name);
+			var timedEvent = (TimedEvent) ev;
+			if(timedEvent.time <= Time.time) {
+				FireMissionEvent(timedEvent.name);
 			} else {
-				minTime = Mathf.Min(minTime, tev.time);
+				minTime = Mathf.Min(minTime, timedEvent.time);
 				newTimedEvents.Add(ev);
 			}
 		}
@@ -174,9 +173,9 @@ public class MissionManager : MonoBehaviour
 	public void FireMissionEvent(string name) {
 		// Listeners and the special case for "s_I_Leah" only run when someone subscribes, but the
 		// fire time is always recorded.
-		if(ee != null)
+		if(MissionEvent != null)
 		{
-			ee(this, name);
+			MissionEvent(this, name);
 			if(name == "s_I_Leah") {
 				foreach(ConversationAgent c in FindObjectsOfType(typeof(ConversationAgent))) {
 					if(c.name == "Muhammed") c.isAvailableForConversation = true;
@@ -213,12 +212,5 @@ public class MissionManager : MonoBehaviour
 
 
 
-	public event MissionEventHandler MissionEvent {
-		[MethodImpl(MethodImplOptions.Synchronized)]
-		add { ee += value; }
-		[MethodImpl(MethodImplOptions.Synchronized)]
-		remove { ee -= value; }
-	}
-	
-	private MissionEventHandler ee;
+	public event MissionEventHandler MissionEvent;
 }
