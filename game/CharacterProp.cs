@@ -32,13 +32,13 @@ public class CharacterProp : MonoBehaviour {
 	/// Depth-first search by exact object name; returns the first match found, checking the node
 	/// itself before its children.
 	/// </summary>
-	Transform Find(Transform t, string n) {
-		if (t.gameObject.name == n)
-			return t;
-		foreach(Transform c in t) {
-			Transform i = Find(c,n);
-			if (i)
-				return i;
+	Transform Find(Transform root, string objectName) {
+		if (root.gameObject.name == objectName)
+			return root;
+		foreach(Transform child in root) {
+			Transform found = Find(child,objectName);
+			if (found)
+				return found;
 		}
 		return null;
 	}
