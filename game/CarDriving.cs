@@ -19,7 +19,7 @@ public class CarDriving : MonoBehaviour
 	/// <summary>
 	/// A car counts as having reached its target node once within 2 units of it.
 	/// </summary>
-	static float distToTN = 2f;
+	static float arrivalDistance = 2f;
 	
 	RoadNode targetNode;
 	
@@ -151,8 +151,8 @@ public class CarDriving : MonoBehaviour
 			
 				// Node and turning
 				float angleToTarget;
-				Vector3 dist = targetNode.cachedTransform.position - cachedTransform.position;
-				if (dist.magnitude < distToTN) {
+				Vector3 toTarget = targetNode.cachedTransform.position - cachedTransform.position;
+				if (toTarget.magnitude < arrivalDistance) {
 					// A node with no usable edges, or one marked unavailable, is a dead end, so
 					// the car is removed there: moved out of the way first, as a stuck car is, so
 					// the sensors it is in see it leave.
@@ -199,8 +199,7 @@ public class CarDriving : MonoBehaviour
 	/// cross product's y.
 	/// </summary>
 	float FindAngleToTarget(Transform target) {
-		float angleToTarget = 0f;
-		angleToTarget = Vector3.AngleBetween(cachedTransform.TransformDirection(Vector3.forward), target.position - cachedTransform.position);
+		float angleToTarget = Vector3.AngleBetween(cachedTransform.TransformDirection(Vector3.forward), target.position - cachedTransform.position);
 		angleToTarget *= Mathf.Rad2Deg;
 	        Vector3 cross = Vector3.Cross(cachedTransform.TransformDirection(Vector3.forward), target.position - cachedTransform.position);
 		angleToTarget = cross.y < 0 ? -angleToTarget : angleToTarget;
