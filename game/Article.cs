@@ -34,17 +34,17 @@ public class Article: IStorable
 	/// Takes the 9-entry order produced by GetArrayList. Entries 3 to 8 must be boxed ints, or the
 	/// unboxing cast throws.
 	/// </summary>
-	public void SetArrayList(ArrayList arr)
+	public void SetArrayList(ArrayList values)
 	{
-		quotes[0] = (string)arr[0];
-		quotes[1] = (string)arr[1];
-		quotes[2] = (string)arr[2];
-		missionIdx = (int)arr[3];
-		selectedPhoto = (int)arr[4];
-		selectedHeadline = (int)arr[5];
-		newsValue = (int)arr[6];
-		isrAlign = (int)arr[7];
-		palAlign = (int)arr[8];
+		quotes[0] = (string)values[0];
+		quotes[1] = (string)values[1];
+		quotes[2] = (string)values[2];
+		missionIdx = (int)values[3];
+		selectedPhoto = (int)values[4];
+		selectedHeadline = (int)values[5];
+		newsValue = (int)values[6];
+		isrAlign = (int)values[7];
+		palAlign = (int)values[8];
 	}
 	
 	/// <summary>
