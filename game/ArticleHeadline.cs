@@ -36,10 +36,10 @@ public class ArticleHeadline
 		return (string)((ArticleHeadline)missionHeadlines[missionIdx]).headlines[headlineNo];
 	}
 
-	static void ParseStream(Stream s)
+	static void ParseStream(Stream stream)
 	{
 
-		XmlTextReader reader = new XmlTextReader(s);
+		XmlTextReader reader = new XmlTextReader(stream);
 		reader.XmlResolver = null;
 		reader.WhitespaceHandling = WhitespaceHandling.All;
 		// Reset here so a repeated call does not append to headlines from an earlier source.
@@ -50,8 +50,7 @@ public class ArticleHeadline
 		
 		reader.Read();
 		while(!reader.EOF) {
-			XmlNodeType nodeType = reader.NodeType;
-			switch(nodeType) {
+			switch(reader.NodeType) {
 			case XmlNodeType.Element:
 				if (reader.Name == "mission") {
 					mission = new ArticleHeadline();
