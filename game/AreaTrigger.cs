@@ -108,7 +108,7 @@ public class AreaTrigger : MonoBehaviour {
 		    if ((string)entry.Key == variable.ToLower()) {
 			    // Matching variables are stored as floats, and any nonzero value counts as true.
 			    // If no variable matches, bVariable keeps its value from earlier checks.
-			    bVariable = ((float)entry.Value == 0) ? false : true;
+			    bVariable = (float)entry.Value != 0;
 		    }
 	    }
         
@@ -145,7 +145,7 @@ public class AreaTrigger : MonoBehaviour {
     private bool FireSignal() {
         foreach (DictionaryEntry entry in ConversationManager.get.globalVariables) {
 			if ((string)entry.Key == variable.ToLower()) {
-				bVariable = ((float)entry.Value == 0) ? false : true;
+				bVariable = (float)entry.Value != 0;
 			}
 		}
         
@@ -194,8 +194,7 @@ public class AreaTrigger : MonoBehaviour {
         
 	        Gizmos.color = newColor;
 	        Vector3 cube = new Vector3(boxCollider.size.x, boxCollider.size.y, boxCollider.size.z);
-	        Matrix4x4 temp = Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one);
-	        Gizmos.matrix = temp;
+	        Gizmos.matrix = Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one);
 	        Gizmos.DrawCube(Vector3.zero, cube);
 	        Gizmos.color = oldColor;
 	    }
