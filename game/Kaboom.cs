@@ -15,17 +15,17 @@ public class Kaboom : MonoBehaviour{
 	public ParticleEmitter p1, p2, p3, p4, p5;
 	public Rigidbody flameShrapnel;
 
-	void EmitSpherical(ParticleEmitter e){
+	void EmitSpherical(ParticleEmitter emitter){
 		// Particles are spread evenly around a horizontal ring with a small random vertical tilt;
 		// with minEmission 8 the angles step by 45 degrees.
-		for(int i = 0; i < e.minEmission; i += 1){
-			float angle = (float)i / e.minEmission * Mathf.PI * 2;
+		for(int i = 0; i < emitter.minEmission; i += 1){
+			float angle = (float)i / emitter.minEmission * Mathf.PI * 2;
 			Vector3 velocityDir = new Vector3 (Mathf.Cos (angle), (Random.Range(-0.3f, 0.3f)), Mathf.Sin (angle));
-			e.Emit(
+			emitter.Emit(
 				Random.onUnitSphere * 0.3f,	// pos
-				velocityDir * Vector3.Magnitude(e.localVelocity),		// velocity
-				Random.Range(e.minSize, e.maxSize),							// size
-				Random.Range(e.minEnergy, e.maxEnergy),						// energy
+				velocityDir * Vector3.Magnitude(emitter.localVelocity),		// velocity
+				Random.Range(emitter.minSize, emitter.maxSize),							// size
+				Random.Range(emitter.minEnergy, emitter.maxEnergy),						// energy
 				Color.white);												// color
 		}
 	}
@@ -54,12 +54,12 @@ public class Kaboom : MonoBehaviour{
 		// Shrapnel
 		if(flameShrapnel) {
 				for(int i = 0; i < 5; i++) {
-					Rigidbody inst = (Rigidbody)Instantiate(flameShrapnel, transform.position, transform.rotation);
-					Vector3 rnd = Random.onUnitSphere * Random.Range(1f,2f);
+					Rigidbody shrapnel = (Rigidbody)Instantiate(flameShrapnel, transform.position, transform.rotation);
+					Vector3 velocity = Random.onUnitSphere * Random.Range(1f,2f);
 					// Shrapnel always flies upward: y is flipped to positive, then 1 is added.
-					if(rnd.y < 0) rnd.y = -rnd.y;
-					rnd.y += 1;
-					inst.velocity = rnd;
+					if(velocity.y < 0) velocity.y = -velocity.y;
+					velocity.y += 1;
+					shrapnel.velocity = velocity;
 				}
 		}
 		
