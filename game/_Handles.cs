@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Reflection.Emit;
 
 public class _Handles
 {
@@ -11,26 +10,26 @@ public class _Handles
 	/// </summary>
 	static Hashtable cache = new Hashtable();
 	
-	public static object GetState( Type t, params object[] arr )
+	public static object GetState( Type type, params object[] keys )
 			{
-				int hash = CalcHashCode(arr) * 37 + t.GetHashCode();
-				object o = cache[hash];
-				if (o == null)
+				int hash = CalcHashCode(keys) * 37 + type.GetHashCode();
+				object state = cache[hash];
+				if (state == null)
 				{
-					o = Activator.CreateInstance( t );
-					cache[hash] = o;
+					state = Activator.CreateInstance( type );
+					cache[hash] = state;
 				}
-				return o;
+				return state;
 			}
 	
-	static int  CalcHashCode( params object[] arr )
+	static int  CalcHashCode( params object[] keys )
 			{
 				int h = 0;
-				foreach (object o in arr)
+				foreach (object key in keys)
 				{
 					// Each argument must not be null. For example, hashes 2 and 5 give 2*37+5 =
 					// 79. Overflow wraps unless the build checks arithmetic.
-					h = h * 37 + o.GetHashCode();
+					h = h * 37 + key.GetHashCode();
 				}
 				return h;
 			}
