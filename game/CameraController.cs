@@ -26,8 +26,8 @@ public class CameraController : NPC {
 
 		// The array is rebuilt with the new transform appended, so existing entries keep their
 		// order and indices.
-		ArrayList ar = new ArrayList(cameras);
-		ar.Add(go.transform);
-		cameras = ar.ToArray(typeof(Transform)) as Transform[];
+		ArrayList cameraList = new ArrayList(cameras);
+		cameraList.Add(go.transform);
+		cameras = cameraList.ToArray(typeof(Transform)) as Transform[];
 	}
 }
