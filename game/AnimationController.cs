@@ -117,7 +117,7 @@ public class AnimationController : MonoBehaviour
     /// IndexOutOfRange.
     /// </summary>
     private int[] playing;
-    private float timeSinceLastLetter;
+    private float lastLetterTime;
 
     private float timeForNextBlink;
     private float timeForUnblink;
@@ -417,14 +417,14 @@ public class AnimationController : MonoBehaviour
 #region Facial Animation
     private void ProcessFacialAnimation() {
         // If there is a good amount of time between letters
-        if (dialog != "" && Time.time - timeSinceLastLetter > timeBetweenLetters) {
+        if (dialog != "" && Time.time - lastLetterTime > timeBetweenLetters) {
             // One letter per interval; the letter chooses the mouth shape and is then dropped from
             // the dialog.
             SpeakSound(dialog[0]);
             
             dialog = dialog.Remove(0, 1);
 
-            timeSinceLastLetter = Time.time;
+            lastLetterTime = Time.time;
         }
         
         // Blink!
