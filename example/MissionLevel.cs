@@ -18,7 +18,7 @@ public static partial class MissionLevel
 		skin.name = "MissionSkin";
 
 		GameObject ground = Box("Ground", null, new Vector3(0, -0.5f, 0), new Vector3(200, 1, 200), new Color(0.6f, 0.55f, 0.4f, 1), true);
-		ground.layer = 8;
+		ground.layer = (int)GOLayer.kGround;
 
 		GameObject cameraObject = Make("Main Camera", null, new Vector3(0, 14, -14));
 		cameraObject.tag = "MainCamera";

@@ -219,7 +219,7 @@ public class AreaTrigger : MonoBehaviour {
                 
         // Casts straight down from 100 units above y = 0 against layer 8 only; with no hit, the
         // original height is kept.
-        if (Physics.Raycast(position + (Vector3.up * 100), Vector3.down, out hit, Mathf.Infinity, 1 << 8)) {
+        if (Physics.Raycast(position + (Vector3.up * 100), Vector3.down, out hit, Mathf.Infinity, 1 << (int)GOLayer.kGround)) {
             y = hit.point.y;
         }
         

@@ -173,7 +173,7 @@ public class ConversationAgent : NPC
 			spot += this.chest.TransformDirection(Vector3.Scale(Vector3.forward, new Vector3(0f, 0f, 1.2f)));
 			spot.y = 0f;
 			RaycastHit raycastHit;
-			if (Physics.Raycast(spot + Vector3.up * 10000f, Vector3.down, out raycastHit, Mathf.Infinity, 256))
+			if (Physics.Raycast(spot + Vector3.up * 10000f, Vector3.down, out raycastHit, Mathf.Infinity, 1 << (int)GOLayer.kGround))
 			{
 				spot.y = raycastHit.point.y;
 			}

@@ -556,8 +556,8 @@ public class IngameGUI : MonoBehaviourExt
           else
           {
             RaycastHit hit;
-            // Layer mask 256 limits clicks that move the player to a single layer.
-            if(Physics.Raycast(Camera.current.ScreenPointToRay(Input.mousePosition), out hit,Mathf.Infinity, 256))
+            // Only the ground layer takes clicks that move the player.
+            if(Physics.Raycast(Camera.current.ScreenPointToRay(Input.mousePosition), out hit,Mathf.Infinity, 1 << (int)GOLayer.kGround))
             {
               PersPlayer.get.SetTarget(hit.point);
             }

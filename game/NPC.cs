@@ -121,7 +121,7 @@ public class NPC : MonoBehaviour
 	{
 		Vector3 pos = transform.position;
 		RaycastHit hit;
-		int mask = 1 << 8;
+		int mask = 1 << (int)GOLayer.kGround;
 		if (Physics.Raycast(pos + Vector3.up * 1000f, Vector3.down, out hit, Mathf.Infinity, mask))
 		{
 			pos.y = hit.point.y;

@@ -534,8 +534,8 @@ public class PersPlayer : MonoBehaviour
     public void SnapToGround() {
         Vector3 pos = transform.position;
         RaycastHit hit;
-        // Only layer 8 is hit by the raycast.
-        int mask = 1 << 8;
+        // Only the ground layer is hit by the raycast.
+        int mask = 1 << (int)GOLayer.kGround;
         // The ray is cast from 1000 units above, so ground below the current height is also found;
         // with no hit, the height stays unchanged.
         if (Physics.Raycast(pos + Vector3.up * 1000f, Vector3.down, out hit, Mathf.Infinity, mask)) {
